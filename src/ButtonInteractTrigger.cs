@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Main Camera posible shots
+/// </summary>
+public class ButtonInteractTrigger : ButtonInteractable
+{
+    #region Fields
+
+    [SerializeField] private CameraPoint cameraPoint;
+    private bool isActive = false;
+
+    #endregion
+
+    #region Functions
+
+    /// <summary>
+    /// GetButton holds true every frame the button is down. lastAction appears to throttle repeated
+    /// toggling.
+    /// </summary>
+    protected override void InputManager()
+    {
+        if (Input.GetButton("Jump"))
+        {
+            if (!isActive)
+                ButtonStartInteraction();
+            else ButtonEndInteraction();
+
+        }
+    }
+
+    public override void ButtonStartInteraction()
+    {
+        // Starts a one-second window after each toggle.
+        lastAction = Time.time + 1f;
+        isActive = true;
+        cameraPoint.StartShot();
+        // The player is held still for the whole shot.
+        GameMaster.main.StaticPlayer = true;
+        ContextControl.main.Add(actionEnd, 3, button);
+    }
+    public override void ButtonEndInteraction()
+    {
+        lastAction = Time.time + 1f;
+        isActive = false;
+        cameraPoint.EndShot();
+        GameMaster.main.StaticPlayer = false;
+        ContextControl.main.Remove(actionEnd, button);
+    }
+    #endregion
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Ordered smallest to largest.
+/// </summary>
+public enum FontSize
+{
+    small, medium, large,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Source of input.
+/// </summary>
+public enum InputType
+{
+	gamepad, keyboard,
+}

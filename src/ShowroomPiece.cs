@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ShowroomPiece {
+    public GameObject pieceObj;
+    public ChessPiece pieceKind;
+}
