@@ -1,0 +1,62 @@
+// The host program: it does the engine's part of starting the game. It sets the data folder,
+// registers the scene builders, loads the splash screen, then runs frames for each typed input line
+// and prints the game's log and a status line.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(Directory.GetCurrentDirectory(), "data");
+        Engine.Reset();
+        Scenes.RegisterAll();
+        Engine.LoadScene(Scenes.Splash);
+        Flush();
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Run(line);
+            Flush();
+        }
+    }
+
+    // One input line: "Axis=value" holds an axis, "hold:Button" holds a button and a bare "Button" presses
+    // it on the first frame, "key:Name" presses a key; a last number is the frames to run (default 1).
+    public static void Run(string line)
+    {
+        int frames = 1;
+        Input.ReleaseAll();
+        string[] presses = new string[0];
+        foreach (string token in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (int.TryParse(token, out int n)) frames = n;
+            else if (token.Contains("="))
+            {
+                string[] kv = token.Split('=');
+                Input.SetAxis(kv[0], float.Parse(kv[1], CultureInfo.InvariantCulture));
+            }
+            else if (token.StartsWith("hold:")) Input.SetButton(token.Substring(5), true);
+            else if (token.StartsWith("key:")) Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), token.Substring(4)), true);
+            else Input.SetButton(token, true);
+        }
+        Engine.Step();
+        foreach (string token in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (token.StartsWith("key:")) Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), token.Substring(4)), false);
+            else if (!token.Contains("=") && !token.StartsWith("hold:") && !int.TryParse(token, out _)) Input.SetButton(token, false);
+        }
+        Engine.Step(frames - 1);
+        Input.ReleaseAll();
+    }
+
+    static void Flush()
+    {
+        foreach (string l in Debug.Lines) Console.WriteLine(l);
+        Debug.Lines.Clear();
+        Console.WriteLine(Scenes.Status());
+    }
+}
