@@ -1,6 +1,5 @@
 using FMODUnity;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// The boss talks on entry and yells on exit; its default collider is off for the whole intro.

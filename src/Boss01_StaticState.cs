@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Passive state: the boss only idles, with its default collider off until it leaves this state.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.AI;
-using DG.Tweening;
 
 public class ChaseBadmoodillo : ChasePattern
 {

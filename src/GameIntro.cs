@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 using FMODUnity;
-using UnityEngine.Playables;
 
 /// <summary>
 /// Called from animation events or signals on the intro object; callback may be unset.
