@@ -27,7 +27,7 @@ public class Boss_01_Bike : MonoBehaviour, IKillable, IPressable
         yield return null;
         // Once the flag is saved, the bike stays hidden and never registers for checkpoint
         // reloads.
-        if (GameMaster.main.LocalGameData.gamebools_01.HasFlag(Gamebool_01.bombeBlue))
+        if ((GameMaster.main.LocalGameData.gamebools_01 & (uint)GameBools01.bikeDestroyed) != 0)
         {
             SetBikeActive(false);
             yield break;
@@ -49,7 +49,7 @@ public class Boss_01_Bike : MonoBehaviour, IKillable, IPressable
         SetBikeActive(false);
         isDestroyed = true;
         // Records destruction in saved data, so later loads start with the bike gone.
-        GameMaster.main.LocalGameData.gamebools_01 |= Gamebool_01.bombeBlue;
+        GameMaster.main.LocalGameData.gamebools_01 |= (uint)GameBools01.bikeDestroyed;
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public class ButtonInteractable : MonoBehaviour, IButtonInteractable {
 
     protected virtual void OnTriggerEnter(Collider other) {
         // The active flag keeps a second player collider from stacking prompts or coroutines.
-        if(actionStart == ActionTag.None || !other.CompareTag("Player") || active) {
+        if(actionStart == ActionTag.none || !other.CompareTag("Player") || active) {
             return;
         }
         active = true;
@@ -38,7 +38,7 @@ public class ButtonInteractable : MonoBehaviour, IButtonInteractable {
     }
 
     protected virtual void OnTriggerExit(Collider other) {
-        if(actionStart == ActionTag.None || !other.CompareTag("Player") || !active) {
+        if(actionStart == ActionTag.none || !other.CompareTag("Player") || !active) {
             return;
         }
         active = false;

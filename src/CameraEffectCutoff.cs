@@ -14,7 +14,7 @@ public class CameraEffectCutoff : CameraEffect
 
     #region Functions
 
-    public void CutOut(float delay)
+    public void CutOut(float delay = 0f)
     {
         mat.SetFloat("_Cutoff", 0f);
         enabled = true;

@@ -28,34 +28,34 @@ public class ControllerIconsPack : ScriptableObject
 
     public Sprite ActionIcon()
     {
-        return InputDetector.ControllerInput == ControllerType.Gamepad ? gamepad_actionButton : keyboard_actionButton;
+        return InputDetector.ControllerInput == InputDetector.InputType.gamepad ? gamepad_actionButton : keyboard_actionButton;
     }
     public Sprite JumpIcon()
     {
-        return InputDetector.ControllerInput == ControllerType.Gamepad ? gamepad_jumpButton : keyboard_jumpButton;
+        return InputDetector.ControllerInput == InputDetector.InputType.gamepad ? gamepad_jumpButton : keyboard_jumpButton;
     }
     /// <summary>
     /// Power-up-or-cancel uses the same back-button sprites as BackButtonIcon.
     /// </summary>
     public Sprite PowerUpOrCancelIcon()
     {
-        return InputDetector.ControllerInput == ControllerType.Gamepad ? gamepad_backButton : keyboard_backButton;
+        return InputDetector.ControllerInput == InputDetector.InputType.gamepad ? gamepad_backButton : keyboard_backButton;
     }
     public Sprite HudButtonIcon()
     {
         // The escape sprites have no getter, so only the other pairs are shown through this asset.
-        return InputDetector.ControllerInput == ControllerType.Gamepad ? gamepad_hudButton : keyboard_hudButton;
+        return InputDetector.ControllerInput == InputDetector.InputType.gamepad ? gamepad_hudButton : keyboard_hudButton;
     }
     public Sprite BackButtonIcon()
     {
-        return InputDetector.ControllerInput == ControllerType.Gamepad ? gamepad_backButton : keyboard_backButton;
+        return InputDetector.ControllerInput == InputDetector.InputType.gamepad ? gamepad_backButton : keyboard_backButton;
     }
     public Sprite StartButtonIcon()
     {
-        return InputDetector.ControllerInput == ControllerType.Gamepad ? gamepad_startButton : keyboard_startButton;
+        return InputDetector.ControllerInput == InputDetector.InputType.gamepad ? gamepad_startButton : keyboard_startButton;
     }
     public Sprite MoveIcon()
     {
-        return InputDetector.ControllerInput == ControllerType.Gamepad ? gamepad_move : keyboard_move;
+        return InputDetector.ControllerInput == InputDetector.InputType.gamepad ? gamepad_move : keyboard_move;
     }
 }

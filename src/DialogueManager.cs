@@ -77,7 +77,9 @@ public class DialogueManager : MonoBehaviour {
 		ui_closeIcon.sprite = iconsPack.PowerUpOrCancelIcon();
 	}
 
-	public void StartDialogue(DialogueRoot dialogueRoot, System.Action _dialogueCallback, bool staticPlayer = true, System.Action<string> _sentenceCalback = null) {
+	public void StartDialogue(DialogueRoot dialogueRoot, System.Action _dialogueCallback, System.Action<string> _sentenceCalback) { StartDialogue(dialogueRoot, _dialogueCallback, true, _sentenceCalback); }
+
+	public void StartDialogue(DialogueRoot dialogueRoot, System.Action _dialogueCallback = null, bool staticPlayer = true, System.Action<string> _sentenceCalback = null) {
 		// Reset so that EndDialogue stops only music this dialogue started.
 		changedBgm = false;
 		

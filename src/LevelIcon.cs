@@ -45,10 +45,10 @@ public class LevelIcon : MonoBehaviour, ISelectHandler, IDeselectHandler, ISubmi
         minIcon.SetActive(false);
         majIcon.SetActive(false);
 
-        tile_Right.SetActive((data.tiles & (byte)TileBit.right) != 0);
-        tile_Bottom.SetActive((data.tiles & (byte)TileBit.bottom) != 0);
-        tile_Left.SetActive((data.tiles & (byte)TileBit.left) != 0);
-        tile_Top.SetActive((data.tiles & (byte)TileBit.top) != 0);
+        tile_Right.SetActive((data.tiles & (byte)TileLocalID.right) != 0);
+        tile_Bottom.SetActive((data.tiles & (byte)TileLocalID.bottom) != 0);
+        tile_Left.SetActive((data.tiles & (byte)TileLocalID.left) != 0);
+        tile_Top.SetActive((data.tiles & (byte)TileLocalID.top) != 0);
 
         // The minor mask takes the lowest byte and the third byte; the major mask takes the second
         // and fourth, matching the colour split in LevelPin3D.

@@ -66,10 +66,10 @@ public class LevelPin3D : MonoBehaviour
         //Get a table of information with right, left etc..
         board.SetActive(true);
 
-        tile_Top.SetActive((data.tiles & (byte)TileBit.top) != 0);
-        tile_Left.SetActive((data.tiles & (byte)TileBit.left) != 0);
-        tile_Bottom.SetActive((data.tiles & (byte)TileBit.bottom) != 0);
-        tile_Right.SetActive((data.tiles & (byte)TileBit.right) != 0);
+        tile_Top.SetActive((data.tiles & (byte)TileLocalID.top) != 0);
+        tile_Left.SetActive((data.tiles & (byte)TileLocalID.left) != 0);
+        tile_Bottom.SetActive((data.tiles & (byte)TileLocalID.bottom) != 0);
+        tile_Right.SetActive((data.tiles & (byte)TileLocalID.right) != 0);
 
         if ((data.pieces & 0xFF00FF) > 0)
         {

@@ -128,7 +128,7 @@ public class PlatformPathBackForth : MonoBehaviour
     {
         // With the flag set, movement stops outside the main and second-player states.
         if (stopOnFreezePlayer && 
-            (GameMaster.main.state != _GameState.main && GameMaster.main.state != _GameState.secPlayer))
+            (GameMaster.main.state != _GameState.play && GameMaster.main.state != _GameState.secPlayer))
             return;
 
         MovePlatform();

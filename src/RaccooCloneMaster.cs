@@ -264,7 +264,7 @@ public class RaccooCloneMaster : StateMachine<RaccooCloneMaster>, IKillable
 
         // State logic only runs in normal game state. Ground, water and lifetime checks below
         // still run in other states, as long as the game is not paused.
-        if (!inTransition && Singleton<GameMaster>.main.state == _GameState.normal) currentState.UpdateState();
+        if (!inTransition && Singleton<GameMaster>.main.state == _GameState.play) currentState.UpdateState();
 
         // Outras verificações:
         GroundChecker();
@@ -275,7 +275,7 @@ public class RaccooCloneMaster : StateMachine<RaccooCloneMaster>, IKillable
 
     private void LateUpdate()
     {
-        if (Singleton<GameMaster>.main.isPaused || Singleton<GameMaster>.main.state != _GameState.normal) return;
+        if (Singleton<GameMaster>.main.isPaused || Singleton<GameMaster>.main.state != _GameState.play) return;
 
         if (!inTransition) currentState.LateUpdateState();
 
@@ -285,7 +285,7 @@ public class RaccooCloneMaster : StateMachine<RaccooCloneMaster>, IKillable
     {
         if (Singleton<GameMaster>.main.isPaused) return;
 
-        if (!inTransition && Singleton<GameMaster>.main.state == _GameState.normal) currentState.FixedUpdateState();
+        if (!inTransition && Singleton<GameMaster>.main.state == _GameState.play) currentState.FixedUpdateState();
 
         // The controller steps every physics frame, even when the state machine is held. This lets
         // gravity and kinematic changes still apply during transitions.
@@ -793,7 +793,7 @@ public class RaccooCloneMaster : StateMachine<RaccooCloneMaster>, IKillable
         // the damage amount.
         if (Time.time < nextDamage) return;
 
-        if (Singleton<GameMaster>.main.state != _GameState.normal && Singleton<GameMaster>.main.state != _GameState.secPlayer) return;
+        if (Singleton<GameMaster>.main.state != _GameState.play && Singleton<GameMaster>.main.state != _GameState.secPlayer) return;
 
         // Only the kinds of object set in the receiveDamageFrom flags can harm the clone.
         if ((receiveDamageFrom & kind) <= 0) return;

@@ -119,7 +119,7 @@ public class ShooterPlant : MonoBehaviour, IKillable
         // rdmValue keeps plants out of sync.
         _predVariation = predictionFactor + (Mathf.PerlinNoise(Time.time, rdmValue) - .5f) * 2 * predictionVariation;
 
-        if ((GameMaster.main.state != _GameState.playing && GameMaster.main.state != _GameState.secPlayer) || targets.Count <= 0)
+        if ((GameMaster.main.state != _GameState.play && GameMaster.main.state != _GameState.secPlayer) || targets.Count <= 0)
             return;
 
         FindClosestTarget();

@@ -338,7 +338,7 @@ public class SkinChanger : MonoBehaviour
 		yield return new WaitForSeconds(1.2f);
 
 		// The skinEnablerPopup flag, set by SkinShowRoom, chooses the scene to return to.
-		if ( (Singleton<GameMaster>.main.LocalGameData.gamebools_01 & (uint)GameBools_01.skinEnablerPopup) > 0 )
+		if ( (Singleton<GameMaster>.main.LocalGameData.gamebools_01 & (uint)GameBools01.skinEnablerPopup) > 0 )
 		{
 			Utils.CallScene(level00SceneName);
 		}

@@ -26,7 +26,7 @@ public class SkinShowRoom : ButtonInteractable
 
 		// RETURN FROM SKIN CHANGER
 		// Re-locate player to spawn point
-		if (Singleton<GameMaster>.main != null && ((Singleton<GameMaster>.main.LocalGameData.gamebools_01 & (uint)GameBools_01.skinEnablerPopup) > 0))
+		if (Singleton<GameMaster>.main != null && ((Singleton<GameMaster>.main.LocalGameData.gamebools_01 & (uint)GameBools01.skinEnablerPopup) > 0))
 		{
 			Transform player = GameObject.FindGameObjectWithTag("Player").transform;
 			player.SetParent(null);
@@ -36,7 +36,7 @@ public class SkinShowRoom : ButtonInteractable
 			Singleton<CameraView>.main.HardReset();
 
 			// XOR clears the flag here because the condition above ensured it was set.
-			Singleton<GameMaster>.main.LocalGameData.gamebools_01 ^= (uint)GameBools_01.skinEnablerPopup; 
+			Singleton<GameMaster>.main.LocalGameData.gamebools_01 ^= (uint)GameBools01.skinEnablerPopup; 
 			Singleton<GameMaster>.main.SaveGameData(); 
 		}
 
@@ -87,9 +87,9 @@ public class SkinShowRoom : ButtonInteractable
 		// Sets or clears the flag that tells SkinChanger to return to level00 rather than the home
 		// scene.
 		if (returnToLevel00)
-	    	gd |= (uint)GameBools_01.skinEnablerPopup;
+	    	gd |= (uint)GameBools01.skinEnablerPopup;
 	    else
-	    	gd &= (uint)(~GameBools_01.skinEnablerPopup);
+	    	gd &= ~(uint)GameBools01.skinEnablerPopup;
 
 	    // Coins are saved with the flag because the scene change discards the current scene.
 	    Singleton<GameMaster>.main.LocalGameData.spks = Singleton<GameMaster>.main.Coins;

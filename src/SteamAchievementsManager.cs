@@ -75,7 +75,7 @@ public class SteamAchievementsManager : Singleton<SteamAchievementsManager>
     /// </summary>
     /// <param name="stat_name">Stat name in steam.</param>
     /// <param name="value">Value to increment.</param>
-    public void IncrementStatValue(SteamStats_APIname stat_name, int value)
+    public void IncrementStatValue(SteamStats_APIname stat_name, int value = 1)
     {
         if (!SteamManager.Initialized) return;
 

@@ -20,7 +20,7 @@ public class TutorPanel : MonoBehaviour
     public void ShowTutorial()
     {
         // Chooses the panel from the input type at the moment of showing.
-        if (InputDetector.ControllerInput == ControlType.gamepad)
+        if (InputDetector.ControllerInput == InputDetector.InputType.gamepad)
         {
             gamepadPanel.SetActive(true);
         }

@@ -190,7 +190,7 @@ public class UIAnimated : MonoBehaviour
         switch (GameMaster.main.state)
         {
             case _GameState.secPlayer:
-                if (belongsTo == BelongsTo.secPlayer || belongsTo == BelongsTo.all)
+                if (belongsTo == BelongsTo.secPlayer || belongsTo == BelongsTo.global)
                 {
                     gameObject.SetActive(true);
                     CheckAndEnter();
@@ -198,7 +198,7 @@ public class UIAnimated : MonoBehaviour
                 break;
 
             case _GameState.play:
-                if (belongsTo == BelongsTo.mainPlayer || belongsTo == BelongsTo.all)
+                if (belongsTo == BelongsTo.mainPlayer || belongsTo == BelongsTo.global)
                 {
                     gameObject.SetActive(true);
                     CheckAndEnter();
