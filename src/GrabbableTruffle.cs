@@ -232,7 +232,7 @@ public class GrabbableTruffle : MonoBehaviour, IGrabbable, IPressable, IKillable
 		SpreadAttraction();
 		FMODUnity.RuntimeManager.PlayOneShot(sfx_Kick, default);
 		// A contact on a collider tagged Player does not get the slow-down and upward bounce.
-		if(col.contacts[0].thisCollider.CompareTag("Player"))	return;
+		if(col.contacts[0].otherCollider.CompareTag("Player"))	return;
 		Rigidbody rb = GetComponent<Rigidbody>();
 		Vector3 vel = rb.velocity;
 		// Keeps 40% of the velocity, then adds an upward velocity change of 4.

@@ -56,7 +56,7 @@ public class N64Interact : ButtonInteractable {
     // Start is called before the first frame update
     void Start () {
         gamepadOriginPos = gamepad.transform.localPosition;
-        gamepadOriginRot = gamepad.transform.rotation;
+        gamepadOriginRot = gamepad.transform.localRotation;
         tvScreenMaterial.SetColor ("_EmissionColor", Color.black);
 
         e_tvBackground = RuntimeManager.CreateInstance(tvGameBG);

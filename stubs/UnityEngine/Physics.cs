@@ -123,8 +123,8 @@ namespace UnityEngine
             if (!Physics.resting.Add((this, ground))) return;
             Vector3 point = new Vector3(before.center.x + motion.x, top, before.center.z + motion.z);
             GameObject mine = gameObject, other = ground.gameObject;
-            mine.SendMessage("OnCollisionEnter", new Collision(impact, new ContactPoint(point, Vector3.up, own)));
-            if (other) other.SendMessage("OnCollisionEnter", new Collision(impact, new ContactPoint(point, Vector3.up, ground)));
+            mine.SendMessage("OnCollisionEnter", new Collision(impact, new ContactPoint(point, Vector3.up, ground)));
+            if (other) other.SendMessage("OnCollisionEnter", new Collision(impact, new ContactPoint(point, Vector3.up, own)));
         }
     }
 
@@ -150,11 +150,11 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider) { this.point = point; this.normal = normal; this.thisCollider = thisCollider; }
+        public ContactPoint(Vector3 point, Vector3 normal, Collider otherCollider) { this.point = point; this.normal = normal; this.otherCollider = otherCollider; }
 
         public Vector3 normal { get; }
         public Vector3 point { get; }
-        public Collider thisCollider { get; }
+        public Collider otherCollider { get; }
     }
 
     public class Collision
