@@ -33,7 +33,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
+            // Everything is unloaded as a scene is, so the scripts' OnDisable and OnDestroy let go of it.
+            building = 0;
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && go.transform.parentInternal == null) DestroyNow(go);
             objects.Clear();
             builders.Clear();
             coroutines.Clear();
