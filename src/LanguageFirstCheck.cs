@@ -4,13 +4,16 @@ public class LanguageFirstCheck : MonoBehaviour {
     // Start is called before the first frame update
     private void Start() {
         if (PlayerPrefs.HasKey("lang")) {
-            // Stored codes are 0 en, 1 pt-br and 2 es. Any other value falls back to English.
+            // Stored codes are 0 en, 1 pt-br, 2 es and 3 de. Any other value falls back to English.
             switch (PlayerPrefs.GetInt("lang")) {
                 case 1:
                     Lang.SetLanguage("pt-br");
                     break;
                 case 2:
                     Lang.SetLanguage("es");
+                    break;
+                case 3:
+                    Lang.SetLanguage("de");
                     break;
                 default:
                     Lang.SetLanguage("en");
