@@ -53,6 +53,7 @@ namespace UnityEngine
             Physics.Reset();
             Application.quitRequested = false;
             Application.openedURL = null;
+            Application.systemLanguage = SystemLanguage.English;
             if (Resetting != null) Resetting();
         }
 
