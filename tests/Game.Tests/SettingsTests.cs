@@ -1,0 +1,89 @@
+using FMODUnity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Menus;
+
+public class SettingsTests : GameTest
+{
+    static T Option<T>(MainMenuManager m, string name) where T : Component
+    {
+        return m.panel_options.transform.Find(name).GetComponent<T>();
+    }
+
+    // Opens the list as a submit does and picks an item, as a player would.
+    static void Pick(UIDropdownCallback dropdown, int index)
+    {
+        dropdown.OnSubmit(null);
+        Transform content = dropdown.GetComponentInChildren<ScrollRect>().content;
+        content.GetChild(index + 1).GetComponent<Toggle>().isOn = true;
+    }
+
+    [Fact]
+    public void J04_OptionsAreStoredAndAppliedAtTheNextStart()
+    {
+        Lang.SetLanguage("en");
+        MainMenuManager m = StartGame();
+        Click(m.panel_main, "Options");
+        Assert.Equal(1f, RuntimeManager.Volumes["vca:/Music"]);
+        Option<Slider>(m, "Music Volume").value = 0.25f;
+        Option<Slider>(m, "SFX Volume").value = 0.5f;
+        Assert.Equal(0.25f, RuntimeManager.Volumes["vca:/Music"]);
+        Assert.Equal(0.5f, RuntimeManager.Volumes["vca:/SFX"]);
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("sfx_vol"));
+        Assert.Contains(RuntimeManager.Played, p => p.path == "event:/UI/Volume Test");
+
+        Pick(Option<UIDropdownCallback>(m, "Quality"), 2);
+        Pick(Option<UIDropdownCallback>(m, "Resolution"), 0);
+        Pick(Option<UIDropdownCallback>(m, "Language"), 3);
+        Option<Toggle>(m, "Fullscreen").isOn = false;
+        Assert.Equal(("Werfen", 1280, false, 2), (Lang.GetString("throw"), Screen.width, Screen.fullScreen, QualitySettings.GetQualityLevel()));
+
+        // The next start begins from the engine's defaults and the stored choices only.
+        Engine.Reset();
+        Lang.SetLanguage("en");
+        m = StartGame();
+        Assert.Equal(("Werfen", 1280, false, 2), (Lang.GetString("throw"), Screen.width, Screen.fullScreen, QualitySettings.GetQualityLevel()));
+        Assert.Equal(3, Option<UIDropdownCallback>(m, "Language").value);
+        Assert.Equal(0, Option<UIDropdownCallback>(m, "Resolution").value);
+        Assert.Equal(0.25f, RuntimeManager.Volumes["vca:/Music"]);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J04_BackClosesAnOpenListBeforeLeavingTheOptions()
+    {
+        MainMenuManager m = Load();
+        Click(m.panel_main, "Options");
+        UIDropdownCallback quality = Option<UIDropdownCallback>(m, "Quality");
+        quality.OnSubmit(null);
+        Assert.NotNull(m.openedDropdown);
+
+        Click(m.panel_options, "Back");
+        Engine.Step();
+        Assert.Null(quality.GetComponentInChildren<ScrollRect>());
+        Assert.True(m.panel_options.activeSelf);
+        Click(m.panel_options, "Back");
+        Assert.True(m.panel_main.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J05_StartLoadsTheStoredLanguageElseTheSystemOne()
+    {
+        Lang.SetLanguage("en");
+        Application.systemLanguage = SystemLanguage.Spanish;
+        StartGame();
+        Assert.Equal(2, PlayerPrefs.GetInt("lang"));
+        Assert.Equal("Lanzar", Lang.GetString("throw"));
+        Assert.Equal(string.Empty, Lang.GetString("no_such_id"));
+
+        // German, stored as 3, was read back as English.
+        PlayerPrefs.SetInt("lang", 3);
+        Lang.SetLanguage("en");
+        StartGame();
+        Assert.Equal("Zurück", Lang.GetString("back"));
+        Assert.Equal(3, PlayerPrefs.GetInt("lang"));
+        Assert.Empty(Engine.Errors);
+    }
+}
