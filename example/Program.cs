@@ -13,7 +13,7 @@ public static class Program
         Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(Directory.GetCurrentDirectory(), "data");
         Engine.Reset();
         Scenes.RegisterAll();
-        Engine.LoadScene(Scenes.Splash);
+        Engine.LoadScene(SplashScene.Name);
         Flush();
 
         string line;

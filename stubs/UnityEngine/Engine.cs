@@ -56,6 +56,7 @@ namespace UnityEngine
             Physics.Reset();
             Application.quitRequested = false;
             Application.openedURL = null;
+            Application.systemLanguage = SystemLanguage.English;
             if (Resetting != null) Resetting();
         }
 
