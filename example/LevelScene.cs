@@ -116,8 +116,13 @@ public static class LevelScene
         Set(container, "iconHolder", Img(container), "counter", Img(container));
         Set(powerUps, "powerUpContainer", container, "visionLens", New<Image>("VisionLens", ui));
         ChessTilesManager tiles = Counter<ChessTilesManager>("ChessTiles", ui);
-        Set(tiles, "tilesIcons", new[] { Go("Tile1", tiles.transform), Go("Tile2", tiles.transform), Go("Tile3", tiles.transform), Go("Tile4", tiles.transform) },
-            "pawnIcon", Img(tiles), "majorPieceIcon", Img(tiles), "pieceIconsPack", ScriptableObject.CreateInstance<PieceIconsPack>(), "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
+        // Each icon animates when its find is shown.
+        GameObject[] icons = new GameObject[4];
+        for (int i = 0; i < 4; i++) icons[i] = Add<Animator>(Go("Tile" + (i + 1), tiles.transform)).gameObject;
+        Image pawn = Img(tiles), major = Img(tiles);
+        Add<Animator>(pawn.gameObject);
+        Add<Animator>(major.gameObject);
+        Set(tiles, "tilesIcons", icons, "pawnIcon", pawn, "majorPieceIcon", major, "pieceIconsPack", ScriptableObject.CreateInstance<PieceIconsPack>(), "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
         UIPagesCounter pages = Counter<UIPagesCounter>("Pages", ui);
         Set(pages, "textLabel", New<Text>("Label", pages.transform));
         GameObject congrats = Go("Congrats", ui);

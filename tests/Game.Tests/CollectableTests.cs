@@ -1,0 +1,127 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Collect;
+using static Scenes;
+
+public class CollectableTests : GameTest
+{
+    [Fact]
+    public void J22_FirstPickupSavesItsBitRepeatGivesCoinsAndReloadBringsItBack()
+    {
+        Level(() => Pickup<CoinsPile>("Pile", new Vector3(-2f, 0.5f, 0f), "uniqueID", CoinsPileID.pile_03));
+        CoinsPile pile = Engine.All<CoinsPile>()[0];
+        Collider trigger = pile.GetComponent<Collider>();
+
+        Walk(-1f, () => !trigger.enabled);
+        Assert.Equal((uint)CoinsPileID.pile_03, Saved().piles);
+        Assert.Equal(100, GameMaster.main.Coins);
+        Seconds(2.5f);
+        Assert.False(Child(pile, "Art").gameObject.activeSelf);
+
+        // Taken after the start point saved: the reload brings it back, as a ghost.
+        CheckpointManager.main.Load();
+        Engine.Step();
+        Assert.True(trigger.enabled);
+        Assert.True(Child(pile, "Ghost").gameObject.activeSelf);
+        Assert.Equal(0, GameMaster.main.Coins);
+
+        Walk(-1f, () => !trigger.enabled);
+        Assert.Equal(1, GameMaster.main.Coins);
+        Assert.Equal((uint)CoinsPileID.pile_03, Saved().piles);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J23_TilesShowOnTheHudAreSavedRevealThePieceAndShowOnTheTable()
+    {
+        SaveLoad.Save(new GameData { gamebools_01 = 2u }, "data");
+        Level(() =>
+        {
+            Pickup<ChessMajorPiece>("Queen", new Vector3(-8.5f, 0.5f, 0f), "pieceUniqueID", ChessPiece.Queen_White, "vfxRevealPrefab", Fx("RevealFx"),
+                "introducingCameraPoint", Shot(), "collectingCameraPoint", Shot());
+            for (int i = 0; i < 4; i++)
+                Pickup<ChessTileCollectable>("Tile" + i, new Vector3(-2f - 1.5f * i, 0.5f, 0f), "tileUniqueID", (Tiles)(1 << i), "hudLocalID", (TileLocalID)(1 << i),
+                    "collectingCameraPoint", Shot());
+            GameObject panel = Go("TablePanel", null), board = Go("Board", null);
+            Add<Animator>(panel);
+            var white = new System.Collections.Generic.List<GameObject>();
+            var black = new System.Collections.Generic.List<GameObject>();
+            for (int i = 0; i < 16; i++) { white.Add(Go("W" + i, board.transform)); black.Add(Go("B" + i, board.transform)); }
+            Interactable<ChessTable>("Table", new Vector3(1.5f, 0.5f, 0f), "cameraPoint", New<CameraPoint>("TableShot", null), "panel", panel,
+                "counter", New<Text>("Counter", panel.transform), "tiles_w", white, "tiles_b", black);
+        });
+        Transform hud = GameMaster.main.chessTilesManager.transform;
+        GameObject queen = GameMaster.main.hiddenMajorPiece.gameObject;
+        Assert.False(queen.activeSelf);
+
+        for (int i = 0; i < 4; i++)
+        {
+            ChessTileCollectable tile = Engine.All<ChessTileCollectable>().Find(t => t.name == "Tile" + i);
+            Walk(-1f, () => !tile.GetComponent<Collider>().enabled);
+            Assert.Equal((1u << (i + 1)) - 1, Saved().tiles_w);
+            Assert.False(hud.Find("Tile" + (i + 1)).gameObject.activeSelf);
+            Seconds(3.2f);
+            Assert.True(hud.Find("Tile" + (i + 1)).gameObject.activeSelf);
+            if (i == 0)
+            {
+                // The tile tutorial, once.
+                Assert.Equal(16u, Saved().tutors);
+                Press("Jump");
+                Assert.False(Named("DialogueBox").activeSelf);
+            }
+            Assert.Equal(i == 3, queen.activeSelf);
+        }
+        Assert.Equal(15u, Saved().levels[LevelScene.LevelId].tiles);
+
+        Engine.LoadScene(LevelScene.Name);
+        Engine.Step(2);
+        Assert.True(GameMaster.main.hiddenMajorPiece.gameObject.activeSelf);
+        Assert.True(GameMaster.main.chessTilesManager.transform.Find("Tile4").gameObject.activeSelf);
+        ChessTable table = Engine.All<ChessTable>()[0];
+        WalkTo(1.5f);
+        Press("Jump");
+        GameObject shown = Named("TablePanel");
+        Assert.True(shown.activeSelf);
+        Assert.Equal("04/64", shown.GetComponentInChildren<Text>().text);
+        Assert.True(Named("W3").activeSelf);
+        Assert.False(Named("W4").activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J24_SaciFoundFirstIsSavedAndCountedThenGivesACoin()
+    {
+        Level(() =>
+        {
+            Pickup<SaciStatue>("Saci", new Vector3(-2f, 0.5f, 0f), "uniqueID", GnomeID.saci_02, "gamemasterCamera", New<CameraPoint>("SaciShot", null));
+            GameObject panel = Go("SaciPanel", null);
+            Add<Animator>(panel);
+            Add<SacisManager>(Go("Sacis", null), "counterSaci", New<Text>("Counter", panel.transform), "messageSaci", New<Text>("Message", panel.transform),
+                "panelSaci", panel, "nextArrow", Go("Next", panel.transform), "messages", new System.Collections.Generic.List<string> { "a_skin" });
+            GameObject counter = Go("SaciCounter", Named("PausePanel").transform);
+            Add<UISaciCounter>(counter, "counterLabel", New<Text>("Label", counter.transform), "counterPanel", counter);
+        });
+        SaciStatue saci = Engine.All<SaciStatue>()[0];
+
+        Walk(-1f, () => !saci.GetComponent<Collider>().enabled);
+        Assert.Equal(2u, Saved().gnomes);
+        Assert.True(Named("SaciPanel").activeSelf);
+        Assert.Equal("01", Named("SaciPanel").GetComponentInChildren<Text>().text);
+        Assert.Equal(_GameState.cutscene, GameMaster.main.state);
+        Seconds(1.1f);
+        Press("Jump");
+        Assert.Equal(_GameState.play, GameMaster.main.state);
+        Press("Start");
+        Assert.Equal("01", Named("SaciCounter").GetComponentInChildren<Text>().text);
+        Press("Start");
+
+        Engine.LoadScene(LevelScene.Name);
+        Engine.Step();
+        saci = Engine.All<SaciStatue>()[0];
+        Walk(-1f, () => !saci.GetComponent<Collider>().enabled);
+        Assert.Equal(1, GameMaster.main.Coins);
+        Assert.False(Named("SaciPanel").activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+}
