@@ -21,19 +21,7 @@ public static class LevelScene
 
     public static void Build()
     {
-        LayerMask ground = 1 << GroundLayer;
-        GameObject master = Go("GameMaster", null);
-        GameMaster gm = Add<GameMaster>(master, "levelId", LevelId, "mainMenuScene", MainMenu);
-        Add<MasterSFX>(master);
-        PowerUpManager powerUps = Add<PowerUpManager>(master);
-        Add<CheckpointManager>(master);
-        Add<AudioManager>(master);
-        Add<UISoundsManager>(master);
-        Add<EventSystem>(Go("EventSystem", null));
-
-        BuildPlayer(ground);
-        BuildCamera();
-        BuildHud(gm, powerUps);
+        BuildGame(LevelId);
 
         GameObject floor = Go("Ground", null, 10f, -0.5f, 0f);
         Add<BoxCollider>(floor).size = new Vector3(40f, 1f, 8f);
@@ -50,6 +38,25 @@ public static class LevelScene
         CameraPoint shot = New<CameraPoint>("FinishShot", finish.transform);
         shot.transform.localPosition = new Vector3(0f, 2f, -6f);
         Add<FinalPointLevel>(finish, "cameraPoint", shot, "centerPosition", Go("Center", finish.transform).transform, "fxParticles", New<ParticleSystem>("Fx", finish.transform));
+    }
+
+    // What every game scene holds: the game master with its managers, the player, the camera rig
+    // and the HUD.
+    public static void BuildGame(int levelId)
+    {
+        LayerMask ground = 1 << GroundLayer;
+        GameObject master = Go("GameMaster", null);
+        GameMaster gm = Add<GameMaster>(master, "levelId", levelId, "mainMenuScene", MainMenu);
+        Add<MasterSFX>(master);
+        PowerUpManager powerUps = Add<PowerUpManager>(master);
+        Add<CheckpointManager>(master);
+        Add<AudioManager>(master);
+        Add<UISoundsManager>(master);
+        Add<EventSystem>(Go("EventSystem", null));
+
+        BuildPlayer(ground);
+        BuildCamera();
+        BuildHud(gm, powerUps);
     }
 
     static void BuildPlayer(LayerMask ground)
@@ -80,6 +87,10 @@ public static class LevelScene
             "receiveDamageFrom", ObjectKind.enemy | ObjectKind.counterAttack,
             "fxRunningTrail", Fx(p), "fxGroundPound", Fx(p), "fxUnderwaterBubbles", Fx(p), "fxWaterPuddle", Fx(p),
             "fxJump", Fx(p), "fxLand", Fx(p), "fxInvisibleFloor", Fx(p), "fxPoundTrail", Fx(p));
+        // The skins the player can own, each an art object beside the model.
+        Add<SkinManager>(p, "baseMesh", art.transform.Find("Model").gameObject, "allSkins", new List<Skin> {
+            new Skin { name = "skin_cheff", id = SkinID.cheff, artObject = Go("Cheff", art.transform, active: false) },
+            new Skin { name = "skin_pumpkinHead", id = SkinID.pumpkinHead, artObject = Go("PumpkinHead", art.transform, active: false), hidePlayerBaseArt = true } });
     }
 
     // The rig follows the player; its first child holds the distance, and the camera pivot sits on
