@@ -76,7 +76,8 @@ public static class LevelScene
         Add<StepSounds>(p, "groundLayer", ground);
         GameObject art = Go("Art", p.transform);
         GameObject miniatures = Go("Miniatures", p.transform);
-        Go("Miniature", miniatures.transform);
+        // One miniature for each prize the player holds up; the scarecrow's skin is the 25th.
+        for (int i = 0; i < 25; i++) Go("Miniature" + i, miniatures.transform);
         GameObject shadow = Go("Shadow", p.transform);
         Add<PlayerShadow>(shadow, "layer", ground, "projector", Go("Projector", shadow.transform).transform);
         Add<PlayerMaster>(p, "playerVisibleArt", art, "playerObject", Go("Model", art.transform),

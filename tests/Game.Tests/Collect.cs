@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using static Scenes;
 
 // The level as the game loads it, with a test's own objects built into it (again at every reload),
@@ -69,6 +70,69 @@ public static class Collect
         Set(Add<T>(go, "collectObj", Go("Art", go.transform), "ghostObj", Go("Ghost", go.transform),
             "vfxNewCollectPrefab", Fx("NewFx"), "vfxOldCollectPrefab", Fx("OldFx")), fields);
         return go.GetComponent<T>();
+    }
+
+    // Action picks up what lies ahead; the lift animation's event puts it in the hand.
+    public static void Grab()
+    {
+        Press("Action");
+        Player.ParentGrabbedObj();
+    }
+
+    // Action puts it down; the drop animation's event lets go of it.
+    public static void Drop()
+    {
+        Seconds(1f);
+        Press("Action");
+        Player.DropGrabbedObj();
+        Seconds(1f);
+    }
+
+    // Something to carry, of a kind, lying on the ground.
+    public static GrabbableTruffle Carryable(string name, Vector3 at, ObjectKind kind)
+    {
+        GameObject go = Go(name, null, at.x, 0.25f, at.z);
+        Add<BoxCollider>(go).size = Vector3.one * 0.5f;
+        Add<Rigidbody>(go);
+        Add<ShowContextButton>(go, "_inButton", inButton.XButton, "_actionTag", ActionTag.toGrab);
+        Add<SurfaceFriction>(go);
+        return Add<GrabbableTruffle>(go, "artObject", Go("Art", go.transform), "clueObject", Go("Clue", go.transform, active: false), "kind", kind,
+            "fxParticlePrefab", Fx("Fx"), "fxDestroyParticlePrefab", Fx("DestroyFx"), "fxSmellParticle", New<ParticleSystem>("Smell", go.transform),
+            "fxHarvestParticle", New<ParticleSystem>("Harvest", go.transform));
+    }
+
+    // A dialogue whose speaker is named by a language entry (prefix "page01" names it page01_name),
+    // with the nodes that follow it.
+    public static DialogueRoot Talk(string prefix, params Dialogue[] nodes)
+    {
+        DialogueRoot d = ScriptableObject.CreateInstance<DialogueRoot>();
+        d.prefix = prefix;
+        d.sentence = "name";
+        d.nodes.AddRange(nodes);
+        return d;
+    }
+
+    public static Dialogue Line()
+    {
+        Dialogue d = ScriptableObject.CreateInstance<Dialogue>();
+        d.sentence = "name";
+        return d;
+    }
+
+    // The speaker of the dialogue on screen, or null.
+    public static string Speaker()
+    {
+        Transform box = Named("DialogueBox").transform;
+        return box.gameObject.activeSelf ? box.Find("Name").GetComponent<Text>().text : null;
+    }
+
+    public static string SpeakerOf(string prefix) { return Lang.GetString(prefix + "_name").ToUpper(); }
+
+    // Jump once the sentence is typed and the dialogue takes input.
+    public static void Next()
+    {
+        Seconds(0.8f);
+        Press("Jump");
     }
 
     public static Transform Child(Component c, string name) { return c.transform.Find(name); }

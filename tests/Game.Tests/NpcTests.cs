@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using Xunit;
 using static Collect;
 using static Scenes;
@@ -53,5 +56,254 @@ public class NpcTests : GameTest
         Assert.Equal(_GameState.play, GameMaster.main.state);
         Assert.Contains("exit", readerPanel.GetComponent<Animator>().firedTriggers);
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J27_TvTurnsOnAndOffOnJumpAndThePadGoesBackAsItWas()
+    {
+        Level(() =>
+        {
+            N64Interact tv = Interactable<N64Interact>("TV", new Vector3(-2f, 0.5f, 0f));
+            // A turned TV, with the pad lying turned beside it.
+            tv.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            GameObject pad = Go("Gamepad", tv.transform, 0.5f, 0f, 0.5f);
+            pad.transform.localRotation = Quaternion.Euler(0f, 30f, 0f);
+            Set(tv, "playerActionPosition", Go("Seat", null, -2f, 0f, 1f).transform, "gamepad", pad, "linkGamepadDelay", 0.5f, "unlinkGamepadDelay", 0.5f,
+                "videoPlayer", Add<VideoPlayer>(tv.gameObject), "tvScreenMaterial", new Material(Shader.Find("Screen")), "videos", new List<VideoClip> { new VideoClip() },
+                "introCameraPoint", New<CameraPoint>("Intro", null), "outroCameraPoint", New<CameraPoint>("Outro", null));
+        });
+        N64Interact tv = Engine.All<N64Interact>()[0];
+        Transform pad = Named("Gamepad").transform;
+        VideoPlayer video = tv.GetComponent<VideoPlayer>();
+        FMOD.Studio.EventInstance background = FMODUnity.RuntimeManager.Instances.Find(i => i.path == "event:/N64Interact/tvGameBG");
+
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(new Vector3(-2f, 0f, 1f), Player.transform.position);
+        Seconds(2.2f);
+        Assert.Equal("Hand", pad.parent.name);
+        Assert.True(video.isPlaying && background.playing);
+        Assert.Contains(FMODUnity.RuntimeManager.Played, p => p.path == "event:/N64Interact/tvTurnOn");
+
+        Press("Jump");
+        Assert.False(video.isPlaying || background.playing);
+        Assert.Contains(FMODUnity.RuntimeManager.Played, p => p.path == "event:/N64Interact/tvTurnOff");
+        Seconds(1.2f);
+        Assert.Equal(_GameState.play, GameMaster.main.state);
+        Assert.Same(tv.transform, pad.parent);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 120f, 0f), pad.rotation) < 0.1f);
+        Assert.True(Vector3.Distance(new Vector3(-1.5f, 0.5f, -0.5f), pad.position) < 1e-4f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J27_LockedChestOpensWithTheKeyCarriedToIt()
+    {
+        Level(() =>
+        {
+            Carryable("Key", new Vector3(1.5f, 0f, 0f), ObjectKind.treasureKey);
+            TreasureChest chest = Interactable<TreasureChest>("Chest", new Vector3(-2f, 0.5f, 0f), "actionStart", ActionTag.toOpen);
+            GameObject prize = Go("Prize", null, -2f, 0.5f, 0f);
+            Add<SphereCollider>(prize).isTrigger = true;
+            Set(chest, "isLocked", true, "anim", Add<Animator>(chest.gameObject), "lockObject", Go("Lock", chest.transform), "trigger", chest.GetComponent<Collider>(),
+                "cameraPoint", New<CameraPoint>("ChestShot", null), "coverCollider", Go("Cover", chest.transform), "animationDelay", 0.5f, "prizeDelay", 0.5f,
+                "returnDelay", 0.5f, "lockedMessage", Talk("page01"), "coinsPad", Go("CoinsPad", chest.transform), "holder", Go("Holder", chest.transform).transform,
+                "prizeObj", prize, "shaftsObject", Go("Shafts", chest.transform), "fxOpen", New<ParticleSystem>("OpenFx", chest.transform),
+                "fxUnlock", New<ParticleSystem>("UnlockFx", chest.transform));
+        });
+        GameObject key = Named("Key"), prize = Named("Prize");
+
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(SpeakerOf("page01"), Speaker());
+        Next();
+        Assert.Null(Speaker());
+        Assert.True(Named("Lock").activeSelf);
+
+        WalkTo(0.7f);
+        Grab();
+        Assert.Equal("Hand", key.transform.parent.name);
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.False(key.activeSelf);
+        Assert.False(Named("Lock").activeSelf);
+        Assert.False(prize.GetComponent<Collider>().enabled);
+        Seconds(1.6f);
+        Assert.Contains("open", Named("Chest").GetComponent<Animator>().firedTriggers);
+        Assert.True(Named("CoinsPad").activeSelf);
+        Assert.Null(prize.transform.parent);
+        Assert.True(prize.GetComponent<Collider>().enabled);
+        Assert.Equal(_GameState.play, GameMaster.main.state);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J27_LotteryTakesFiftyForABetAndPaysByTheDigitsMatched()
+    {
+        SaveLoad.Save(new GameData { spks = 60 }, "data");
+        System.Action vulture = () =>
+        {
+            VultureLottery v = Interactable<VultureLottery>("Vulture", new Vector3(-2f, 0.5f, 0f), "actionStart", ActionTag.toTalk,
+                "noGameWelcome", Talk("page01", Line(), Line()), "noEnoughMoney", Talk("page02"), "withGameWelcome", Talk("page03"), "goodLuck", Talk("page04"),
+                "checkResults", Talk("page05"), "congratsDialogue", Talk("page06", Line(), Line()), "wowDialogue", Talk("page07", Line(), Line()),
+                "residualGift", Talk("page08"), "cameraPointStart", New<CameraPoint>("TalkShot", null), "cameraPointFinish", New<CameraPoint>("NoteShot", null));
+            Add<Animator>(v.gameObject);
+            GameObject bet = Go("BetPanel", null, active: false), confirm = Go("ConfirmPanel", bet.transform), results = Go("ResultsPanel", null, active: false);
+            Add<Animator>(bet);
+            Add<Animator>(confirm);
+            Add<Animator>(results);
+            Add<UILottery>(Go("Lottery", null), "panelBet", bet, "panelConfirm", confirm, "highlight", Go("Highlight", bet.transform).transform,
+                "symbolsContainer", Slots("Symbol", bet), "symbolsList", new List<Sprite> { new Sprite(), new Sprite(), new Sprite(), new Sprite() },
+                "panelResults", results, "congratsText", New<Text>("Congrats", results.transform), "resultsContainer", Slots("Result", results), "betContainer", Slots("Bet", results));
+        };
+        Level(vulture);
+
+        // Yes to the offer, then the bet: up on the hundreds, right, up on the tens.
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(SpeakerOf("page01"), Speaker());
+        Next();
+        Next();
+        Assert.Equal(10, GameMaster.main.Coins);
+        Assert.True(Named("BetPanel").activeSelf);
+        Seconds(0.6f);
+        foreach (string axis in new[] { "Vertical", "Horizontal", "Vertical" })
+        {
+            Input.SetAxis(axis, 1f);
+            Engine.Step();
+            Input.SetAxis(axis, 0f);
+            Engine.Step();
+        }
+        Press("Jump");
+        Seconds(0.6f);
+        Press("Jump");
+        GameData saved = Saved();
+        Assert.True(saved.hasbet);
+        Assert.Equal(110, saved.betnum);
+        Assert.Equal(10, saved.spks);
+        Assert.Equal(new List<int> { LevelScene.LevelId }, saved.betIds);
+        Assert.Equal(SpeakerOf("page04"), Speaker());
+        Next();
+
+        // The next level's vulture draws, shows the results and pays on Jump.
+        Engine.RegisterScene("Level02", () => { LevelScene.Build(); Set(Engine.All<GameMaster>(true)[0], "levelId", 2); vulture(); });
+        Engine.LoadScene("Level02");
+        Engine.Step();
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(SpeakerOf("page05"), Speaker());
+        Next();
+        Assert.True(Named("ResultsPanel").activeSelf);
+        Assert.False(Saved().hasbet);
+        int hits = 0;
+        for (int i = 0; i < 3; i++) if (Named("Bet" + i).GetComponent<Image>().color == Color.green) hits++;
+        Assert.InRange(hits, 1, 3);
+        Seconds(0.6f);
+        Press("Jump");
+        Assert.Equal(10 + new[] { 0, 50, 200, 1000 }[hits], GameMaster.main.Coins);
+        Assert.Equal(GameMaster.main.Coins, Saved().spks);
+        Assert.Equal(SpeakerOf(hits == 3 ? "page07" : "page06"), Speaker());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J27_ScarecrowTalkFollowsThePumpkinsFound()
+    {
+        Level(() =>
+        {
+            Scarecrow crow = Interactable<Scarecrow>("Scarecrow", new Vector3(-2f, 0.5f, 0f), "actionStart", ActionTag.toTalk);
+            Add<Animator>(crow.gameObject);
+            GameObject patch = Go("Patch", null, -5f, 0.5f, 0f);
+            Add<BoxCollider>(patch, "size", new Vector3(2f, 1f, 4f)).isTrigger = true;
+            UnityEvent foundAll = new UnityEvent();
+            foundAll.AddListener(crow.FoundAllPumpkins);
+            FruitsCounter counter = Add<FruitsCounter>(patch, "acceptedObjects", ObjectKind.pumpkin, "counter", New<Text>("PumpkinsCounter", null),
+                "onActivateEvent", foundAll);
+            GameObject pumpkins = Go("Pumpkins", null);
+            foreach (float x in new[] { -7f, -8f })
+            {
+                GameObject p = Carryable("Pumpkin", new Vector3(x, 0f, 0f), ObjectKind.pumpkin).gameObject;
+                p.tag = "Fruits";
+                p.transform.SetParent(pumpkins.transform, true);
+            }
+            Set(crow, "prizeToReveal", Go("Prize", crow.transform), "prizingPosition", Go("PrizeSpot", null, -2f, 0f, 1f).transform, "pumpkinsToHide", pumpkins,
+                "pumpkinsToFind", 2, "head_scarecrow", Go("HeadStraw", crow.transform), "head_pumpkin", Go("HeadPumpkin", crow.transform), "counter", counter,
+                "dialogue_call", Talk("page01"), "dialogue_partial", Talk("page02"), "dialogue_foundAll", Talk("page03"), "dialogue_finished", Talk("page04"),
+                "dialogue_finished_pumpkinHead", Talk("page05"), "dialogue_skin", Talk("page06"), "dialogue_usingSkin", Talk("page07"),
+                "cam_talking", New<CameraPoint>("TalkShot", null), "cam_finishQuest", Shot(), "cam_showTile", New<CameraPoint>("TileShot", null), "cam_prizingSkin", Shot());
+        });
+        GameObject pumpkin1 = Named("Pumpkins").transform.GetChild(0).gameObject, pumpkin2 = Named("Pumpkins").transform.GetChild(1).gameObject;
+
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(SpeakerOf("page01"), Speaker());
+        Next();
+
+        // Each pumpkin is carried to the patch; the scarecrow's talk follows the count.
+        WalkTo(-6.2f);
+        Grab();
+        Assert.Equal("Hand", pumpkin1.transform.parent.name);
+        WalkTo(-5f);
+        Drop();
+        Seconds(0.5f);
+        Assert.Equal("01", Named("PumpkinsCounter").GetComponent<Text>().text);
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(SpeakerOf("page02"), Speaker());
+        Next();
+
+        WalkTo(-7.2f);
+        Grab();
+        WalkTo(-5f);
+        Drop();
+        Seconds(3f);
+        Assert.Equal(SpeakerOf("page03"), Speaker());
+        Assert.NotEqual(0u, Saved().gamebools_01 & (1u << 18));
+        Assert.False(pumpkin2.GetComponent<GrabbableTruffle>().IsAvailable());
+        Next();
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(SpeakerOf("page04"), Speaker());
+        Next();
+
+        // Next time the scarecrow wears the pumpkin head and gives its skin.
+        Engine.LoadScene(LevelScene.Name);
+        Engine.Step(2);
+        Assert.True(Named("HeadPumpkin").activeSelf && Named("Prize").activeSelf);
+        Assert.False(Named("HeadStraw").activeSelf || Named("Pumpkins").activeSelf);
+        WalkTo(-2f);
+        Press("Jump");
+        Assert.Equal(SpeakerOf("page06"), Speaker());
+        Next();
+        Engine.Step(4);
+        Assert.Equal((uint)SkinID.pumpkinHead, Saved().skins);
+        Seconds(2.6f);
+        Assert.Equal(_GameState.play, GameMaster.main.state);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // The chest's key is a truffle of its kind: a harvested one that falls hard on the player spreads
+    // its smell, but the slow-down and the bounce are for what it hits besides the player.
+    [Fact]
+    public void J15_HarvestedTruffleFallingOnThePlayerDoesNotBounce()
+    {
+        Level(() => Carryable("Truffle", new Vector3(1.5f, 0f, 0f), ObjectKind.truffle));
+        GameObject truffle = Named("Truffle");
+        WalkTo(0.7f);
+        Grab();
+        Drop();
+
+        truffle.transform.position = Player.transform.position + Vector3.up * 3f;
+        Rigidbody rb = truffle.GetComponent<Rigidbody>();
+        for (int i = 0; i < 120 && !FMODUnity.RuntimeManager.Played.Exists(p => p.path == "event:/GrabbableTruffle/sfx_Kick"); i++) Engine.Step();
+        Assert.True(truffle.transform.Find("Smell").GetComponent<ParticleSystem>().isPlaying);
+        Assert.Equal(Vector3.zero, rb.velocity);
+        Assert.True(truffle.transform.position.y > 1.4f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    static List<Image> Slots(string name, GameObject parent)
+    {
+        return new List<Image> { New<Image>(name + 0, parent.transform), New<Image>(name + 1, parent.transform), New<Image>(name + 2, parent.transform) };
     }
 }
