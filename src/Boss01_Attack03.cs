@@ -49,9 +49,7 @@ public class Boss01_Attack03 : State<Boss_01>
 
             var t = 0f;
 
-            // Move time is rounded to whole seconds; if stompMoveTime rounds to 0, the step
-            // divides by zero.
-            var moveTime = Mathf.RoundToInt(Mathf.Lerp(owner.stompMoveTime.x, owner.stompMoveTime.y, perc));
+            var moveTime = Mathf.Lerp(owner.stompMoveTime.x, owner.stompMoveTime.y, perc);
             owner.anim.SetTrigger("stomp_up");
             RuntimeManager.PlayOneShot(owner.sfx_Yelling, owner.transform.position);
             yield return new WaitForSeconds(0.5f);

@@ -503,8 +503,8 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         mush.transform.position = throwPoint.position;
 
         Vector3 force;
-        // Full 3D distance is used as the horizontal distance and yhd as the height difference.
-        var yd = (targetPoint-throwPoint.position).magnitude;
+        // Horizontal distance as yd and yhd as the height difference.
+        var yd = strait.magnitude;
         var yhd = targetPoint.y - throwPoint.position.y;
         var vo = Mathf.Sqrt(gravityAccel*yd*yd/(2 * (yhd - yd * angleTan)));
         var yo = angleTan * vo;

@@ -18,6 +18,7 @@ public class BreakableGround : MonoBehaviour, IPressable, IRestorable
 
 	[SerializeField] Shake endlessShake;
 	bool isBroken;
+	int startHits;
 
 	[SerializeField] UnityEvent onDestroyEvent;
 	[SerializeField] UnityEvent onRestoreEvent;
@@ -26,6 +27,7 @@ public class BreakableGround : MonoBehaviour, IPressable, IRestorable
 	[SerializeField] ParticleSystem fxBreakParticles;
 
 	void Start () {
+		startHits = hits;
 		if (artObject == null) {
 			Debug.LogError ("No ArtObject assigned");
 			enabled = false;
@@ -68,9 +70,8 @@ public class BreakableGround : MonoBehaviour, IPressable, IRestorable
 		fxBreakParticles.Play ();
 
 		while (t < 1f) {
-			// moveCurve goes from 1 to 0, so with the default curve the art starts moved down by
-			// moveOffset and lerps toward p1.
-			artObject.position = Vector3.Lerp (p1, p2, moveCurve.Evaluate (t));
+			// moveCurve goes from 1 to 0, so with the default curve the art sinks from p1 to p2.
+			artObject.position = Vector3.Lerp (p2, p1, moveCurve.Evaluate (t));
 			t += Time.deltaTime / moveDuration;
 			yield return null;
 		}
@@ -94,12 +95,12 @@ public class BreakableGround : MonoBehaviour, IPressable, IRestorable
 	}
 
 	public void Restore() {
-		// Restore assumes the art sits at its parent's origin; the hit count goes back to 3, not
-		// the serialized value.
+		// Restore assumes the art sits at its parent's origin; the hit count goes back to the
+		// serialized value.
 		artObject.localPosition = Vector3.zero;
 		artObject.gameObject.SetActive(true);
 
 		isBroken = false;
-		hits = 3;
+		hits = startHits;
 	}
 }

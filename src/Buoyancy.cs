@@ -70,9 +70,10 @@ public class Buoyancy : MonoBehaviour, IReceiveJumpCallback {
 		if (!isBuoying || maxBuoyancyTime == 0)
 			return;
 
-		// After the time runs out, the event fires on every frame until buoyancy ends.
+		// After the time runs out, the event fires once until the object enters water again.
 		if (rebornWhenOnWater && buoyancyEndTime < Time.time)
 		{
+			buoyancyEndTime = Mathf.Infinity;
 			onTimeUpEvent.Invoke ();
 		}
 

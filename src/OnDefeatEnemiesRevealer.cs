@@ -53,9 +53,9 @@ public class OnDefeatEnemiesRevealer : MonoBehaviour {
         if(enemiesDefeated >= enemiesToDefeat) {
             relevead = true;
             if(freezePlayer) GameMaster.main.StaticPlayer = true;
-            // The player is unfrozen only by the camera shot's callback, so with no camera point a
-            // frozen player stays frozen.
+            // The camera shot's callback unfreezes the player; with no camera point it runs at once.
             if(cameraPoint != null) cameraPoint.StartShot(Callback);
+            else Callback();
             OnDefeatAllEvent.Invoke();
             if(!sfx_solve.Equals(string.Empty)) RuntimeManager.PlayOneShot(sfx_solve,transform.position);
         }

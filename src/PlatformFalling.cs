@@ -61,11 +61,6 @@ public class PlatformFalling : MonoBehaviour, IReceiveJumpCallback
 
 
         yield return new WaitForSeconds(recoverTime);
-        // Solid and jumpable again before the return swing has ended.
-        isActive = true;
-
-        SetPlatCollider(true);
-
 
         t = 0;
         while (t <= 1) {

@@ -33,8 +33,8 @@ public class PlatformTurning : MonoBehaviour
 
     void Start()
     {
-        // The first turn waits startDelay seconds from game start.
-        nextTurn = startDelay;
+        // The first turn waits startDelay seconds from the platform's start.
+        nextTurn = Time.time + startDelay;
     }
 
     void Update()

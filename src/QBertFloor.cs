@@ -195,9 +195,7 @@ public class QBertFloor : MonoBehaviour, IQBertFloor, IParentTrigger
 
     public void OnChildTriggerExit(Collider other)
     {
-        // This tag list omits PlayerCollider, unlike the enter check, so that collider does not
-        // end the hover.
-        if (!other.CompareTag("Player") && !other.CompareTag("SecPlayer") && !other.CompareTag("BlackRaccoo") && !other.CompareTag("WhiteRaccoo"))
+        if (!other.CompareTag("Player") && !other.CompareTag("PlayerCollider") && !other.CompareTag("SecPlayer") && !other.CompareTag("BlackRaccoo") && !other.CompareTag("WhiteRaccoo"))
             return;
 
         // Check if hover state exists

@@ -39,9 +39,9 @@ public class Trap01 : MonoBehaviour
         if (lastAction > Time.time)
             return;
 
-        // The next switch is scheduled from the state being left, so closing holds for closedTime
+        // The next switch is scheduled from the state being entered: closing holds for closedTime
         // and opening for openedTime.
-        lastAction = Time.time + (isClosed ? closedTime : openedTime);
+        lastAction = Time.time + (isClosed ? openedTime : closedTime);
         if (isClosed)
             anim.SetTrigger("release");
         else
