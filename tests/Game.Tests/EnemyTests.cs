@@ -1,0 +1,132 @@
+using FMODUnity;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.AI;
+using Xunit;
+using static Scenes;
+
+public class EnemyTests : WorldTest
+{
+    // An enemy as the scene holds one: agent, animator, body, effects, a residual to drop, chasing
+    // the player; hurt by mushrooms.
+    static Enemy01 Enemy(string name, Transform parent, Vector3 position)
+    {
+        GameObject go = Go(name, parent, position.x, position.y, position.z);
+        go.tag = "Enemy";
+        go.layer = LevelScene.EnemyLayer;
+        go.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+        Add<CapsuleCollider>(go, "center", new Vector3(0f, 0.5f, 0f)).height = 1f;
+        Add<Rigidbody>(go).isKinematic = true;
+        Add<NavMeshAgent>(go);
+        Add<ChasePatternSeekPlayer>(go);
+        GameObject residual = Engine.Prefab("Residual");
+        residual.AddComponent<Rigidbody>().isKinematic = true;
+        return Add<Enemy01>(go, "anim", Add<Animator>(go), "residualObject", residual, "receiveDamageFrom", ObjectKind.mushroom,
+            "fxHitParticlePrefab", Fx("Hit"), "fxResidualParticlePrefab", Fx("Residual"), "fxDefendHitParticlePrefab", Fx("Defend"));
+    }
+
+    static GameObject Fx(string name) { return Engine.Prefab(name).AddComponent<ParticleSystem>().gameObject; }
+
+    [Fact]
+    public void J28_EnemyChasesIsHurtByThrowAndSlamDiesDropsAndCounts()
+    {
+        Enemy01 enemy = null;
+        Engine.Build(() =>
+        {
+            Add<SteamManager>(Go("Steam", null));
+            Add<SteamAchievementsManager>(Go("Achievements", null));
+            enemy = Enemy("Enemy", null, new Vector3(4f, 0f, 0f));
+            Set(enemy, "health", 2);
+        });
+        Engine.Step(45);
+        Assert.Same(enemy.chaseState, enemy.currentState);
+        Assert.True(enemy.transform.position.x < 4f);
+
+        // A bomb thrown down at it explodes on landing.
+        Engine.Build(() => Fruit(ObjectKind.mushroom, enemy.transform.position + new Vector3(-1f, 2f, 0f)).GetComponent<Rigidbody>().velocity = Vector3.down * 6f);
+        Assert.True(StepUntil(() => enemy.Health == 1, 30));
+        Assert.Same(enemy.vulnerableState, enemy.currentState);
+
+        // While it is vulnerable (past the interval between hits) the player slams beside it.
+        Engine.Step(30);
+        player.transform.position = enemy.transform.position + Vector3.right * 0.85f;
+        Press("Jump");
+        Engine.Step(15);
+        Press("Action");
+        Assert.True(StepUntil(() => enemy.isDead, 60));
+        Assert.True(enemy.residualObject.activeSelf);
+        Assert.Null(enemy.residualObject.transform.parent);
+        Engine.Step(130);
+        Assert.Equal(1, SteamUserStats.StoredStats["stat_killedTatus"]);
+        Assert.False(enemy.enabled);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J29_NestReleasesItsEnemiesOneByOneWhenThePlayerEnters()
+    {
+        Barracs nest = null;
+        BarracsFXTrigger puff = null;
+        Engine.Build(() =>
+        {
+            GameObject go = Go("Nest", null, 5f, 0f, 0f);
+            Add<BoxCollider>(go, "center", Vector3.up).size = new Vector3(4f, 2f, 4f);
+            Transform group = Go("Enemies", go.transform).transform;
+            Enemy("Enemy1", group, Vector3.zero);
+            Enemy("Enemy2", group, Vector3.zero);
+            nest = Add<Barracs>(go, "navmeshCollider", New<Renderer>("NavBlock", go.transform), "enemiesGroup", group, "triggerCollider", go);
+            GameObject fx = Go("Puff", go.transform);
+            Add<BoxCollider>(fx, "isTrigger", true);
+            puff = Add<BarracsFXTrigger>(fx, "fxParticle", New<ParticleSystem>("Fx", fx.transform));
+        });
+        Engine.Step(5);
+        Assert.All(nest.enemiesInside, e => Assert.False(e.activeSelf));
+
+        Input.SetAxis("Horizontal", 1f);
+        Assert.True(StepUntil(() => nest.isTriggered, 120));
+        Input.ReleaseAll();
+        Assert.True(nest.enemiesInside[0].activeSelf);
+        Assert.False(nest.enemiesInside[1].activeSelf);
+        Engine.Step(61);
+        Assert.True(nest.enemiesInside[1].activeSelf);
+        Assert.True(StepUntil(() => puff.GetComponentInChildren<ParticleSystem>().isPlaying, 60));
+        Assert.True(nest.enemiesInside[0].transform.position.x < 5f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J30_PlantRisesForThePlayerAndFiresABulletThatExplodesOnContact()
+    {
+        ShooterPlant plant = null;
+        Engine.Build(() =>
+        {
+            GameObject go = Go("Plant", null, 6f, 0f, 0f);
+            Transform head = Go("Head", go.transform).transform;
+            GameObject bullet = Engine.Prefab("Bullet");
+            bullet.AddComponent<SphereCollider>().radius = 0.2f;
+            bullet.AddComponent<Rigidbody>().useGravity = false;
+            Add<StraightBullet>(bullet, "speed", 6f, "damageLayer", (LayerMask)(1 << LevelScene.PlayerLayer), "artObj", Go("Art", bullet.transform),
+                "fx_explosionPrefab", Fx("Explosion"), "fx_trail", New<ParticleSystem>("Trail", bullet.transform));
+            plant = Add<ShooterPlant>(go, "turnableObj", head, "triggerAreaCollider", Add<SphereCollider>(go, "isTrigger", true),
+                "plantCollider", New<BoxCollider>("Body", go.transform), "shootPosition", Go("Muzzle", head, 0f, 0.6f, 0.5f).transform, "bulletPrefab", bullet,
+                "fx_earthDust", New<ParticleSystem>("Dust", go.transform), "shootCycle", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
+            Add<Animator>(go);
+        });
+        Animator anim = plant.GetComponent<Animator>();
+        Engine.Step(5);
+        Assert.Contains("spawn", anim.firedTriggers);
+        Assert.True(StepUntil(() => anim.firedTriggers.Contains("shoot"), 120));
+
+        // The shot itself is the animation's event.
+        plant.SendMessage("Shoot");
+        StraightBullet shot = Engine.All<StraightBullet>().Find(b => b.IsActive());
+        CharacterController body = player.GetComponent<CharacterController>();
+        Assert.True(StepUntil(() => shot.GetComponent<Collider>().bounds.Intersects(body.bounds), 90));
+        shot.SendMessage("OnCollisionEnter", new Collision(Vector3.left * 6f));
+        Assert.False(shot.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Contains(RuntimeManager.Played, p => p.path == "event:/StraightBullet/sfx_explosion");
+        Engine.Step(31);
+        Assert.False(shot.IsActive());
+        Assert.Empty(Engine.Errors);
+    }
+}

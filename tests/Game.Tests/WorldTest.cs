@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+using static Scenes;
+
+// Base of the tests of enemies, hazards, bosses, puzzles, platforms and cutscenes: the level loaded,
+// with a few shared scene pieces.
+public abstract class WorldTest : GameTest
+{
+    protected PlayerMaster player;
+
+    protected WorldTest()
+    {
+        Engine.RegisterScene(LevelScene.Name, LevelScene.Build);
+        Engine.LoadScene(LevelScene.Name);
+        Engine.Step(2);
+        player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerMaster>();
+    }
+
+    // A fruit as the scene holds one: a bomb of the given kind that falls, explodes on a hard landing
+    // and can be grabbed.
+    protected static GrabbableTimeBomb Fruit(ObjectKind kind, Vector3 position, bool explodes = true)
+    {
+        GameObject go = Go(kind + "Fruit", null, position.x, position.y, position.z);
+        go.tag = "Fruits";
+        Add<Rigidbody>(go);
+        Add<SphereCollider>(go, "radius", 0.25f);
+        Add<ShowContextButton>(go);
+        Add<SurfaceFriction>(go);
+        return Add<GrabbableTimeBomb>(go, "kind", kind, "explodeOnImpact", explodes, "artObject", Go("Art", go.transform),
+            "fxParticlePrefab", Engine.Prefab("Explosion").AddComponent<ParticleSystem>().gameObject);
+    }
+
+    // Presses a button for one frame.
+    protected static void Press(string button)
+    {
+        Input.SetButton(button, true);
+        Engine.Step();
+        Input.SetButton(button, false);
+    }
+
+    // Steps frames until done holds; false if it did not within max frames.
+    protected static bool StepUntil(Func<bool> done, int max = 600)
+    {
+        for (int i = 0; i < max; i++)
+        {
+            if (done()) return true;
+            Engine.Step();
+        }
+        return done();
+    }
+}
