@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 using static Scenes;
 
 // Base of the tests of enemies, hazards, bosses, puzzles, platforms and cutscenes: the level loaded,
@@ -28,6 +29,14 @@ public abstract class WorldTest : GameTest
         Add<SurfaceFriction>(go);
         return Add<GrabbableTimeBomb>(go, "kind", kind, "explodeOnImpact", explodes, "artObject", Go("Art", go.transform),
             "fxParticlePrefab", Engine.Prefab("Explosion").AddComponent<ParticleSystem>().gameObject);
+    }
+
+    // A scene's event wired to one call.
+    protected static UnityEvent On(UnityAction call)
+    {
+        UnityEvent e = new UnityEvent();
+        e.AddListener(call);
+        return e;
     }
 
     // Presses a button for one frame.
