@@ -19,9 +19,9 @@ public abstract class WorldTest : GameTest
 
     // A fruit as the scene holds one: a bomb of the given kind that falls, explodes on a hard landing
     // and can be grabbed.
-    protected static GrabbableTimeBomb Fruit(ObjectKind kind, Vector3 position, bool explodes = true)
+    protected static GrabbableTimeBomb Fruit(ObjectKind kind, Vector3 position, bool explodes = true, bool prefab = false)
     {
-        GameObject go = Go(kind + "Fruit", null, position.x, position.y, position.z);
+        GameObject go = prefab ? Engine.Prefab(kind + "Fruit") : Go(kind + "Fruit", null, position.x, position.y, position.z);
         go.tag = "Fruits";
         Add<Rigidbody>(go);
         Add<SphereCollider>(go, "radius", 0.25f);
@@ -37,6 +37,14 @@ public abstract class WorldTest : GameTest
         UnityEvent e = new UnityEvent();
         e.AddListener(call);
         return e;
+    }
+
+    // Closes the open dialogue once its input is taken.
+    protected static void CloseDialogue()
+    {
+        Engine.Step(35);
+        Press("BButton");
+        Engine.Step();
     }
 
     // Presses a button for one frame.
