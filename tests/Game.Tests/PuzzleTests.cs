@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using FMODUnity;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Scenes;
+
+public class PuzzleTests : WorldTest
+{
+    // A trigger zone of the given size, on a kinematic body when it moves.
+    static GameObject Zone(string name, Transform parent, Vector3 position, Vector3 size, bool body = false)
+    {
+        GameObject go = Go(name, parent, position.x, position.y, position.z);
+        Add<BoxCollider>(go, "isTrigger", true).size = size;
+        if (body) Add<Rigidbody>(go).isKinematic = true;
+        return go;
+    }
+
+    static void Walk(float axis, System.Func<bool> until)
+    {
+        Input.SetAxis("Horizontal", axis);
+        Assert.True(StepUntil(until, 240));
+        Input.ReleaseAll();
+    }
+
+    [Fact]
+    public void J33_ChainIsPoweredFromStartToEnd()
+    {
+        int finished = 0, off = 0;
+        Transform link = null;
+        Engine.Build(() =>
+        {
+            Chain.ChainNode[] kinds = { Chain.ChainNode.start, Chain.ChainNode.node, Chain.ChainNode.end };
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject node = Zone("Node" + i, null, new Vector3(3f + i, 0.5f, i == 1 ? 3f : 0f), Vector3.one * 1.2f, true);
+                node.tag = "ChainNode";
+                Chain chain = Add<Chain>(node, "thisNode", kinds[i], "onFinishEvent", On(() => finished++));
+                if (i == 1) link = node.transform;
+                if (i == 2) Set(chain, "onDeactivateEvent", On(() => off++));
+            }
+        });
+        Engine.Step(40);
+        Assert.Equal(0, finished);
+        // The player pushes the middle link in between.
+        link.position = new Vector3(4f, 0.5f, 0f);
+        Engine.Step(20);
+        Assert.Equal(0, finished);
+        Engine.Step(15);
+        Assert.Equal(1, finished);
+        int wasOff = off;
+        link.position = new Vector3(4f, 0.5f, 3f);
+        Engine.Step(2);
+        Assert.True(off > wasOff);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J33_FruitsAreCountedToTheTarget()
+    {
+        int solved = 0;
+        Text counter = null;
+        Engine.Build(() =>
+        {
+            counter = New<Text>("Counter", null);
+            Add<FruitsCounter>(Zone("Basket", null, new Vector3(4f, 0.5f, 0f), new Vector3(2f, 1f, 2f)), "objectsToActivate", 2,
+                "acceptedObjects", ObjectKind.orange, "counter", counter, "onActivateEvent", On(() => solved++));
+        });
+        Engine.Build(() => Fruit(ObjectKind.orange, new Vector3(3.6f, 1.5f, 0f), false));
+        Engine.Build(() => Fruit(ObjectKind.lemon, new Vector3(4.4f, 1.5f, 0.5f), false));
+        Engine.Step(90);
+        Assert.Equal("01", counter.text);
+        GrabbableTimeBomb last = null;
+        Engine.Build(() => last = Fruit(ObjectKind.orange, new Vector3(4.4f, 1.5f, -0.5f), false));
+        Engine.Step(90);
+        Assert.Equal("02", counter.text);
+        Assert.Equal(1, solved);
+        Assert.False(last.IsAvailable());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J33_CauldronCooksTheRightFruit()
+    {
+        int solved = 0;
+        MagicCaldron cauldron = null;
+        Engine.Build(() =>
+        {
+            Add<SteamManager>(Go("Steam", null));
+            Add<SteamAchievementsManager>(Go("Achievements", null));
+            GameObject go = Zone("Cauldron", null, new Vector3(4f, 0.5f, 0f), new Vector3(1.5f, 1f, 1.5f));
+            Add<Animator>(go);
+            GameObject smoke = Go("Smoke", go.transform);
+            Add<Renderer>(smoke);
+            cauldron = Add<MagicCaldron>(go, "interactWith", ObjectKind.orange | ObjectKind.lemon, "activateWith", ObjectKind.lemon, "circleSmoke", smoke,
+                "cameraInteract", New<CameraPoint>("InteractShot", go.transform), "cameraZoom", New<CameraPointTimed>("ZoomShot", go.transform, "timer", 0.5f),
+                "onSolveEvent", On(() => solved++));
+            foreach (string fx in new[] { "fxPuffParticle", "fxPuffDissolveParticle", "fxBubbles", "fxBoil" })
+                Set(cauldron, fx, New<ParticleSystem>(fx, go.transform));
+        });
+        GameObject smokeRing = cauldron.transform.Find("Smoke").gameObject;
+        foreach (ObjectKind kind in new[] { ObjectKind.orange, ObjectKind.lemon })
+        {
+            Engine.Build(() => Fruit(kind, new Vector3(4f, 1.5f, 0f), false));
+            Engine.Step(100);
+            Assert.Equal(kind == ObjectKind.orange, smokeRing.activeSelf);
+        }
+        Assert.Contains(RuntimeManager.Played, p => p.path == "event:/MagicCaldron/sfx_Error");
+        Engine.Step(40);
+        Assert.Equal(1, solved);
+        Assert.Equal((uint)(ObjectKind.orange | ObjectKind.lemon), SaveLoad.Load<GameData>("data").fruitsCooked);
+        Assert.Equal(2, SteamUserStats.StoredStats["stat_cookTimes"]);
+        Assert.Equal(_GameState.play, GameMaster.main.state);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J33_PadsSolveWhenAllHoldTheirFruit()
+    {
+        int solved = 0;
+        Engine.Build(() =>
+        {
+            GameObject checker = Go("Checker", null, 4f, 0f, 0f);
+            for (int i = 0; i < 2; i++)
+                Add<ObjectSeqComponent>(Zone("Pad" + i, checker.transform, new Vector3(i * 2f, 0.25f, 0f), new Vector3(1f, 0.5f, 1f)), "acceptedObjects", ObjectKind.apple);
+            Add<ObjectSeqChecker>(checker, "onActivateEvent", On(() => solved++));
+        });
+        Engine.Build(() => Fruit(ObjectKind.apple, new Vector3(4f, 1f, 0f), false));
+        Engine.Step(60);
+        Assert.Equal(0, solved);
+        Engine.Build(() => Fruit(ObjectKind.apple, new Vector3(6f, 1f, 0f), false));
+        Engine.Step(60);
+        Assert.Equal(1, solved);
+        Assert.All(Engine.All<ObjectSeqComponent>(), p => Assert.True(p.finished));
+    }
+
+    [Fact]
+    public void J33_LapIsRunThroughThePointsInOrder()
+    {
+        int solved = 0;
+        List<GameObject> points = new List<GameObject>();
+        Engine.Build(() =>
+        {
+            Transform path = Go("Path", null).transform;
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject point = Zone("Point" + i, path, new Vector3(2f + i * 1.5f, 0.5f, 0f), new Vector3(0.2f, 1f, 4f));
+                Add<PlayerPathPoint>(point);
+                points.Add(point);
+            }
+            Add<PlayerPathChecker>(Go("Checker", null), "pathGroup", path, "onFinishEvent", On(() => solved++));
+        });
+        Walk(1f, () => player.transform.position.x > 3.8f);
+        Assert.Equal(0, solved);
+        Walk(1f, () => player.transform.position.x > 5.2f);
+        Assert.Equal(1, solved);
+        Assert.All(points, p => Assert.False(p.activeSelf));
+    }
+
+    [Fact]
+    public void J33_FloorPadGridSwitchedOnOpensTheJail()
+    {
+        GridJail jail = null;
+        Transform padA = null;
+        GameObject other = null;
+        Engine.Build(() =>
+        {
+            GameObject cell = Go("Jail", null, 8f, 0f, 0f);
+            jail = Add<GridJail>(cell, "artObj", Go("Bars", cell.transform), "collliderObj", New<BoxCollider>("Block", cell.transform).gameObject,
+                "fxMove", New<ParticleSystem>("Fx", cell.transform), "moveCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)), "moveTime", 0.5f);
+            GameObject grid = Go("Grid", null);
+            Vector3[] at = { new Vector3(3f, 0f, 2f), new Vector3(4f, 0f, 0f) };
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject floor = Go("Floor" + i, grid.transform, at[i].x, at[i].y, at[i].z);
+                Transform pad = Go("Pad", floor.transform, 0f, 0.02f, 0f).transform;
+                Add<QBertFloor>(floor, "floorOn", Go("On", floor.transform), "floorOff", Go("Off", floor.transform), "pad", pad, "fxActivation", New<ParticleSystem>("Fx", floor.transform));
+                Add<ChildTrigger>(Zone("Trigger", floor.transform, Vector3.up * 0.25f, new Vector3(0.8f, 0.5f, 0.8f)));
+                if (i == 0) padA = pad;
+            }
+            Add<QBertMaster>(grid, "onFinishEvent", On(jail.Open));
+            // Another player's body, tagged as its collider.
+            other = Go("OtherBody", null, 3f, 0f, 5f);
+            other.tag = "PlayerCollider";
+            Add<BoxCollider>(other, "center", Vector3.up * 0.5f).size = new Vector3(0.5f, 1f, 0.5f);
+            Add<Rigidbody>(other).isKinematic = true;
+        });
+        Engine.Step(2);
+        other.transform.position = new Vector3(3f, 0f, 2f);
+        Engine.Step(20);
+        Assert.Equal(-0.04f, padA.localPosition.y, 3);
+        other.transform.position = new Vector3(3f, 0f, 5f);
+        Engine.Step(20);
+        Assert.Equal(0.02f, padA.localPosition.y, 3);
+        Assert.False(jail.isOpen);
+
+        Walk(1f, () => jail.isOpen);
+        Engine.Step(40);
+        Assert.Equal(-jail.moveSize, jail.artObj.transform.localPosition.y, 3);
+        Assert.False(jail.transform.Find("Block").gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+}
