@@ -62,10 +62,7 @@ public class BossTests : WorldTest
         Assert.Contains("fall", anim.firedTriggers);
 
         Engine.Step(30);
-        player.transform.position = boss.transform.position + new Vector3(1.15f, 0f, 0f);
-        Press("Jump");
-        Engine.Step(15);
-        Press("Action");
+        SlamBeside(boss, 1.15f);
         Assert.True(StepUntil(() => anim.firedTriggers.Contains("die"), 120));
         Assert.Equal(0, boss.dynHealth);
         Assert.NotEqual(0u, GameMaster.main.LocalGameData.gamebools_01 & 1u << 13);

@@ -47,12 +47,9 @@ public class EnemyTests : WorldTest
         Assert.True(StepUntil(() => enemy.Health == 1, 30));
         Assert.Same(enemy.vulnerableState, enemy.currentState);
 
-        // While it is vulnerable (past the interval between hits) the player slams beside it.
+        // While it is vulnerable (past the interval between hits) the player slams it.
         Engine.Step(30);
-        player.transform.position = enemy.transform.position + Vector3.right * 0.85f;
-        Press("Jump");
-        Engine.Step(15);
-        Press("Action");
+        SlamBeside(enemy, 0.85f);
         Assert.True(StepUntil(() => enemy.isDead, 60));
         Assert.True(enemy.residualObject.activeSelf);
         Assert.Null(enemy.residualObject.transform.parent);
@@ -82,9 +79,7 @@ public class EnemyTests : WorldTest
         Engine.Step(5);
         Assert.All(nest.enemiesInside, e => Assert.False(e.activeSelf));
 
-        Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => nest.isTriggered, 120));
-        Input.ReleaseAll();
+        Assert.True(Walk(() => nest.isTriggered));
         Assert.True(nest.enemiesInside[0].activeSelf);
         Assert.False(nest.enemiesInside[1].activeSelf);
         Engine.Step(61);

@@ -43,14 +43,10 @@ public class PlatformTests : WorldTest
             Add<BoxCollider>(zone, "isTrigger", true).size = new Vector3(1f, 1f, 4f);
             Add<ColliderTrigger>(zone, "onTriggerEnterEvent", On(rise.MoveUp), "onTriggerExitEvent", On(rise.MoveDown));
         });
-        Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => platform.position.y > 0f, 120));
-        Input.ReleaseAll();
+        Assert.True(Walk(() => platform.position.y > 0f));
         Engine.Step(70);
         Assert.Equal(2f, platform.position.y, 3);
-        Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => platform.position.y < 2f, 120));
-        Input.ReleaseAll();
+        Assert.True(Walk(() => platform.position.y < 2f));
         Engine.Step(70);
         Assert.Equal(0f, platform.position.y, 3);
         Assert.Empty(Engine.Errors);

@@ -17,13 +17,6 @@ public class PuzzleTests : WorldTest
         return go;
     }
 
-    static void Walk(float axis, System.Func<bool> until)
-    {
-        Input.SetAxis("Horizontal", axis);
-        Assert.True(StepUntil(until, 240));
-        Input.ReleaseAll();
-    }
-
     [Fact]
     public void J33_ChainIsPoweredFromStartToEnd()
     {
@@ -151,9 +144,9 @@ public class PuzzleTests : WorldTest
             }
             Add<PlayerPathChecker>(Go("Checker", null), "pathGroup", path, "onFinishEvent", On(() => solved++));
         });
-        Walk(1f, () => player.transform.position.x > 3.8f);
+        Assert.True(Walk(() => player.transform.position.x > 3.8f));
         Assert.Equal(0, solved);
-        Walk(1f, () => player.transform.position.x > 5.2f);
+        Assert.True(Walk(() => player.transform.position.x > 5.2f));
         Assert.Equal(1, solved);
         Assert.All(points, p => Assert.False(p.activeSelf));
     }
@@ -195,7 +188,7 @@ public class PuzzleTests : WorldTest
         Assert.Equal(0.02f, padA.localPosition.y, 3);
         Assert.False(jail.isOpen);
 
-        Walk(1f, () => jail.isOpen);
+        Assert.True(Walk(() => jail.isOpen));
         Engine.Step(40);
         Assert.Equal(-jail.moveSize, jail.artObj.transform.localPosition.y, 3);
         Assert.False(jail.transform.Find("Block").gameObject.activeSelf);

@@ -55,6 +55,25 @@ public abstract class WorldTest : GameTest
         Input.SetButton(button, false);
     }
 
+    // The player jumps from beside target (the slam lands on the ground, next to its collider) and
+    // slams.
+    protected void SlamBeside(Component target, float offset)
+    {
+        player.transform.position = target.transform.position + Vector3.right * offset;
+        Press("Jump");
+        Engine.Step(15);
+        Press("Action");
+    }
+
+    // The player walks right until done holds.
+    protected static bool Walk(Func<bool> done)
+    {
+        Input.SetAxis("Horizontal", 1f);
+        bool reached = StepUntil(done, 240);
+        Input.ReleaseAll();
+        return reached;
+    }
+
     // Steps frames until done holds; false if it did not within max frames.
     protected static bool StepUntil(Func<bool> done, int max = 600)
     {
