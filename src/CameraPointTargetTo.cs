@@ -56,10 +56,14 @@ public class CameraPointTargetTo : CameraPoint
 
     public override void StartShot()
     {    	
-    	// Only the parameterless StartShot sets active, so a shot started with a callback does not
-    	// track focus.
     	active = true;
     	base.StartShot();
+    }
+
+    public override void StartShot(System.Action callback)
+    {
+    	active = true;
+    	base.StartShot(callback);
     }
 
     public override void EndShot(bool breakSequence = false)

@@ -60,9 +60,8 @@ public class FogDeformer : MonoBehaviour
 			// column above.
 			worldPos.y = Mathf.Min (worldPos.y, deformerObj.position.y);
 
-			// Squared distance over the radius, not radius squared: with radius 15, a vertex 3
-			// units away evaluates the curve at 0.6.
-			var sqrDist = (worldPos - deformerObj.position).sqrMagnitude / radius;
+			// Squared distance over radius squared: the curve is read at 0 on the player, 1 at radius.
+			var sqrDist = (worldPos - deformerObj.position).sqrMagnitude / (radius * radius);
 
 			colors[i].r = Mathf.Min (colors[i].r, deformCurve.Evaluate (sqrDist) );
 		}
