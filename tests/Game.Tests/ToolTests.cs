@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static PresentHelpers;
 using static Scenes;
 
 public class ToolTests : GameTest
@@ -70,8 +71,7 @@ public class ToolTests : GameTest
         Engine.Reset();
         ControlInput.action = KeyCode.None;
         Engine.Build(() => New<ControlInputTest>("Test", null));
-        Input.SetKey(KeyCode.F, true);
-        Engine.Step();
+        Press(KeyCode.F);
         Assert.Equal(KeyCode.F, ControlInput.action);
         Assert.Contains("Action is pressed", Debug.Lines);
     }
@@ -161,13 +161,10 @@ public class ToolTests : GameTest
             UrlButton url = Add<UrlButton>(link.gameObject);
             link.onClick.AddListener(() => url.OpenURL("https://example.org/game"));
         });
-        Input.SetKey(KeyCode.Alpha4, true);
-        Engine.Step();
+        Press(KeyCode.Alpha4);
         Assert.Equal(30, Application.targetFrameRate);
         Assert.Equal(0, QualitySettings.vSyncCount);
-        Input.SetKey(KeyCode.Alpha4, false);
-        Input.SetKey(KeyCode.Alpha6, true);
-        Engine.Step();
+        Press(KeyCode.Alpha6);
         Assert.Equal(90, Application.targetFrameRate);
 
         Assert.Equal("v" + CurrentBundle.version, version.text);
