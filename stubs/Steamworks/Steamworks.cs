@@ -151,6 +151,7 @@ namespace Steamworks
             return key == "name" ? name : key == "hidden" ? "0" : string.Empty;
         }
 
-        public static int GetAchievementIcon(string name) => 0;
+        // Every icon is in the local cache, so a known name has an image handle at once.
+        public static int GetAchievementIcon(string name) => Ok(name) ? 1 : 0;
     }
 }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static PresentHelpers;
@@ -170,5 +172,23 @@ public class ToolTests : GameTest
         Assert.Equal("v" + CurrentBundle.version, version.text);
         link.Click();
         Assert.Equal("https://example.org/game", Application.openedURL);
+    }
+
+    [Fact]
+    public void J44_LevelEventsReachTheAnalytics()
+    {
+        LoadLevel();
+        Engine.Step();
+        Transform pause = Ui.Find("PausePanel");
+        Press(KeyCode.Escape);
+        pause.Find("RestartButton").GetComponent<Button>().Click();
+        Engine.Step();
+        Press(KeyCode.Escape);
+        pause.Find("QuitButton").GetComponent<Button>().Click();
+        Ui.Find("ConfirmQuitPanel").Find("YesButton").GetComponent<Button>().Click();
+        Engine.Step();
+        Assert.Equal(new[] { "start_level_1", "restart_level_1", "quit_level_1" }, Analytics.events.ConvertAll(e => e.name));
+        Assert.Equal(LevelScene.MainMenu, SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors);
     }
 }
