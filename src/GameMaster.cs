@@ -395,9 +395,6 @@ public class GameMaster : Singleton<GameMaster>
 			localGameData = (GameData)SaveLoad.Load<GameData> (gameDataFileName);
 
 			coins = localGameData.spks;
-			// Breath depends on saved orbs, so it is only recomputed here when a save exists. A
-			// new save keeps the serialized breath default until UpdateBreathPower is called.
-			UpdateBreathPower ();
 
 			// Check if current level has the local data
 			if (levelId >= 0)
@@ -441,6 +438,8 @@ public class GameMaster : Singleton<GameMaster>
 			// Default data
 			sunflakes = localGameData.flks;
 		}
+		// Breath is the initial breath plus one per saved orb, for a new save as well.
+		UpdateBreathPower ();
 		if (levelId >= 0)
 		{
 			// Save serialized data to HD
@@ -705,10 +704,10 @@ public class GameMaster : Singleton<GameMaster>
 			turn++;
 			reviveCounter.text = coins.ToString ("00");
 
-			// Reaching zero means the player could not pay the full cost. The zero balance is
+			// Going below zero means the player could not pay the full cost. The zero balance is
 			// saved and the retry panel is shown instead of reviving, and this path never calls
 			// RetryFromLastCheckpoint.
-			if (coins <= 0)
+			if (coins < 0)
 			{
 				// player was greedy
 				coins = 0;

@@ -160,7 +160,7 @@ public class LevelSelectManager : Singleton<LevelSelectManager>
         {
             // A key beyond the pin list means every level is done; the loop stops so no pin is
             // indexed out of range.
-            if (lv.Key > levels.Count)
+            if (lv.Key >= levels.Count)
             {
                 GameFinished(localGameData.newLv);
 

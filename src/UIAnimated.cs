@@ -239,8 +239,7 @@ public class UIAnimated : MonoBehaviour
         while (t < 1f && isVisible)
         {
             transform.localPosition = Vector3.Lerp(initPos, myPosition, smoothMove ? Mathf.SmoothStep(0f, 1f, t) : t);
-            // Unscaled time lets panels slide while paused. EFade uses scaled time and freezes
-            // while timeScale is 0.
+            // Unscaled time lets panels slide while paused.
             t += Time.unscaledDeltaTime / entryTime;
             yield return null;
         }
@@ -282,7 +281,7 @@ public class UIAnimated : MonoBehaviour
         while (t < 1f)
         {
             canvasGroup.alpha = Mathf.Lerp(p0, p1, t);
-            t += Time.deltaTime / time;
+            t += Time.unscaledDeltaTime / time;
             yield return null;
         }
         canvasGroup.alpha = p1;
