@@ -84,7 +84,7 @@ public static class LevelScene
 
     // The rig follows the player; its first child holds the distance, and the camera pivot sits on
     // the default camera point.
-    static void BuildCamera()
+    public static void BuildCamera()
     {
         GameObject rig = Go("CameraRig", null, 0f, 0.5f, 0f);
         rig.transform.rotation = Quaternion.Euler(20f, 0f, 0f);

@@ -1,0 +1,77 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class WorldMapTests : GameTest
+{
+    static LevelPin3D Pin(int id) { return Engine.All<LevelPin3D>().Single(p => p.sceneName == WorldMapScene.PinScenes[id]); }
+
+    static GameObject Part(LevelPin3D pin, string path)
+    {
+        Transform t = pin.transform;
+        foreach (string name in path.Split('/')) t = t.Find(name);
+        return t.gameObject;
+    }
+
+    static void Open(GameData data)
+    {
+        SaveLoad.Save(data, "data");
+        Engine.RegisterScene(WorldMapScene.Name, WorldMapScene.Build);
+        Engine.LoadScene(WorldMapScene.Name);
+    }
+
+    [Fact]
+    public void J12_MapShowsTheSaveAndJumpOnAPinLoadsItsScene()
+    {
+        // Level 1 was just finished: level 2 is new and both get their entry shots.
+        GameData data = new GameData { lastPlayed = 1, newLv = true, spks = 42, pieces = 0b1011, tiles_w = 1, tiles_b = 0b110, brOrb = 0b11 };
+        data.levels.Add(0, new LevelData { id = 0, fnsh = true, tiles = (uint)TileLocalID.top, pieces = 1 });
+        data.levels.Add(1, new LevelData { id = 1, fnsh = true });
+        data.levels.Add(2, new LevelData { id = 2 });
+        Open(data);
+        Engine.Step();
+
+        LevelSelectManager map = LevelSelectManager.main;
+        Transform player = GameObject.FindWithTag("Player").transform;
+        Assert.Equal(Pin(1).spawnPosition.position.x, player.position.x, 3);
+        Text[] counters = map.panel_gameStats.GetComponentsInChildren<Text>(true);
+        Assert.Equal(new[] { "00", "03", "03", "02", "42" }, counters.Select(c => c.text));
+        Assert.False(counters[0].transform.parent.gameObject.activeSelf);
+        Assert.True(Part(Pin(0), "Board").activeSelf && Part(Pin(0), "Board/Top").activeSelf && Part(Pin(0), "Board/Pawn").activeSelf);
+        Assert.True(Part(Pin(0), "Plasma").activeSelf && Part(Pin(0), "Pin Object").activeSelf);
+        Assert.Equal("finish", Pin(1).GetComponent<Animator>().firedTriggers.Single());
+        Assert.True(Part(Pin(2), "New Level").activeSelf);
+        Assert.False(Part(Pin(3), "Pin Object").activeSelf);
+        Assert.False(SaveLoad.Load<GameData>("data").newLv);
+        Assert.Equal(LevelSelectManager._State.cutscene, map.state);
+
+        Engine.Step(300);
+        Assert.Equal(LevelSelectManager._State.play, map.state);
+        Assert.True(Part(Pin(2), "Pin Object").activeSelf);
+
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Step(120);
+        Input.ReleaseAll();
+        Assert.True(map.panel_levelName.activeSelf);
+        Input.SetButton("Jump", true);
+        Engine.Step(2);
+        Assert.Equal("Level02", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J12_SaveBeyondTheLastPinEndsInGameFinished()
+    {
+        GameData data = new GameData { lastPlayed = 3 };
+        for (int id = 0; id <= WorldMapScene.PinScenes.Length; id++)
+            data.levels.Add(id, new LevelData { id = id, fnsh = id < WorldMapScene.PinScenes.Length });
+        Open(data);
+        Engine.Step();
+
+        Assert.Empty(Engine.Errors);
+        Assert.Contains(Debug.Lines, l => l.Contains("Game finished!"));
+        Assert.Equal(LevelSelectManager._State.play, LevelSelectManager.main.state);
+    }
+}
