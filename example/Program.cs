@@ -25,7 +25,8 @@ public static class Program
     }
 
     // One input line: "Axis=value" holds an axis, "hold:Button" holds a button and a bare "Button" presses
-    // it on the first frame, "key:Name" presses a key; a last number is the frames to run (default 1).
+    // it on the first frame, "key:Name" presses a key, "click:Name" clicks the shown UI button of that
+    // name (spaces left out); a last number is the frames to run (default 1).
     public static void Run(string line)
     {
         int frames = 1;
@@ -41,16 +42,24 @@ public static class Program
             }
             else if (token.StartsWith("hold:")) Input.SetButton(token.Substring(5), true);
             else if (token.StartsWith("key:")) Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), token.Substring(4)), true);
+            else if (token.StartsWith("click:")) Click(token.Substring(6));
             else Input.SetButton(token, true);
         }
         Engine.Step();
         foreach (string token in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
         {
             if (token.StartsWith("key:")) Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), token.Substring(4)), false);
-            else if (!token.Contains("=") && !token.StartsWith("hold:") && !int.TryParse(token, out _)) Input.SetButton(token, false);
+            else if (!token.Contains("=") && !token.Contains(":") && !int.TryParse(token, out _)) Input.SetButton(token, false);
         }
         Engine.Step(frames - 1);
         Input.ReleaseAll();
+    }
+
+    static void Click(string name)
+    {
+        foreach (UnityEngine.UI.Button b in Engine.All<UnityEngine.UI.Button>())
+            if (b.name.Replace(" ", "") == name) { b.Click(); return; }
+        Console.WriteLine("(no button " + name + " shown)");
     }
 
     static void Flush()
