@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using static PresentHelpers;
 using static Scenes;
 
 // Base of the tests of enemies, hazards, bosses, puzzles, platforms and cutscenes: the level loaded,
@@ -11,8 +12,7 @@ public abstract class WorldTest : GameTest
 
     protected WorldTest()
     {
-        Engine.RegisterScene(LevelScene.Name, LevelScene.Build);
-        Engine.LoadScene(LevelScene.Name);
+        LoadLevel();
         Engine.Step(2);
         player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerMaster>();
     }
@@ -45,14 +45,6 @@ public abstract class WorldTest : GameTest
         Engine.Step(35);
         Press("BButton");
         Engine.Step();
-    }
-
-    // Presses a button for one frame.
-    protected static void Press(string button)
-    {
-        Input.SetButton(button, true);
-        Engine.Step();
-        Input.SetButton(button, false);
     }
 
     // The player jumps from beside target (the slam lands on the ground, next to its collider) and
