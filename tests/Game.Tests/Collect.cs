@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using static PresentHelpers;
 using static Scenes;
 
 // The level as the game loads it, with a test's own objects built into it (again at every reload),
@@ -19,14 +20,6 @@ public static class Collect
     public static GameData Saved() { return SaveLoad.Load<GameData>("data"); }
 
     public static void Seconds(float s) { Engine.Step(Mathf.RoundToInt(s * 60f)); }
-
-    public static void Press(string button)
-    {
-        Input.SetButton(button, true);
-        Engine.Step();
-        Input.SetButton(button, false);
-        Engine.Step();
-    }
 
     // Holds the stick until done() or five seconds, then lets go.
     public static void Walk(float h, Func<bool> done)

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Collect;
+using static PresentHelpers;
 using static Scenes;
 
 public class CollectableTests : GameTest
@@ -114,6 +115,7 @@ public class CollectableTests : GameTest
         Assert.Equal(_GameState.play, GameMaster.main.state);
         Press("Start");
         Assert.Equal("01", Named("SaciCounter").GetComponentInChildren<Text>().text);
+        Engine.Step();
         Press("Start");
 
         Engine.LoadScene(LevelScene.Name);

@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
 using static Collect;
+using static PresentHelpers;
 using static Scenes;
 
 public class NpcTests : GameTest

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static Collect;
+using static PresentHelpers;
 using static Scenes;
 
 public class SkinTests : GameTest
