@@ -9,7 +9,7 @@ using static Scenes;
 public static class SkinChangerScene
 {
     public const string Name = "SkinChanger";
-    public const string Home = "LevelHome";
+    public const string Home = WorldMapScene.Home;
 
     public static void Build()
     {
