@@ -594,9 +594,8 @@ public class PlayerMaster : StateMachine<PlayerMaster>, IKillable
 
 		Transform mh = miniaturesHolder.transform;
 
-		// Starts at 1, so the first child is never hidden here. miniatureIndex must be a valid
-		// child index.
-		for (int i = 1; i < mh.childCount; i++) {
+		// miniatureIndex must be a valid child index.
+		for (int i = 0; i < mh.childCount; i++) {
 			mh.GetChild (i).gameObject.SetActive (false);
 		}
 		miniaturesHolder.transform.GetChild(miniatureIndex).gameObject.SetActive (true);

@@ -30,8 +30,6 @@ public class PlayerSwimState : State<PlayerMaster>
         if (nextState != owner.diveState)
             owner.anim.SetBool("isSwiming", false);
 
-        // The bool is cleared on every exit anyway, so the dive check above has no effect.
-        owner.anim.SetBool("isSwiming", false);
         owner.fxWaterPuddle.Stop();
         owner.stepSounds.SetSwimKind(StepSounds.swimKind.none);
         

@@ -249,8 +249,8 @@ public class PowerUpManager : MonoBehaviour
     public void DoubleJumpOn()
     {
         GameMaster.main.player.canDoubleJump = true;
-        // The timer uses doubleJumpDuration; a second pickup adds another call instead of
-        // extending the first.
+        // The timer uses doubleJumpDuration; a second pickup restarts it instead of adding a call.
+        CancelInvoke("DoubleJumpOff");
         Invoke("DoubleJumpOff",doubleJumpDuration);
     }
 

@@ -196,9 +196,8 @@ public class RaccooCloneMaster : StateMachine<RaccooCloneMaster>, IKillable
         ChangeState(idleState);
         if (Singleton<CameraView>.main != null) Singleton<CameraView>.main.AddCameraTarget(transform);
 
-        // This runs on every spawn, and nothing shown here removes the entry, so repeated spawns
-        // can add the same transform more than once.
-        SharedManager.players.Add(transform);
+        // Added once, so the dead state's single removal takes the clone off the list.
+        if (!SharedManager.players.Contains(transform)) SharedManager.players.Add(transform);
 
         yield break;
     }
