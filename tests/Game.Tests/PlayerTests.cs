@@ -1,0 +1,234 @@
+using UnityEngine;
+using Xunit;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using static Player;
+using static Scenes;
+
+public class PlayerTests : GameTest
+{
+    [Fact]
+    public void J13_RunsTurnsJumpsLandsAndDoubleJumpsOnlyWithThePowerUp()
+    {
+        PlayerMaster p = Load();
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Step(30);
+        Assert.Same(p.runningState, p.currentState);
+        Assert.True(p.transform.position.x > 1f);
+        Assert.True(Vector3.Dot(p.transform.forward, Vector3.right) > 0.99f);
+        Input.ReleaseAll();
+        Engine.Step(2);
+        Assert.Same(p.idleState, p.currentState);
+
+        float apex = JumpTwice(p);
+        Assert.Same(p.idleState, p.currentState);
+        Assert.Equal(0f, p.transform.position.y, 3);
+        Assert.True(p.fxLand.isPlaying);
+        GameMaster.main.UsePowerUp(PowerUp(PowerUpKind.doubleJump), p.gameObject, 0f);
+        Assert.True(JumpTwice(p) > apex + 1f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J14_ActionInTheAirSlamsDownAndPressesWhatIsInReach()
+    {
+        PlayerMaster p = Load();
+        int presses = 0;
+        GameObject art = null;
+        ParticleSystem hitFx = null;
+        Engine.Build(() =>
+        {
+            Add<PoundButton>(Trigger("PoundButton", new Vector3(0.2f, 0.1f, 0f), Vector3.one * 0.3f), "onPressEvent", Event(() => presses++));
+            GameObject slab = Go("BreakableGround", null, 0f, -0.25f, 0f);
+            Add<BoxCollider>(slab).size = new Vector3(1f, 0.5f, 1f);
+            art = Go("Art", slab.transform);
+            hitFx = New<ParticleSystem>("Hit", slab.transform);
+            Add<BreakableGround>(slab, "hits", 2, "artObject", art.transform, "fxHitParticles", hitFx, "fxBreakParticles", New<ParticleSystem>("Break", slab.transform));
+        });
+
+        Slam(p);
+        Assert.Equal(1, presses);
+        Assert.True(hitFx.isPlaying);
+        Assert.True(art.activeSelf);
+        Slam(p);
+        Assert.Equal(2, presses);
+        Engine.Step(70);
+        Assert.False(art.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J15_GrabsCarriesThrowsDropsAndPlacesIntoACauldron()
+    {
+        PlayerMaster p = Load();
+        GameObject fruit = null;
+        Engine.Build(() =>
+        {
+            fruit = Go("Orange", null, 0f, 0.2f, 0.7f);
+            fruit.tag = "Fruits";
+            Add<BoxCollider>(fruit).size = Vector3.one * 0.4f;
+            Add<Rigidbody>(fruit, "drag", 3f);
+            Add<ShowContextButton>(fruit);
+            Add<GrabbableTimeBomb>(fruit, "kind", ObjectKind.orange, "explodeOnImpact", false, "fxParticlePrefab", Engine.Prefab("Fx").AddComponent<ParticleSystem>().gameObject);
+            GameObject pot = Trigger("Cauldron", new Vector3(7.5f, 0.5f, 0f), Vector3.one);
+            Add<Animator>(pot);
+            Add<MagicCaldron>(pot, "interactWith", ObjectKind.orange, "activateWith", ObjectKind.orange, "circleSmoke", New<Renderer>("Smoke", pot.transform).gameObject,
+                "cameraInteract", New<CameraPoint>("Shot", pot.transform), "cameraZoom", New<CameraPoint>("Zoom", pot.transform), "fxPuffParticle", New<ParticleSystem>("Puff", pot.transform),
+                "fxPuffDissolveParticle", New<ParticleSystem>("Dissolve", pot.transform), "fxBubbles", New<ParticleSystem>("Bubbles", pot.transform), "fxBoil", New<ParticleSystem>("Boil", pot.transform));
+        });
+        Transform hand = p.transform.Find("Art").Find("Hand");
+        Engine.Step(10);
+
+        // Standing still, Action lifts it and Action again puts it down at the feet.
+        Grab(p, fruit, hand);
+        Hold("Action");
+        Assert.Same(p.droppingState, p.currentState);
+        Animation(p, "drop", "DropGrabbedObj");
+        Engine.Step(50);
+        Assert.Null(fruit.transform.parent);
+        Assert.True(Vector3.Distance(fruit.transform.position, p.transform.position) < 1f);
+
+        // Moving, Action throws it ahead.
+        Grab(p, fruit, hand);
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Step(10);
+        Assert.Same(p.grabRunningState, p.currentState);
+        Hold("Action");
+        Input.ReleaseAll();
+        Assert.Same(p.throwingState, p.currentState);
+        Animation(p, "throw", "TrowGrabbedObj");
+        Engine.Step(60);
+        Assert.Same(p.idleState, p.currentState);
+        Assert.Null(fruit.transform.parent);
+        Assert.True(fruit.transform.position.x > p.transform.position.x + 2f);
+
+        // Carried to the cauldron and dropped beside it, it goes in.
+        Until(() => { Input.SetAxis("Horizontal", 1f); return fruit.transform.position.x - p.transform.position.x < 0.7f; });
+        Input.ReleaseAll();
+        Engine.Step(2);
+        Grab(p, fruit, hand);
+        Until(() => { Input.SetAxis("Horizontal", 1f); return p.transform.position.x > 6.2f; });
+        Input.ReleaseAll();
+        Engine.Step(5);
+        Hold("Action");
+        Assert.Same(p.droppingState, p.currentState);
+        Assert.Equal(6.9f, p.transform.position.x, 2);
+        Animation(p, "placeItem", "MechInteract");
+        Engine.Step(5);
+        Assert.False(fruit.activeSelf);
+        Until(() => GameMaster.main.state == _GameState.play);
+        Assert.Same(p.idleState, p.currentState);
+        Assert.Equal((uint)ObjectKind.orange, GameMaster.main.LocalGameData.fruitsCooked);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J16_SwimsDivesRunsOutOfBreathAndABreathOrbRaisesIt()
+    {
+        SaveLoad.Save(new GameData(), "data");
+        PlayerMaster p = Load();
+        Assert.Equal(5, GameMaster.main.Breath);
+        Transform miniatures = p.miniaturesHolder.transform;
+        Engine.Build(() =>
+        {
+            Go("Miniature2", miniatures);
+            GameObject orb = Go("BreathOrb", null, -0.8f, 0.5f, 0f);
+            Add<SphereCollider>(orb, "isTrigger", true, "radius", 0.3f);
+            Add<Animator>(orb);
+            GameObject fx = Engine.Prefab("OrbFx");
+            fx.AddComponent<ParticleSystem>();
+            Add<BreathOrb>(orb, "uniqueID", BreathOrbID.orb_01, "miniatureIndex", 1, "collectObj", Go("Art", orb.transform), "vfxNewCollectPrefab", fx, "vfxOldCollectPrefab", fx,
+                "congratCamera", New<CameraPointTimed>("Shot", orb.transform, "timer", 1f, "freezePlayer", false));
+            Pool(p);
+        });
+        Engine.Step();
+
+        // The orb on the way: the player shows its miniature, and the breath grows by one unit.
+        Input.SetAxis("Horizontal", -1f);
+        Until(() => p.currentState == p.prizeState);
+        Engine.Step(40);
+        Assert.False(miniatures.GetChild(0).gameObject.activeSelf);
+        Assert.True(miniatures.GetChild(1).gameObject.activeSelf);
+        Until(() => p.currentState == p.swimState);
+        Engine.Step(20);
+        Input.ReleaseAll();
+        Engine.Step(100);
+        Assert.Same(p.swimState, p.currentState);
+        Assert.Equal(6, GameMaster.main.Breath);
+
+        // Action dives; the bar loses a unit each two seconds and, once empty, a health each two.
+        Hold("Action");
+        Assert.Same(p.diveState, p.currentState);
+        Assert.True(p.anim.GetBool("isDiving") && p.anim.GetBool("isSwiming"));
+        // The bar's fill is its second image (the first is its background).
+        Image bar = GameMaster.main.breathBar.GetComponentsInChildren<Image>()[1];
+        Engine.Step(121);
+        Assert.Equal(5f / 15f, bar.fillAmount, 3);
+        // Six units and the first hurt: seven periods of two seconds from the dive.
+        int frames = 121 + Until(() => GameMaster.main.Health < 3, 900);
+        Assert.InRange(frames, 14 * 60, 14 * 60 + 10);
+        Assert.Equal(0f, bar.fillAmount);
+        Assert.Same(p.diveState, p.currentState);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A pool over the ground left of the start: water from the floor up to y 1.5. The player floats
+    // with its middle on the surface (the scene's float offset).
+    static void Pool(PlayerMaster p)
+    {
+        p.floatOffset = 0.7f;
+        // The breath bar stays on screen through a dive, until the dive ends it.
+        Set(GameMaster.main.breathBar, "autoHide", false);
+        GameObject water = Trigger("Water", new Vector3(-4f, 1.5f, 0f), new Vector3(5f, 2f, 8f), "Water");
+        water.layer = LevelScene.WaterLayer;
+        water.GetComponent<BoxCollider>().center = new Vector3(0f, -1f, 0f);
+    }
+
+    // Action facing the object lifts it; the lift clip puts it in the hand, then the player may move.
+    static void Grab(PlayerMaster p, GameObject obj, Transform hand)
+    {
+        Hold("Action");
+        Assert.Same(p.grabIdleState, p.currentState);
+        Animation(p, "lift", "ParentGrabbedObj");
+        Assert.Same(hand, obj.transform.parent);
+        Engine.Step(61);
+    }
+
+    // The engine's part: the clip that the trigger starts calls the player's event method.
+    static void Animation(PlayerMaster p, string trigger, string clipEvent)
+    {
+        Assert.Contains(trigger, p.anim.firedTriggers);
+        p.anim.firedTriggers.Clear();
+        p.SendMessage(clipEvent);
+    }
+
+    // Jump, Action at the top: the slam falls straight down and ends standing.
+    static void Slam(PlayerMaster p)
+    {
+        Hold("Jump", 12);
+        Hold("Action");
+        Assert.Same(p.grounPoundState, p.currentState);
+        Until(() => p.currentState != p.grounPoundState, 120);
+        Assert.Same(p.idleState, p.currentState);
+        Assert.True(p.transform.position.y < 0.05f);
+    }
+
+    static UnityEvent Event(UnityAction action)
+    {
+        UnityEvent e = new UnityEvent();
+        e.AddListener(action);
+        return e;
+    }
+
+    // Jump, then Jump again while in the air; the highest point reached before landing back.
+    static float JumpTwice(PlayerMaster p)
+    {
+        float apex = 0f;
+        Hold("Jump", 10);
+        Assert.Same(p.jumpingState, p.currentState);
+        Engine.Step(5);
+        Hold("Jump", 10);
+        Until(() => { apex = Mathf.Max(apex, p.transform.position.y); return p.currentState != p.jumpingState; }, 200);
+        return apex;
+    }
+}
