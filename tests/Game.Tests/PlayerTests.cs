@@ -1,7 +1,8 @@
+using System.Collections.Generic;
 using UnityEngine;
-using Xunit;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Xunit;
 using static Player;
 using static Scenes;
 
@@ -67,6 +68,7 @@ public class PlayerTests : GameTest
             fruit = Go("Orange", null, 0f, 0.2f, 0.7f);
             fruit.tag = "Fruits";
             Add<BoxCollider>(fruit).size = Vector3.one * 0.4f;
+            // Drag stands for the ground's friction, which the physics stand-in leaves out.
             Add<Rigidbody>(fruit, "drag", 3f);
             Add<ShowContextButton>(fruit);
             Add<GrabbableTimeBomb>(fruit, "kind", ObjectKind.orange, "explodeOnImpact", false, "fxParticlePrefab", Engine.Prefab("Fx").AddComponent<ParticleSystem>().gameObject);
@@ -103,11 +105,13 @@ public class PlayerTests : GameTest
         Assert.True(fruit.transform.position.x > p.transform.position.x + 2f);
 
         // Carried to the cauldron and dropped beside it, it goes in.
-        Until(() => { Input.SetAxis("Horizontal", 1f); return fruit.transform.position.x - p.transform.position.x < 0.7f; });
+        Input.SetAxis("Horizontal", 1f);
+        Until(() => fruit.transform.position.x - p.transform.position.x < 0.7f);
         Input.ReleaseAll();
         Engine.Step(2);
         Grab(p, fruit, hand);
-        Until(() => { Input.SetAxis("Horizontal", 1f); return p.transform.position.x > 6.2f; });
+        Input.SetAxis("Horizontal", 1f);
+        Until(() => p.transform.position.x > 6.2f);
         Input.ReleaseAll();
         Engine.Step(5);
         Hold("Action");
@@ -139,7 +143,7 @@ public class PlayerTests : GameTest
             fx.AddComponent<ParticleSystem>();
             Add<BreathOrb>(orb, "uniqueID", BreathOrbID.orb_01, "miniatureIndex", 1, "collectObj", Go("Art", orb.transform), "vfxNewCollectPrefab", fx, "vfxOldCollectPrefab", fx,
                 "congratCamera", New<CameraPointTimed>("Shot", orb.transform, "timer", 1f, "freezePlayer", false));
-            Pool(p);
+            Pool(p, -4f);
         });
         Engine.Step();
 
@@ -172,14 +176,153 @@ public class PlayerTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
-    // A pool over the ground left of the start: water from the floor up to y 1.5. The player floats
-    // with its middle on the surface (the scene's float offset).
-    static void Pool(PlayerMaster p)
+    [Fact]
+    public void J17_AHitTakesOneHealthAndGrantsTimeThenADeadZoneEndsTheGame()
+    {
+        PlayerMaster p = Load();
+        Engine.Build(() =>
+        {
+            foreach (float x in new[] { 1f, 2f, 4.5f })
+                Add<DamageTrigger>(Trigger("Thorns", new Vector3(x, 0.5f, 0f), new Vector3(0.4f, 1f, 4f)), "damageKind", ObjectKind.enemy);
+            Trigger("DeadZone", new Vector3(5.5f, 0.5f, 0f), new Vector3(0.4f, 1f, 4f), "DeadZone");
+        });
+        Input.SetAxis("Horizontal", 1f);
+
+        Until(() => GameMaster.main.Health < 3);
+        float hit = Time.time;
+        Assert.Same(p.damageState, p.currentState);
+        Assert.True(p.anim.GetBool("onDamage"));
+        Assert.Equal(1f, p.flick.mat.GetFloat("_Flick"));
+        // The second thorns come within the invulnerable time and do nothing.
+        Until(() => p.transform.position.x > 2.5f);
+        Assert.True(Time.time < hit + p.damageInvicibleTime);
+        Assert.Equal(2, GameMaster.main.Health);
+        Until(() => GameMaster.main.Health < 2);
+        Assert.Same(p.damageState, p.currentState);
+
+        Until(() => GameMaster.main.state == _GameState.gameover);
+        Assert.Same(p.deadState, p.currentState);
+        Assert.Equal(1, GameMaster.main.Health);
+        Assert.Equal(1, GameMaster.main.LocalGameData.totalDeaths);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J18_EachPickupDoesItsPartAndARespawningOneComesBack()
+    {
+        SaveLoad.Save(new GameData(), "data");
+        PlayerMaster p = Load();
+        PickupableObject coin = Engine.All<PickupableObject>()[0];
+        Set(coin, "respawn", true, "respawnDelay", 1f);
+        PickupableObject heal = null, full = null, bubble = null;
+        Engine.Build(() =>
+        {
+            heal = Pickup<PickupableObject>(new Vector3(1f, 0.5f, 0f), "health", "objectValue", 5);
+            full = Pickup<PickupableObject>(new Vector3(2f, 0.5f, 0f), "health");
+            Pickup<PickupableObject>(new Vector3(4f, 0.5f, 0f), "pruSeed");
+            Pickup<PowerUpObject>(new Vector3(5f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.doubleJump));
+            Pool(p, 8f);
+            bubble = Pickup<PickupableObject>(new Vector3(8.5f, 0.3f, 0f), "breath");
+        });
+        Input.SetAxis("Horizontal", 1f);
+
+        // Health up to the cap of six; at the cap a heart stays where it is.
+        Until(() => p.transform.position.x > 2.5f);
+        Assert.Equal(6, GameMaster.main.Health);
+        Assert.False(Art(heal).activeSelf);
+        Assert.True(Art(full).activeSelf);
+        Until(() => GameMaster.main.Coins == 1);
+        Assert.False(Art(coin).activeSelf);
+        Until(() => p.currentState == p.swimState);
+        Assert.True(Art(coin).activeSelf);
+        Assert.Contains(FMODUnity.RuntimeManager.Played, e => e.path == "event:/MasterSFX/sfx_PruSeed");
+        Assert.True(p.canDoubleJump);
+
+        // Diving, a bubble fills the breath bar up again.
+        Engine.Step(20);
+        Input.ReleaseAll();
+        Engine.Step(60);
+        Hold("Action");
+        Image bar = GameMaster.main.breathBar.GetComponentsInChildren<Image>()[1];
+        Engine.Step(250);
+        Assert.Equal(3f / 15f, bar.fillAmount, 3);
+        Input.SetAxis("Horizontal", 1f);
+        Until(() => !Art(bubble).activeSelf);
+        Assert.Equal(5f / 15f, bar.fillAmount, 3);
+        Assert.Same(p.diveState, p.currentState);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J19_VisionWidensTheInvisibleSurfacesThenEndsAndDoubleJumpLastsItsTime()
+    {
+        PlayerMaster p = Load();
+        Material mat = new Material(Shader.Find("Invisible"));
+        Collider hidden = null;
+        PowerUpObject second = null;
+        Engine.Build(() =>
+        {
+            Add<InvisibleSurfaceControl>(Trigger("InvisibleArea", new Vector3(2f, 1f, 0f), new Vector3(8f, 2f, 8f)), "mats", new List<Material> { mat });
+            GameObject ledge = Go("InvisibleLedge", null, 2f, 2f, 2f);
+            hidden = Add<BoxCollider>(ledge);
+            Add<Renderer>(ledge);
+            Add<InvisibleSurfaceCollider>(ledge);
+            Pickup<PowerUpObject>(new Vector3(1f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.vision), "value", 3f);
+            Pickup<PowerUpObject>(new Vector3(2f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.doubleJump));
+            second = Pickup<PowerUpObject>(new Vector3(4f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.doubleJump));
+        });
+        Engine.Step();
+        Assert.False(hidden.enabled);
+
+        // Vision opens the radius to its widest in a second, then narrows it over its time and ends.
+        Input.SetAxis("Horizontal", 1f);
+        Until(() => p.canDoubleJump);
+        float firstAt = Time.time;
+        Until(() => p.transform.position.x > 2.5f);
+        Input.ReleaseAll();
+        Until(() => InvisibleSurfaceControl.radius == 2.2f, 60);
+        Assert.True(hidden.enabled && hidden.GetComponent<Renderer>().enabled);
+        Engine.Step();
+        Assert.Equal(2.2f, mat.GetFloat("_Radius"));
+        Engine.Step(120);
+        Assert.InRange(InvisibleSurfaceControl.radius, 1.6f, 2f);
+        Until(() => !hidden.enabled, 200);
+        Assert.Equal(0f, InvisibleSurfaceControl.radius);
+        Assert.True(Time.time > firstAt + 4.5f);
+
+        // A second double jump, five seconds on, runs its own ten seconds past the first one's end.
+        Input.SetAxis("Horizontal", 1f);
+        Until(() => !Art(second).activeSelf);
+        float secondAt = Time.time;
+        Input.ReleaseAll();
+        Until(() => Time.time > firstAt + 10.2f);
+        Assert.True(p.canDoubleJump);
+        Until(() => Time.time > secondAt + 10.2f);
+        Assert.False(p.canDoubleJump);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A pickup with its art; taken, the art and the trigger go off until it is restored.
+    static T Pickup<T>(Vector3 at, string kind, params object[] fields) where T : PickupableObject
+    {
+        GameObject go = Trigger(kind, at, Vector3.one * 0.5f);
+        GameObject art = Go("Art", go.transform);
+        Collider trigger = go.GetComponent<Collider>();
+        T pickup = Add<T>(go, "pickupKind", kind, "fxParticlePrefab", Engine.Prefab("Fx").AddComponent<ParticleSystem>().gameObject,
+            "onPickupEvent", Event(() => { art.SetActive(false); trigger.enabled = false; }), "onRestoreEvent", Event(() => { art.SetActive(true); trigger.enabled = true; }));
+        return Set(pickup, fields);
+    }
+
+    static GameObject Art(PickupableObject pickup) { return pickup.transform.Find("Art").gameObject; }
+
+    // A pool over the ground around x: water from the floor up to y 1.5. The player floats with its
+    // middle on the surface (the scene's float offset).
+    static void Pool(PlayerMaster p, float x)
     {
         p.floatOffset = 0.7f;
         // The breath bar stays on screen through a dive, until the dive ends it.
         Set(GameMaster.main.breathBar, "autoHide", false);
-        GameObject water = Trigger("Water", new Vector3(-4f, 1.5f, 0f), new Vector3(5f, 2f, 8f), "Water");
+        GameObject water = Trigger("Water", new Vector3(x, 1.5f, 0f), new Vector3(3f, 2f, 8f), "Water");
         water.layer = LevelScene.WaterLayer;
         water.GetComponent<BoxCollider>().center = new Vector3(0f, -1f, 0f);
     }
