@@ -1,17 +1,17 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using static Player;
+using static PresentHelpers;
 using static Scenes;
 
-public class PlayerTests : GameTest
+public class PlayerTests : WorldTest
 {
     [Fact]
     public void J13_RunsTurnsJumpsLandsAndDoubleJumpsOnlyWithThePowerUp()
     {
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         Input.SetAxis("Horizontal", 1f);
         Engine.Step(30);
         Assert.Same(p.runningState, p.currentState);
@@ -33,13 +33,13 @@ public class PlayerTests : GameTest
     [Fact]
     public void J14_ActionInTheAirSlamsDownAndPressesWhatIsInReach()
     {
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         int presses = 0;
         GameObject art = null;
         ParticleSystem hitFx = null;
         Engine.Build(() =>
         {
-            Add<PoundButton>(Trigger("PoundButton", new Vector3(0.2f, 0.1f, 0f), Vector3.one * 0.3f), "onPressEvent", Event(() => presses++));
+            Add<PoundButton>(Trigger("PoundButton", new Vector3(0.2f, 0.1f, 0f), Vector3.one * 0.3f), "onPressEvent", On(() => presses++));
             GameObject slab = Go("BreakableGround", null, 0f, -0.25f, 0f);
             Add<BoxCollider>(slab).size = new Vector3(1f, 0.5f, 1f);
             art = Go("Art", slab.transform);
@@ -61,17 +61,13 @@ public class PlayerTests : GameTest
     [Fact]
     public void J15_GrabsCarriesThrowsDropsAndPlacesIntoACauldron()
     {
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         GameObject fruit = null;
         Engine.Build(() =>
         {
-            fruit = Go("Orange", null, 0f, 0.2f, 0.7f);
-            fruit.tag = "Fruits";
-            Add<BoxCollider>(fruit).size = Vector3.one * 0.4f;
+            fruit = Fruit(ObjectKind.orange, new Vector3(0f, 0.25f, 0.7f), false).gameObject;
             // Drag stands for the ground's friction, which the physics stand-in leaves out.
-            Add<Rigidbody>(fruit, "drag", 3f);
-            Add<ShowContextButton>(fruit);
-            Add<GrabbableTimeBomb>(fruit, "kind", ObjectKind.orange, "explodeOnImpact", false, "fxParticlePrefab", Engine.Prefab("Fx").AddComponent<ParticleSystem>().gameObject);
+            fruit.GetComponent<Rigidbody>().drag = 3f;
             GameObject pot = Trigger("Cauldron", new Vector3(7.5f, 0.5f, 0f), Vector3.one);
             Add<Animator>(pot);
             Add<MagicCaldron>(pot, "interactWith", ObjectKind.orange, "activateWith", ObjectKind.orange, "circleSmoke", New<Renderer>("Smoke", pot.transform).gameObject,
@@ -83,7 +79,7 @@ public class PlayerTests : GameTest
 
         // Standing still, Action lifts it and Action again puts it down at the feet.
         Grab(p, fruit, hand);
-        Hold("Action");
+        Press("Action");
         Assert.Same(p.droppingState, p.currentState);
         Animation(p, "drop", "DropGrabbedObj");
         Engine.Step(50);
@@ -95,7 +91,7 @@ public class PlayerTests : GameTest
         Input.SetAxis("Horizontal", 1f);
         Engine.Step(10);
         Assert.Same(p.grabRunningState, p.currentState);
-        Hold("Action");
+        Press("Action");
         Input.ReleaseAll();
         Assert.Same(p.throwingState, p.currentState);
         Animation(p, "throw", "TrowGrabbedObj");
@@ -106,21 +102,21 @@ public class PlayerTests : GameTest
 
         // Carried to the cauldron and dropped beside it, it goes in.
         Input.SetAxis("Horizontal", 1f);
-        Until(() => fruit.transform.position.x - p.transform.position.x < 0.7f);
+        Assert.True(StepUntil(() => fruit.transform.position.x - p.transform.position.x < 0.7f));
         Input.ReleaseAll();
         Engine.Step(2);
         Grab(p, fruit, hand);
         Input.SetAxis("Horizontal", 1f);
-        Until(() => p.transform.position.x > 6.2f);
+        Assert.True(StepUntil(() => p.transform.position.x > 6.2f));
         Input.ReleaseAll();
         Engine.Step(5);
-        Hold("Action");
+        Press("Action");
         Assert.Same(p.droppingState, p.currentState);
         Assert.Equal(6.9f, p.transform.position.x, 2);
         Animation(p, "placeItem", "MechInteract");
         Engine.Step(5);
         Assert.False(fruit.activeSelf);
-        Until(() => GameMaster.main.state == _GameState.play);
+        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.play));
         Assert.Same(p.idleState, p.currentState);
         Assert.Equal((uint)ObjectKind.orange, GameMaster.main.LocalGameData.fruitsCooked);
         Assert.Empty(Engine.Errors);
@@ -129,8 +125,7 @@ public class PlayerTests : GameTest
     [Fact]
     public void J16_SwimsDivesRunsOutOfBreathAndABreathOrbRaisesIt()
     {
-        SaveLoad.Save(new GameData(), "data");
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         Assert.Equal(5, GameMaster.main.Breath);
         Transform miniatures = p.miniaturesHolder.transform;
         Engine.Build(() =>
@@ -149,11 +144,11 @@ public class PlayerTests : GameTest
 
         // The orb on the way: the player shows its miniature, and the breath grows by one unit.
         Input.SetAxis("Horizontal", -1f);
-        Until(() => p.currentState == p.prizeState);
+        Assert.True(StepUntil(() => p.currentState == p.prizeState));
         Engine.Step(40);
         Assert.False(miniatures.GetChild(0).gameObject.activeSelf);
         Assert.True(miniatures.GetChild(1).gameObject.activeSelf);
-        Until(() => p.currentState == p.swimState);
+        Assert.True(StepUntil(() => p.currentState == p.swimState));
         Engine.Step(20);
         Input.ReleaseAll();
         Engine.Step(100);
@@ -161,7 +156,7 @@ public class PlayerTests : GameTest
         Assert.Equal(6, GameMaster.main.Breath);
 
         // Action dives; the bar loses a unit each two seconds and, once empty, a health each two.
-        Hold("Action");
+        Press("Action");
         Assert.Same(p.diveState, p.currentState);
         Assert.True(p.anim.GetBool("isDiving") && p.anim.GetBool("isSwiming"));
         // The bar's fill is its second image (the first is its background).
@@ -169,7 +164,9 @@ public class PlayerTests : GameTest
         Engine.Step(121);
         Assert.Equal(5f / 15f, bar.fillAmount, 3);
         // Six units and the first hurt: seven periods of two seconds from the dive.
-        int frames = 121 + Until(() => GameMaster.main.Health < 3, 900);
+        int dived = Time.frameCount - 121;
+        Assert.True(StepUntil(() => GameMaster.main.Health < 3, 900));
+        int frames = Time.frameCount - dived;
         Assert.InRange(frames, 14 * 60, 14 * 60 + 10);
         Assert.Equal(0f, bar.fillAmount);
         Assert.Same(p.diveState, p.currentState);
@@ -179,7 +176,7 @@ public class PlayerTests : GameTest
     [Fact]
     public void J17_AHitTakesOneHealthAndGrantsTimeThenADeadZoneEndsTheGame()
     {
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         Engine.Build(() =>
         {
             foreach (float x in new[] { 1f, 2f, 4.5f })
@@ -188,19 +185,19 @@ public class PlayerTests : GameTest
         });
         Input.SetAxis("Horizontal", 1f);
 
-        Until(() => GameMaster.main.Health < 3);
+        Assert.True(StepUntil(() => GameMaster.main.Health < 3));
         float hit = Time.time;
         Assert.Same(p.damageState, p.currentState);
         Assert.True(p.anim.GetBool("onDamage"));
         Assert.Equal(1f, p.flick.mat.GetFloat("_Flick"));
         // The second thorns come within the invulnerable time and do nothing.
-        Until(() => p.transform.position.x > 2.5f);
+        Assert.True(StepUntil(() => p.transform.position.x > 2.5f));
         Assert.True(Time.time < hit + p.damageInvicibleTime);
         Assert.Equal(2, GameMaster.main.Health);
-        Until(() => GameMaster.main.Health < 2);
+        Assert.True(StepUntil(() => GameMaster.main.Health < 2));
         Assert.Same(p.damageState, p.currentState);
 
-        Until(() => GameMaster.main.state == _GameState.gameover);
+        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.gameover));
         Assert.Same(p.deadState, p.currentState);
         Assert.Equal(1, GameMaster.main.Health);
         Assert.Equal(1, GameMaster.main.LocalGameData.totalDeaths);
@@ -210,8 +207,7 @@ public class PlayerTests : GameTest
     [Fact]
     public void J18_EachPickupDoesItsPartAndARespawningOneComesBack()
     {
-        SaveLoad.Save(new GameData(), "data");
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         PickupableObject coin = Engine.All<PickupableObject>()[0];
         Set(coin, "respawn", true, "respawnDelay", 1f);
         PickupableObject heal = null, full = null, bubble = null;
@@ -227,13 +223,13 @@ public class PlayerTests : GameTest
         Input.SetAxis("Horizontal", 1f);
 
         // Health up to the cap of six; at the cap a heart stays where it is.
-        Until(() => p.transform.position.x > 2.5f);
+        Assert.True(StepUntil(() => p.transform.position.x > 2.5f));
         Assert.Equal(6, GameMaster.main.Health);
         Assert.False(Art(heal).activeSelf);
         Assert.True(Art(full).activeSelf);
-        Until(() => GameMaster.main.Coins == 1);
+        Assert.True(StepUntil(() => GameMaster.main.Coins == 1));
         Assert.False(Art(coin).activeSelf);
-        Until(() => p.currentState == p.swimState);
+        Assert.True(StepUntil(() => p.currentState == p.swimState));
         Assert.True(Art(coin).activeSelf);
         Assert.Contains(FMODUnity.RuntimeManager.Played, e => e.path == "event:/MasterSFX/sfx_PruSeed");
         Assert.True(p.canDoubleJump);
@@ -242,12 +238,12 @@ public class PlayerTests : GameTest
         Engine.Step(20);
         Input.ReleaseAll();
         Engine.Step(60);
-        Hold("Action");
+        Press("Action");
         Image bar = GameMaster.main.breathBar.GetComponentsInChildren<Image>()[1];
         Engine.Step(250);
         Assert.Equal(3f / 15f, bar.fillAmount, 3);
         Input.SetAxis("Horizontal", 1f);
-        Until(() => !Art(bubble).activeSelf);
+        Assert.True(StepUntil(() => !Art(bubble).activeSelf));
         Assert.Equal(5f / 15f, bar.fillAmount, 3);
         Assert.Same(p.diveState, p.currentState);
         Assert.Empty(Engine.Errors);
@@ -256,7 +252,7 @@ public class PlayerTests : GameTest
     [Fact]
     public void J19_VisionWidensTheInvisibleSurfacesThenEndsAndDoubleJumpLastsItsTime()
     {
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         Material mat = new Material(Shader.Find("Invisible"));
         Collider hidden = null;
         PowerUpObject second = null;
@@ -276,28 +272,28 @@ public class PlayerTests : GameTest
 
         // Vision opens the radius to its widest in a second, then narrows it over its time and ends.
         Input.SetAxis("Horizontal", 1f);
-        Until(() => p.canDoubleJump);
+        Assert.True(StepUntil(() => p.canDoubleJump));
         float firstAt = Time.time;
-        Until(() => p.transform.position.x > 2.5f);
+        Assert.True(StepUntil(() => p.transform.position.x > 2.5f));
         Input.ReleaseAll();
-        Until(() => InvisibleSurfaceControl.radius == 2.2f, 60);
+        Assert.True(StepUntil(() => InvisibleSurfaceControl.radius == 2.2f, 60));
         Assert.True(hidden.enabled && hidden.GetComponent<Renderer>().enabled);
         Engine.Step();
         Assert.Equal(2.2f, mat.GetFloat("_Radius"));
         Engine.Step(120);
         Assert.InRange(InvisibleSurfaceControl.radius, 1.6f, 2f);
-        Until(() => !hidden.enabled, 200);
+        Assert.True(StepUntil(() => !hidden.enabled, 200));
         Assert.Equal(0f, InvisibleSurfaceControl.radius);
         Assert.True(Time.time > firstAt + 4.5f);
 
         // A second double jump, five seconds on, runs its own ten seconds past the first one's end.
         Input.SetAxis("Horizontal", 1f);
-        Until(() => !Art(second).activeSelf);
+        Assert.True(StepUntil(() => !Art(second).activeSelf));
         float secondAt = Time.time;
         Input.ReleaseAll();
-        Until(() => Time.time > firstAt + 10.2f);
+        Assert.True(StepUntil(() => Time.time > firstAt + 10.2f));
         Assert.True(p.canDoubleJump);
-        Until(() => Time.time > secondAt + 10.2f);
+        Assert.True(StepUntil(() => Time.time > secondAt + 10.2f));
         Assert.False(p.canDoubleJump);
         Assert.Empty(Engine.Errors);
     }
@@ -309,7 +305,7 @@ public class PlayerTests : GameTest
         GameObject art = Go("Art", go.transform);
         Collider trigger = go.GetComponent<Collider>();
         T pickup = Add<T>(go, "pickupKind", kind, "fxParticlePrefab", Engine.Prefab("Fx").AddComponent<ParticleSystem>().gameObject,
-            "onPickupEvent", Event(() => { art.SetActive(false); trigger.enabled = false; }), "onRestoreEvent", Event(() => { art.SetActive(true); trigger.enabled = true; }));
+            "onPickupEvent", On(() => { art.SetActive(false); trigger.enabled = false; }), "onRestoreEvent", On(() => { art.SetActive(true); trigger.enabled = true; }));
         return Set(pickup, fields);
     }
 
@@ -330,7 +326,7 @@ public class PlayerTests : GameTest
     // Action facing the object lifts it; the lift clip puts it in the hand, then the player may move.
     static void Grab(PlayerMaster p, GameObject obj, Transform hand)
     {
-        Hold("Action");
+        Press("Action");
         Assert.Same(p.grabIdleState, p.currentState);
         Animation(p, "lift", "ParentGrabbedObj");
         Assert.Same(hand, obj.transform.parent);
@@ -349,18 +345,11 @@ public class PlayerTests : GameTest
     static void Slam(PlayerMaster p)
     {
         Hold("Jump", 12);
-        Hold("Action");
+        Press("Action");
         Assert.Same(p.grounPoundState, p.currentState);
-        Until(() => p.currentState != p.grounPoundState, 120);
+        Assert.True(StepUntil(() => p.currentState != p.grounPoundState, 120));
         Assert.Same(p.idleState, p.currentState);
         Assert.True(p.transform.position.y < 0.05f);
-    }
-
-    static UnityEvent Event(UnityAction action)
-    {
-        UnityEvent e = new UnityEvent();
-        e.AddListener(action);
-        return e;
     }
 
     // Jump, then Jump again while in the air; the highest point reached before landing back.
@@ -371,7 +360,7 @@ public class PlayerTests : GameTest
         Assert.Same(p.jumpingState, p.currentState);
         Engine.Step(5);
         Hold("Jump", 10);
-        Until(() => { apex = Mathf.Max(apex, p.transform.position.y); return p.currentState != p.jumpingState; }, 200);
+        StepUntil(() => { apex = Mathf.Max(apex, p.transform.position.y); return p.currentState != p.jumpingState; }, 200);
         return apex;
     }
 }

@@ -1,16 +1,16 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using static Player;
+using static PresentHelpers;
 using static Scenes;
 
-public class PruAndCloneTests : GameTest
+public class PruAndCloneTests : WorldTest
 {
     [Fact]
     public void J20_PruOnceOutOfHerBoxSwapsInFliesTiresRecoversAndDies()
     {
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         PlayerPru pru = null;
         Engine.Build(() =>
         {
@@ -25,51 +25,51 @@ public class PruAndCloneTests : GameTest
         Engine.Step();
 
         // Not yet available, BButton does nothing; the box opens and she is.
-        Hold("BButton");
+        Press("BButton");
         Assert.IsType<PruInactiveState>(pru.currentState);
         Input.SetAxis("Horizontal", 1f);
-        Until(() => GameMaster.main.state == _GameState.cutscene);
+        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.cutscene));
         Input.ReleaseAll();
-        Until(() => GameMaster.main.state == _GameState.play);
-        Hold("BButton");
+        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.play));
+        Press("BButton");
         Assert.Equal(_GameState.secPlayer, GameMaster.main.state);
         Assert.Same(p.staticState, p.currentState);
         Assert.IsType<PruIdleState>(pru.currentState);
 
         // Each Jump flaps and spends a quarter of the stamina; at none she drops and waits.
-        Hold("Jump");
+        Press("Jump");
         Engine.Step(10);
         Assert.IsType<PruFlyingState>(pru.currentState);
         Assert.True(pru.transform.position.y > 0.5f);
         Assert.InRange(UIPruStamina.mainFill, 0.75f, 0.8f);
         for (int i = 0; i < 3; i++)
         {
-            Hold("Jump");
+            Press("Jump");
             Engine.Step(10);
         }
         Assert.IsType<PruNoStaminaState>(pru.currentState);
-        Until(() => pru.GetComponent<SeventhController>().isGrounded);
-        Hold("Jump");
+        Assert.True(StepUntil(() => pru.GetComponent<SeventhController>().isGrounded));
+        Press("Jump");
         Engine.Step(10);
         Assert.True(pru.transform.position.y < 0.1f);
         // On the ground the stamina comes back, and with all of it she is free again.
-        Until(() => pru.currentState is PruIdleState);
+        Assert.True(StepUntil(() => pru.currentState is PruIdleState));
         Assert.True(UIPruStamina.mainFill >= 0.99f);
 
         // BButton hands control back and takes it again.
-        Hold("BButton");
+        Press("BButton");
         Assert.Equal(_GameState.play, GameMaster.main.state);
         Assert.IsType<PruInactiveState>(pru.currentState);
         Engine.Step();
-        Hold("BButton");
+        Press("BButton");
         Assert.Equal(_GameState.secPlayer, GameMaster.main.state);
 
         // Thorns take one of her three hearts; a dead zone ends the game.
         HealthBar hearts = Engine.All<PlayerPruCanvas>()[0].GetComponentInChildren<HealthBar>(true);
         Input.SetAxis("Horizontal", -1f);
-        Until(() => pru.currentState is PruDamageState);
+        Assert.True(StepUntil(() => pru.currentState is PruDamageState));
         Assert.Equal(2, hearts.remoteValue);
-        Until(() => pru.currentState is PruDeadState);
+        Assert.True(StepUntil(() => pru.currentState is PruDeadState));
         Assert.Equal(_GameState.gameover, GameMaster.main.state);
         Assert.Empty(Engine.Errors);
     }
@@ -77,7 +77,7 @@ public class PruAndCloneTests : GameTest
     [Fact]
     public void J21_ActivatedClonesAppearFollowOrMirrorTheAxesAndDieWhenTheirTimeRunsOut()
     {
-        PlayerMaster p = Load();
+        PlayerMaster p = player;
         RaccooCloneMaster black = null, white = null;
         Engine.Build(() =>
         {
@@ -102,7 +102,9 @@ public class PruAndCloneTests : GameTest
 
         // Once awake, the white clone runs with the stick and the black one against it.
         Engine.Step(60);
-        Run("Horizontal", 1f, 30);
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Step(30);
+        Input.ReleaseAll();
         Assert.True(p.transform.position.x > 1f);
         Assert.True(white.transform.position.x > 1f);
         Assert.True(black.transform.position.x < -1f);
@@ -113,11 +115,13 @@ public class PruAndCloneTests : GameTest
         RaccooCloneMaster.OnActivateBlackClone(new Vector3(0f, 0f, 2f), 3f);
         Engine.Step(3);
         Assert.Equal(1f, blackLife.mainFill);
-        int frames = Until(() => black.currentState is RaccooCloneDeadState);
+        int spawned = Time.frameCount;
+        Assert.True(StepUntil(() => black.currentState is RaccooCloneDeadState));
+        int frames = Time.frameCount - spawned;
         Assert.InRange(frames, (int)(4.2f * 60) - 5, (int)(4.2f * 60) + 5);
         Assert.False(black.transform.Find("Mesh").gameObject.activeSelf);
         Assert.DoesNotContain(black.transform, SharedManager.players);
-        Until(() => white.currentState is RaccooCloneDeadState);
+        Assert.True(StepUntil(() => white.currentState is RaccooCloneDeadState));
         Assert.DoesNotContain(white.transform, SharedManager.players);
         Assert.Contains(p.transform, SharedManager.players);
         Assert.Empty(Engine.Errors);
