@@ -21,19 +21,7 @@ public static class LevelScene
 
     public static void Build()
     {
-        LayerMask ground = 1 << GroundLayer;
-        GameObject master = Go("GameMaster", null);
-        GameMaster gm = Add<GameMaster>(master, "levelId", LevelId, "mainMenuScene", MainMenu);
-        Add<MasterSFX>(master);
-        PowerUpManager powerUps = Add<PowerUpManager>(master);
-        Add<CheckpointManager>(master);
-        Add<AudioManager>(master);
-        Add<UISoundsManager>(master);
-        Add<EventSystem>(Go("EventSystem", null));
-
-        BuildPlayer(ground);
-        BuildCamera();
-        BuildHud(gm, powerUps);
+        BuildGame(LevelId);
 
         GameObject floor = Go("Ground", null, 10f, -0.5f, 0f);
         Add<BoxCollider>(floor).size = new Vector3(40f, 1f, 8f);
@@ -50,6 +38,25 @@ public static class LevelScene
         CameraPoint shot = New<CameraPoint>("FinishShot", finish.transform);
         shot.transform.localPosition = new Vector3(0f, 2f, -6f);
         Add<FinalPointLevel>(finish, "cameraPoint", shot, "centerPosition", Go("Center", finish.transform).transform, "fxParticles", New<ParticleSystem>("Fx", finish.transform));
+    }
+
+    // What every game scene holds: the game master with its managers, the player, the camera rig
+    // and the HUD.
+    public static void BuildGame(int levelId)
+    {
+        LayerMask ground = 1 << GroundLayer;
+        GameObject master = Go("GameMaster", null);
+        GameMaster gm = Add<GameMaster>(master, "levelId", levelId, "mainMenuScene", MainMenu);
+        Add<MasterSFX>(master);
+        PowerUpManager powerUps = Add<PowerUpManager>(master);
+        Add<CheckpointManager>(master);
+        Add<AudioManager>(master);
+        Add<UISoundsManager>(master);
+        Add<EventSystem>(Go("EventSystem", null));
+
+        BuildPlayer(ground);
+        BuildCamera();
+        BuildHud(gm, powerUps);
     }
 
     static void BuildPlayer(LayerMask ground)
@@ -69,7 +76,8 @@ public static class LevelScene
         Add<StepSounds>(p, "groundLayer", ground);
         GameObject art = Go("Art", p.transform);
         GameObject miniatures = Go("Miniatures", p.transform);
-        Go("Miniature", miniatures.transform);
+        // One miniature for each prize the player holds up; the scarecrow's skin is the 25th.
+        for (int i = 0; i < 25; i++) Go("Miniature" + i, miniatures.transform);
         GameObject shadow = Go("Shadow", p.transform);
         Add<PlayerShadow>(shadow, "layer", ground, "projector", Go("Projector", shadow.transform).transform);
         Add<PlayerMaster>(p, "playerVisibleArt", art, "playerObject", Go("Model", art.transform),
@@ -80,6 +88,10 @@ public static class LevelScene
             "receiveDamageFrom", ObjectKind.enemy | ObjectKind.counterAttack,
             "fxRunningTrail", Fx(p), "fxGroundPound", Fx(p), "fxUnderwaterBubbles", Fx(p), "fxWaterPuddle", Fx(p),
             "fxJump", Fx(p), "fxLand", Fx(p), "fxInvisibleFloor", Fx(p), "fxPoundTrail", Fx(p));
+        // The skins the player can own, each an art object beside the model.
+        Add<SkinManager>(p, "baseMesh", art.transform.Find("Model").gameObject, "allSkins", new List<Skin> {
+            new Skin { name = "skin_cheff", id = SkinID.cheff, artObject = Go("Cheff", art.transform, active: false) },
+            new Skin { name = "skin_pumpkinHead", id = SkinID.pumpkinHead, artObject = Go("PumpkinHead", art.transform, active: false), hidePlayerBaseArt = true } });
     }
 
     // The rig follows the player; its first child holds the distance, and the camera pivot sits on
@@ -116,8 +128,13 @@ public static class LevelScene
         Set(container, "iconHolder", Img(container), "counter", Img(container));
         Set(powerUps, "powerUpContainer", container, "visionLens", New<Image>("VisionLens", ui));
         ChessTilesManager tiles = Counter<ChessTilesManager>("ChessTiles", ui);
-        Set(tiles, "tilesIcons", new[] { Go("Tile1", tiles.transform), Go("Tile2", tiles.transform), Go("Tile3", tiles.transform), Go("Tile4", tiles.transform) },
-            "pawnIcon", Img(tiles), "majorPieceIcon", Img(tiles), "pieceIconsPack", ScriptableObject.CreateInstance<PieceIconsPack>(), "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
+        // Each icon animates when its find is shown.
+        GameObject[] icons = new GameObject[4];
+        for (int i = 0; i < 4; i++) icons[i] = Add<Animator>(Go("Tile" + (i + 1), tiles.transform)).gameObject;
+        Image pawn = Img(tiles), major = Img(tiles);
+        Add<Animator>(pawn.gameObject);
+        Add<Animator>(major.gameObject);
+        Set(tiles, "tilesIcons", icons, "pawnIcon", pawn, "majorPieceIcon", major, "pieceIconsPack", ScriptableObject.CreateInstance<PieceIconsPack>(), "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
         UIPagesCounter pages = Counter<UIPagesCounter>("Pages", ui);
         Set(pages, "textLabel", New<Text>("Label", pages.transform));
         GameObject congrats = Go("Congrats", ui);
