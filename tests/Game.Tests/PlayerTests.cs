@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static Player;
+using static PlayerHelpers;
 using static PresentHelpers;
 using static Scenes;
 
@@ -130,7 +130,6 @@ public class PlayerTests : WorldTest
         Transform miniatures = p.miniaturesHolder.transform;
         Engine.Build(() =>
         {
-            Go("Miniature2", miniatures);
             GameObject orb = Go("BreathOrb", null, -0.8f, 0.5f, 0f);
             Add<SphereCollider>(orb, "isTrigger", true, "radius", 0.3f);
             Add<Animator>(orb);

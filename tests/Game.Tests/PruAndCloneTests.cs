@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static Player;
+using static PlayerHelpers;
 using static PresentHelpers;
 using static Scenes;
 

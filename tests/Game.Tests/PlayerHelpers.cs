@@ -2,7 +2,7 @@ using UnityEngine;
 using static Scenes;
 
 // Drives the player by input on the level, frame by frame, and places the pieces a job needs there.
-public static class Player
+public static class PlayerHelpers
 {
     // The button held for the given frames, then released.
     public static void Hold(string button, int frames)
