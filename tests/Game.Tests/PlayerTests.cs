@@ -1,0 +1,365 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static PlayerHelpers;
+using static PresentHelpers;
+using static Scenes;
+
+public class PlayerTests : WorldTest
+{
+    [Fact]
+    public void J13_RunsTurnsJumpsLandsAndDoubleJumpsOnlyWithThePowerUp()
+    {
+        PlayerMaster p = player;
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Step(30);
+        Assert.Same(p.runningState, p.currentState);
+        Assert.True(p.transform.position.x > 1f);
+        Assert.True(Vector3.Dot(p.transform.forward, Vector3.right) > 0.99f);
+        Input.ReleaseAll();
+        Engine.Step(2);
+        Assert.Same(p.idleState, p.currentState);
+
+        float apex = JumpTwice(p);
+        Assert.Same(p.idleState, p.currentState);
+        Assert.Equal(0f, p.transform.position.y, 3);
+        Assert.True(p.fxLand.isPlaying);
+        GameMaster.main.UsePowerUp(PowerUp(PowerUpKind.doubleJump), p.gameObject, 0f);
+        Assert.True(JumpTwice(p) > apex + 1f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J14_ActionInTheAirSlamsDownAndPressesWhatIsInReach()
+    {
+        PlayerMaster p = player;
+        int presses = 0;
+        GameObject art = null;
+        ParticleSystem hitFx = null;
+        Engine.Build(() =>
+        {
+            Add<PoundButton>(Trigger("PoundButton", new Vector3(0.2f, 0.1f, 0f), Vector3.one * 0.3f), "onPressEvent", On(() => presses++));
+            GameObject slab = Go("BreakableGround", null, 0f, -0.25f, 0f);
+            Add<BoxCollider>(slab).size = new Vector3(1f, 0.5f, 1f);
+            art = Go("Art", slab.transform);
+            hitFx = New<ParticleSystem>("Hit", slab.transform);
+            Add<BreakableGround>(slab, "hits", 2, "artObject", art.transform, "fxHitParticles", hitFx, "fxBreakParticles", New<ParticleSystem>("Break", slab.transform));
+        });
+
+        Slam(p);
+        Assert.Equal(1, presses);
+        Assert.True(hitFx.isPlaying);
+        Assert.True(art.activeSelf);
+        Slam(p);
+        Assert.Equal(2, presses);
+        Engine.Step(70);
+        Assert.False(art.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J15_GrabsCarriesThrowsDropsAndPlacesIntoACauldron()
+    {
+        PlayerMaster p = player;
+        GameObject fruit = null;
+        Engine.Build(() =>
+        {
+            fruit = Fruit(ObjectKind.orange, new Vector3(0f, 0.25f, 0.7f), false).gameObject;
+            // Drag stands for the ground's friction, which the physics stand-in leaves out.
+            fruit.GetComponent<Rigidbody>().drag = 3f;
+            GameObject pot = Trigger("Cauldron", new Vector3(7.5f, 0.5f, 0f), Vector3.one);
+            Add<Animator>(pot);
+            Add<MagicCaldron>(pot, "interactWith", ObjectKind.orange, "activateWith", ObjectKind.orange, "circleSmoke", New<Renderer>("Smoke", pot.transform).gameObject,
+                "cameraInteract", New<CameraPoint>("Shot", pot.transform), "cameraZoom", New<CameraPoint>("Zoom", pot.transform), "fxPuffParticle", New<ParticleSystem>("Puff", pot.transform),
+                "fxPuffDissolveParticle", New<ParticleSystem>("Dissolve", pot.transform), "fxBubbles", New<ParticleSystem>("Bubbles", pot.transform), "fxBoil", New<ParticleSystem>("Boil", pot.transform));
+        });
+        Transform hand = p.transform.Find("Art").Find("Hand");
+        Engine.Step(10);
+
+        // Standing still, Action lifts it and Action again puts it down at the feet.
+        Grab(p, fruit, hand);
+        Press("Action");
+        Assert.Same(p.droppingState, p.currentState);
+        Animation(p, "drop", "DropGrabbedObj");
+        Engine.Step(50);
+        Assert.Null(fruit.transform.parent);
+        Assert.True(Vector3.Distance(fruit.transform.position, p.transform.position) < 1f);
+
+        // Moving, Action throws it ahead.
+        Grab(p, fruit, hand);
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Step(10);
+        Assert.Same(p.grabRunningState, p.currentState);
+        Press("Action");
+        Input.ReleaseAll();
+        Assert.Same(p.throwingState, p.currentState);
+        Animation(p, "throw", "TrowGrabbedObj");
+        Engine.Step(60);
+        Assert.Same(p.idleState, p.currentState);
+        Assert.Null(fruit.transform.parent);
+        Assert.True(fruit.transform.position.x > p.transform.position.x + 2f);
+
+        // Carried to the cauldron and dropped beside it, it goes in.
+        Input.SetAxis("Horizontal", 1f);
+        Assert.True(StepUntil(() => fruit.transform.position.x - p.transform.position.x < 0.7f));
+        Input.ReleaseAll();
+        Engine.Step(2);
+        Grab(p, fruit, hand);
+        Input.SetAxis("Horizontal", 1f);
+        Assert.True(StepUntil(() => p.transform.position.x > 6.2f));
+        Input.ReleaseAll();
+        Engine.Step(5);
+        Press("Action");
+        Assert.Same(p.droppingState, p.currentState);
+        Assert.Equal(6.9f, p.transform.position.x, 2);
+        Animation(p, "placeItem", "MechInteract");
+        Engine.Step(5);
+        Assert.False(fruit.activeSelf);
+        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.play));
+        Assert.Same(p.idleState, p.currentState);
+        Assert.Equal((uint)ObjectKind.orange, GameMaster.main.LocalGameData.fruitsCooked);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J16_SwimsDivesRunsOutOfBreathAndABreathOrbRaisesIt()
+    {
+        PlayerMaster p = player;
+        Assert.Equal(5, GameMaster.main.Breath);
+        Transform miniatures = p.miniaturesHolder.transform;
+        Engine.Build(() =>
+        {
+            GameObject orb = Go("BreathOrb", null, -0.8f, 0.5f, 0f);
+            Add<SphereCollider>(orb, "isTrigger", true, "radius", 0.3f);
+            Add<Animator>(orb);
+            GameObject fx = Engine.Prefab("OrbFx");
+            fx.AddComponent<ParticleSystem>();
+            Add<BreathOrb>(orb, "uniqueID", BreathOrbID.orb_01, "miniatureIndex", 1, "collectObj", Go("Art", orb.transform), "vfxNewCollectPrefab", fx, "vfxOldCollectPrefab", fx,
+                "congratCamera", New<CameraPointTimed>("Shot", orb.transform, "timer", 1f, "freezePlayer", false));
+            Pool(p, -4f);
+        });
+        Engine.Step();
+
+        // The orb on the way: the player shows its miniature, and the breath grows by one unit.
+        Input.SetAxis("Horizontal", -1f);
+        Assert.True(StepUntil(() => p.currentState == p.prizeState));
+        Engine.Step(40);
+        Assert.False(miniatures.GetChild(0).gameObject.activeSelf);
+        Assert.True(miniatures.GetChild(1).gameObject.activeSelf);
+        Assert.True(StepUntil(() => p.currentState == p.swimState));
+        Engine.Step(20);
+        Input.ReleaseAll();
+        Engine.Step(100);
+        Assert.Same(p.swimState, p.currentState);
+        Assert.Equal(6, GameMaster.main.Breath);
+
+        // Action dives; the bar loses a unit each two seconds and, once empty, a health each two.
+        Press("Action");
+        Assert.Same(p.diveState, p.currentState);
+        Assert.True(p.anim.GetBool("isDiving") && p.anim.GetBool("isSwiming"));
+        // The bar's fill is its second image (the first is its background).
+        Image bar = GameMaster.main.breathBar.GetComponentsInChildren<Image>()[1];
+        Engine.Step(121);
+        Assert.Equal(5f / 15f, bar.fillAmount, 3);
+        // Six units and the first hurt: seven periods of two seconds from the dive.
+        int dived = Time.frameCount - 121;
+        Assert.True(StepUntil(() => GameMaster.main.Health < 3, 900));
+        int frames = Time.frameCount - dived;
+        Assert.InRange(frames, 14 * 60, 14 * 60 + 10);
+        Assert.Equal(0f, bar.fillAmount);
+        Assert.Same(p.diveState, p.currentState);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J17_AHitTakesOneHealthAndGrantsTimeThenADeadZoneEndsTheGame()
+    {
+        PlayerMaster p = player;
+        Engine.Build(() =>
+        {
+            foreach (float x in new[] { 1f, 2f, 4.5f })
+                Add<DamageTrigger>(Trigger("Thorns", new Vector3(x, 0.5f, 0f), new Vector3(0.4f, 1f, 4f)), "damageKind", ObjectKind.enemy);
+            Trigger("DeadZone", new Vector3(5.5f, 0.5f, 0f), new Vector3(0.4f, 1f, 4f), "DeadZone");
+        });
+        Input.SetAxis("Horizontal", 1f);
+
+        Assert.True(StepUntil(() => GameMaster.main.Health < 3));
+        float hit = Time.time;
+        Assert.Same(p.damageState, p.currentState);
+        Assert.True(p.anim.GetBool("onDamage"));
+        Assert.Equal(1f, p.flick.mat.GetFloat("_Flick"));
+        // The second thorns come within the invulnerable time and do nothing.
+        Assert.True(StepUntil(() => p.transform.position.x > 2.5f));
+        Assert.True(Time.time < hit + p.damageInvicibleTime);
+        Assert.Equal(2, GameMaster.main.Health);
+        Assert.True(StepUntil(() => GameMaster.main.Health < 2));
+        Assert.Same(p.damageState, p.currentState);
+
+        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.gameover));
+        Assert.Same(p.deadState, p.currentState);
+        Assert.Equal(1, GameMaster.main.Health);
+        Assert.Equal(1, GameMaster.main.LocalGameData.totalDeaths);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J18_EachPickupDoesItsPartAndARespawningOneComesBack()
+    {
+        PlayerMaster p = player;
+        PickupableObject coin = Engine.All<PickupableObject>()[0];
+        Set(coin, "respawn", true, "respawnDelay", 1f);
+        PickupableObject heal = null, full = null, bubble = null;
+        Engine.Build(() =>
+        {
+            heal = Pickup<PickupableObject>(new Vector3(1f, 0.5f, 0f), "health", "objectValue", 5);
+            full = Pickup<PickupableObject>(new Vector3(2f, 0.5f, 0f), "health");
+            Pickup<PickupableObject>(new Vector3(4f, 0.5f, 0f), "pruSeed");
+            Pickup<PowerUpObject>(new Vector3(5f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.doubleJump));
+            Pool(p, 8f);
+            bubble = Pickup<PickupableObject>(new Vector3(8.5f, 0.3f, 0f), "breath");
+        });
+        Input.SetAxis("Horizontal", 1f);
+
+        // Health up to the cap of six; at the cap a heart stays where it is.
+        Assert.True(StepUntil(() => p.transform.position.x > 2.5f));
+        Assert.Equal(6, GameMaster.main.Health);
+        Assert.False(Art(heal).activeSelf);
+        Assert.True(Art(full).activeSelf);
+        Assert.True(StepUntil(() => GameMaster.main.Coins == 1));
+        Assert.False(Art(coin).activeSelf);
+        Assert.True(StepUntil(() => p.currentState == p.swimState));
+        Assert.True(Art(coin).activeSelf);
+        Assert.Contains(FMODUnity.RuntimeManager.Played, e => e.path == "event:/MasterSFX/sfx_PruSeed");
+        Assert.True(p.canDoubleJump);
+
+        // Diving, a bubble fills the breath bar up again.
+        Engine.Step(20);
+        Input.ReleaseAll();
+        Engine.Step(60);
+        Press("Action");
+        Image bar = GameMaster.main.breathBar.GetComponentsInChildren<Image>()[1];
+        Engine.Step(250);
+        Assert.Equal(3f / 15f, bar.fillAmount, 3);
+        Input.SetAxis("Horizontal", 1f);
+        Assert.True(StepUntil(() => !Art(bubble).activeSelf));
+        Assert.Equal(5f / 15f, bar.fillAmount, 3);
+        Assert.Same(p.diveState, p.currentState);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J19_VisionWidensTheInvisibleSurfacesThenEndsAndDoubleJumpLastsItsTime()
+    {
+        PlayerMaster p = player;
+        Material mat = new Material(Shader.Find("Invisible"));
+        Collider hidden = null;
+        PowerUpObject second = null;
+        Engine.Build(() =>
+        {
+            Add<InvisibleSurfaceControl>(Trigger("InvisibleArea", new Vector3(2f, 1f, 0f), new Vector3(8f, 2f, 8f)), "mats", new List<Material> { mat });
+            GameObject ledge = Go("InvisibleLedge", null, 2f, 2f, 2f);
+            hidden = Add<BoxCollider>(ledge);
+            Add<Renderer>(ledge);
+            Add<InvisibleSurfaceCollider>(ledge);
+            Pickup<PowerUpObject>(new Vector3(1f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.vision), "value", 3f);
+            Pickup<PowerUpObject>(new Vector3(2f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.doubleJump));
+            second = Pickup<PowerUpObject>(new Vector3(4f, 0.5f, 0f), "powerUp", "_powerUp", PowerUp(PowerUpKind.doubleJump));
+        });
+        Engine.Step();
+        Assert.False(hidden.enabled);
+
+        // Vision opens the radius to its widest in a second, then narrows it over its time and ends.
+        Input.SetAxis("Horizontal", 1f);
+        Assert.True(StepUntil(() => p.canDoubleJump));
+        float firstAt = Time.time;
+        Assert.True(StepUntil(() => p.transform.position.x > 2.5f));
+        Input.ReleaseAll();
+        Assert.True(StepUntil(() => InvisibleSurfaceControl.radius == 2.2f, 60));
+        Assert.True(hidden.enabled && hidden.GetComponent<Renderer>().enabled);
+        Engine.Step();
+        Assert.Equal(2.2f, mat.GetFloat("_Radius"));
+        Engine.Step(120);
+        Assert.InRange(InvisibleSurfaceControl.radius, 1.6f, 2f);
+        Assert.True(StepUntil(() => !hidden.enabled, 200));
+        Assert.Equal(0f, InvisibleSurfaceControl.radius);
+        Assert.True(Time.time > firstAt + 4.5f);
+
+        // A second double jump, five seconds on, runs its own ten seconds past the first one's end.
+        Input.SetAxis("Horizontal", 1f);
+        Assert.True(StepUntil(() => !Art(second).activeSelf));
+        float secondAt = Time.time;
+        Input.ReleaseAll();
+        Assert.True(StepUntil(() => Time.time > firstAt + 10.2f));
+        Assert.True(p.canDoubleJump);
+        Assert.True(StepUntil(() => Time.time > secondAt + 10.2f));
+        Assert.False(p.canDoubleJump);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // A pickup with its art; taken, the art and the trigger go off until it is restored.
+    static T Pickup<T>(Vector3 at, string kind, params object[] fields) where T : PickupableObject
+    {
+        GameObject go = Trigger(kind, at, Vector3.one * 0.5f);
+        GameObject art = Go("Art", go.transform);
+        Collider trigger = go.GetComponent<Collider>();
+        T pickup = Add<T>(go, "pickupKind", kind, "fxParticlePrefab", Engine.Prefab("Fx").AddComponent<ParticleSystem>().gameObject,
+            "onPickupEvent", On(() => { art.SetActive(false); trigger.enabled = false; }), "onRestoreEvent", On(() => { art.SetActive(true); trigger.enabled = true; }));
+        return Set(pickup, fields);
+    }
+
+    static GameObject Art(PickupableObject pickup) { return pickup.transform.Find("Art").gameObject; }
+
+    // A pool over the ground around x: water from the floor up to y 1.5. The player floats with its
+    // middle on the surface (the scene's float offset).
+    static void Pool(PlayerMaster p, float x)
+    {
+        p.floatOffset = 0.7f;
+        // The breath bar stays on screen through a dive, until the dive ends it.
+        Set(GameMaster.main.breathBar, "autoHide", false);
+        GameObject water = Trigger("Water", new Vector3(x, 1.5f, 0f), new Vector3(3f, 2f, 8f), "Water");
+        water.layer = LevelScene.WaterLayer;
+        water.GetComponent<BoxCollider>().center = new Vector3(0f, -1f, 0f);
+    }
+
+    // Action facing the object lifts it; the lift clip puts it in the hand, then the player may move.
+    static void Grab(PlayerMaster p, GameObject obj, Transform hand)
+    {
+        Press("Action");
+        Assert.Same(p.grabIdleState, p.currentState);
+        Animation(p, "lift", "ParentGrabbedObj");
+        Assert.Same(hand, obj.transform.parent);
+        Engine.Step(61);
+    }
+
+    // The engine's part: the clip that the trigger starts calls the player's event method.
+    static void Animation(PlayerMaster p, string trigger, string clipEvent)
+    {
+        Assert.Contains(trigger, p.anim.firedTriggers);
+        p.anim.firedTriggers.Clear();
+        p.SendMessage(clipEvent);
+    }
+
+    // Jump, Action at the top: the slam falls straight down and ends standing.
+    static void Slam(PlayerMaster p)
+    {
+        Hold("Jump", 12);
+        Press("Action");
+        Assert.Same(p.grounPoundState, p.currentState);
+        Assert.True(StepUntil(() => p.currentState != p.grounPoundState, 120));
+        Assert.Same(p.idleState, p.currentState);
+        Assert.True(p.transform.position.y < 0.05f);
+    }
+
+    // Jump, then Jump again while in the air; the highest point reached before landing back.
+    static float JumpTwice(PlayerMaster p)
+    {
+        float apex = 0f;
+        Hold("Jump", 10);
+        Assert.Same(p.jumpingState, p.currentState);
+        Engine.Step(5);
+        Hold("Jump", 10);
+        StepUntil(() => { apex = Mathf.Max(apex, p.transform.position.y); return p.currentState != p.jumpingState; }, 200);
+        return apex;
+    }
+}
