@@ -173,7 +173,6 @@ namespace UnityEngine
         public static bool GetButtonUp(string buttonName) { return !axesReset && !buttonsNow.Contains(buttonName) && buttonsBefore.Contains(buttonName); }
         public static bool GetKey(KeyCode key) { return keysNow.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return !axesReset && keysNow.Contains(key) && !keysBefore.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !axesReset && !keysNow.Contains(key) && keysBefore.Contains(key); }
 
         // Clears the axes and the down and up states for the rest of this frame.
         public static void ResetInputAxes() { axesReset = true; }

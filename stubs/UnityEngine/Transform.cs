@@ -29,7 +29,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Quaternion.Normalize(value); } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -43,7 +42,6 @@ namespace UnityEngine
             set { localRotation = parentInternal == null ? value : Quaternion.Inverse(parentInternal.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale
         {
@@ -104,17 +102,6 @@ namespace UnityEngine
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
 
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
-
         public Transform parent { get { return parentInternal; } set { SetParent(value, true); } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -137,10 +124,8 @@ namespace UnityEngine
             Engine.RefreshActivation(gameObject);
         }
 
-        public Transform root { get { Transform t = this; while (t.parentInternal != null) t = t.parentInternal; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentInternal != null ? parentInternal.children.IndexOf(this) : 0; }
 
         public void SetAsLastSibling()
         {
@@ -149,9 +134,10 @@ namespace UnityEngine
             parentInternal.children.Add(this);
         }
 
+        // Host-facing: the child of that name.
         public Transform Find(string n)
         {
-            foreach (Transform c in children) if (c.name == n || c.gameObject.name == n) return c;
+            foreach (Transform c in children) if (c.name == n) return c;
             return null;
         }
 

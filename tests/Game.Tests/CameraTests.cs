@@ -61,7 +61,7 @@ public class CameraTests : GameTest
         });
         CameraView view = CameraView.main;
         Engine.Step(20);
-        Assert.Equal(45f, view.transform.eulerAngles.x, 2);
+        Assert.Equal(45f, view.transform.rotation.eulerAngles.x, 2);
         Assert.Equal(16f, view.GetCamDistance);
 
         // Walking out of the zone, left: the camera follows and the zone's angle and distance go back.
@@ -71,7 +71,7 @@ public class CameraTests : GameTest
         Engine.Step(30);
         Assert.True(player.position.x < -2f);
         Assert.InRange(view.transform.position.x, player.position.x, -0.3f);
-        Assert.Equal(20f, view.transform.eulerAngles.x, 2);
+        Assert.Equal(20f, view.transform.rotation.eulerAngles.x, 2);
         Assert.Equal(12f, view.GetCamDistance);
         Assert.Empty(Engine.Errors);
     }

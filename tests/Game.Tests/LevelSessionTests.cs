@@ -40,7 +40,7 @@ public class LevelSessionTests : GameTest
     static void Die(GameMaster gm)
     {
         gm.Health = 1;
-        gm.player.ApplyDamage(1, Vector3.back, ObjectKind.enemy);
+        gm.player.ApplyDamage(1, -Vector3.forward, ObjectKind.enemy);
         Engine.Step();
         Assert.Equal(_GameState.gameover, gm.state);
         Assert.True(Find("GameOverPanel").activeSelf);
@@ -146,7 +146,7 @@ public class LevelSessionTests : GameTest
     {
         GameMaster gm = Load();
         Engine.Step(30);
-        gm.player.ApplyDamage(1, Vector3.back, ObjectKind.enemy);
+        gm.player.ApplyDamage(1, -Vector3.forward, ObjectKind.enemy);
         Engine.Step(120);
         Assert.Equal(2, gm.Health);
 

@@ -99,12 +99,12 @@ public class ToolTests : GameTest
         });
 
         Engine.Step(30);
-        Assert.Equal(45f, spinner.eulerAngles.y, 2);
+        Assert.Equal(45f, spinner.rotation.eulerAngles.y, 2);
         // Half a second at frequency 1 is the top of the sine.
         Assert.Equal(2.25f, bobber.position.y, 3);
         Assert.InRange(follower.position.x, 5f, 9.9f);
         Engine.Step(90);
-        Assert.Equal(180f, spinner.eulerAngles.y, 2);
+        Assert.Equal(180f, spinner.rotation.eulerAngles.y, 2);
         Assert.Equal(10f, follower.position.x, 1);
 
         // Each frame moves the cloud 6 units a second; past 10 it comes back in at 0.
@@ -136,7 +136,7 @@ public class ToolTests : GameTest
             Add<Renderer>(fog.gameObject);
             Add<FogDeformer>(fog.gameObject);
             player = New<CapsuleCollider>("Player", null);
-            player.tag = "Player";
+            player.gameObject.tag = "Player";
         });
         Engine.Step();
         fog.SendMessage("OnTriggerEnter", player);
