@@ -57,6 +57,7 @@ namespace UnityEngine
             Application.quitRequested = false;
             Application.openedURL = null;
             Application.systemLanguage = SystemLanguage.English;
+            Application.targetFrameRate = -1;
             if (Resetting != null) Resetting();
         }
 
