@@ -1,6 +1,8 @@
 using Steamworks;
 using UnityEngine;
 using Xunit;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class BossTests : WorldTest
@@ -12,8 +14,7 @@ public class BossTests : WorldTest
         go.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
         Add<Rigidbody>(go).isKinematic = true;
         Add<Animator>(go);
-        Add<SteamManager>(Go("Steam", null));
-        Add<SteamAchievementsManager>(Go("Achievements", null));
+        SteamClient();
         GameObject hitBox = Go("HitBox", go.transform);
         Add<BoxCollider>(hitBox, "center", Vector3.up).size = new Vector3(1.6f, 2f, 1.6f);
         GrabbableTimeBomb mushroom = Set(Fruit(ObjectKind.mushroom, Vector3.zero, prefab: true), "turnInKinect", false);
@@ -23,8 +24,8 @@ public class BossTests : WorldTest
             "attackColliders", Go("AttackColliders", go.transform), "shadow", Go("Shadow", go.transform), "rollingShellTrigger", Go("Shell", go.transform),
             "artObject", Go("Art", go.transform), "cameraIntro", New<CameraPoint>("IntroShot", go.transform), "cameraDefeat", New<CameraPoint>("DefeatShot", go.transform),
             "cameraDefeatPivot", Go("DefeatPivot", go.transform).transform, "startPreHealth", 1, "startHealth", 1,
-            "dialogueIntro", Set(ScriptableObject.CreateInstance<DialogueRoot>(), "prefix", "boss01", "sentence", "intro"),
-            "dialogueDefeat", Set(ScriptableObject.CreateInstance<DialogueRoot>(), "prefix", "boss01", "sentence", "defeat"));
+            "dialogueIntro", Talk("boss01", "intro"),
+            "dialogueDefeat", Talk("boss01", "defeat"));
         foreach (string fx in new[] { "fxAttack", "fxJump", "fxStomp", "fxRoll", "fxDissolveLights", "fxDissolveExplosion" })
             Set(boss, fx, New<ParticleSystem>(fx, go.transform));
         return Set(boss, fields);
@@ -66,7 +67,7 @@ public class BossTests : WorldTest
         Assert.True(StepUntil(() => anim.firedTriggers.Contains("die"), 120));
         Assert.Equal(0, boss.dynHealth);
         Assert.NotEqual(0u, GameMaster.main.LocalGameData.gamebools_01 & 1u << 13);
-        Assert.NotEqual(0u, SaveLoad.Load<GameData>("data").gamebools_01 & 1u << 13);
+        Assert.NotEqual(0u, Saved().gamebools_01 & 1u << 13);
         Assert.True(SteamUserStats.StoredAchievements["sku_50_boss02"]);
         Assert.Empty(Engine.Errors);
     }
@@ -91,9 +92,9 @@ public class BossTests : WorldTest
         Assert.True(StepUntil(() => anim.firedTriggers.Contains("stomp_up"), 90));
         // Half a second to take off, then 0.4 s in the air before the shadow shows where it lands.
         Engine.Step(50);
-        Assert.False(boss.transform.Find("Shadow").gameObject.activeSelf);
+        Assert.False(Child(boss, "Shadow").activeSelf);
         Engine.Step(6);
-        Assert.True(boss.transform.Find("Shadow").gameObject.activeSelf);
+        Assert.True(Child(boss, "Shadow").activeSelf);
     }
 
     [Fact]
@@ -107,7 +108,7 @@ public class BossTests : WorldTest
         boss.ThrowMushroom();
         GrabbableTimeBomb bomb = Engine.All<GrabbableTimeBomb>().Find(b => b.name.EndsWith("(Clone)"));
         Assert.True(StepUntil(() => !bomb.GetComponent<Collider>().enabled, 120));
-        Assert.InRange(bomb.transform.position.x - player.transform.position.x, -0.3f, 0.3f);
+        Assert.InRange(bomb.transform.position.x - Player.transform.position.x, -0.3f, 0.3f);
         Assert.Empty(Engine.Errors);
     }
 }

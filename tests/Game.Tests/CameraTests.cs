@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class CameraTests : GameTest
@@ -9,7 +10,7 @@ public class CameraTests : GameTest
     public void J39_CameraFollowsZonesShotsShakeAndCutoff()
     {
         LoadLevel();
-        Transform player = GameObject.FindWithTag("Player").transform;
+        Transform player = Player.transform;
 
         // A shot started with a callback: the camera blends onto the point, which keeps the focus on
         // the player, and ending it calls back and returns the camera.
@@ -54,10 +55,7 @@ public class CameraTests : GameTest
         // A camera zone where the player stands turns the camera and pulls it back.
         Engine.Build(() =>
         {
-            GameObject zone = Go("CameraZone", null);
-            zone.layer = LevelScene.TriggerLayer;
-            Add<BoxCollider>(zone, "center", Vector3.up, "size", new Vector3(2f, 2f, 2f)).isTrigger = true;
-            Add<CameraChangerTrigger>(zone, "horizontalAngleView", 45f, "changeDistance", true, "cameraDistance", 16f);
+            Add<CameraChangerTrigger>(TriggerBox("CameraZone", Vector3.zero, new Vector3(2f, 2f, 2f), center: Vector3.up), "horizontalAngleView", 45f, "changeDistance", true, "cameraDistance", 16f);
         });
         CameraView view = CameraView.main;
         Engine.Step(20);
@@ -65,9 +63,7 @@ public class CameraTests : GameTest
         Assert.Equal(16f, view.GetCamDistance);
 
         // Walking out of the zone, left: the camera follows and the zone's angle and distance go back.
-        Input.SetAxis("Horizontal", -1f);
-        Engine.Step(60);
-        Input.ReleaseAll();
+        HoldStick(-1f, 60);
         Engine.Step(30);
         Assert.True(player.position.x < -2f);
         Assert.InRange(view.transform.position.x, player.position.x, -0.3f);

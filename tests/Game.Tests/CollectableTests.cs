@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static Collect;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class CollectableTests : GameTest
@@ -10,24 +10,27 @@ public class CollectableTests : GameTest
     [Fact]
     public void J22_FirstPickupSavesItsBitRepeatGivesCoinsAndReloadBringsItBack()
     {
-        Level(() => Pickup<CoinsPile>("Pile", new Vector3(-2f, 0.5f, 0f), "uniqueID", CoinsPileID.pile_03));
+        LoadLevel(() => SavedPickup<CoinsPile>("Pile", new Vector3(-2f, 0.5f, 0f), "uniqueID", CoinsPileID.pile_03));
+        Engine.Step();
         CoinsPile pile = Engine.All<CoinsPile>()[0];
         Collider trigger = pile.GetComponent<Collider>();
 
-        Walk(-1f, () => !trigger.enabled);
+        Walk(-1f, 0f, () => !trigger.enabled);
+        Engine.Step();
         Assert.Equal((uint)CoinsPileID.pile_03, Saved().piles);
         Assert.Equal(100, GameMaster.main.Coins);
         Seconds(2.5f);
-        Assert.False(Child(pile, "Art").gameObject.activeSelf);
+        Assert.False(Child(pile, "Art").activeSelf);
 
         // Taken after the start point saved: the reload brings it back, as a ghost.
         CheckpointManager.main.Load();
         Engine.Step();
         Assert.True(trigger.enabled);
-        Assert.True(Child(pile, "Ghost").gameObject.activeSelf);
+        Assert.True(Child(pile, "Ghost").activeSelf);
         Assert.Equal(0, GameMaster.main.Coins);
 
-        Walk(-1f, () => !trigger.enabled);
+        Walk(-1f, 0f, () => !trigger.enabled);
+        Engine.Step();
         Assert.Equal(1, GameMaster.main.Coins);
         Assert.Equal((uint)CoinsPileID.pile_03, Saved().piles);
         Assert.Empty(Engine.Errors);
@@ -36,13 +39,12 @@ public class CollectableTests : GameTest
     [Fact]
     public void J23_TilesShowOnTheHudAreSavedRevealThePieceAndShowOnTheTable()
     {
-        SaveLoad.Save(new GameData { gamebools_01 = 2u }, "data");
-        Level(() =>
+        LoadLevel(() =>
         {
-            Pickup<ChessMajorPiece>("Queen", new Vector3(-8.5f, 0.5f, 0f), "pieceUniqueID", ChessPiece.Queen_White, "vfxRevealPrefab", Fx("RevealFx"),
+            SavedPickup<ChessMajorPiece>("Queen", new Vector3(-8.5f, 0.5f, 0f), "pieceUniqueID", ChessPiece.Queen_White, "vfxRevealPrefab", Fx("RevealFx"),
                 "introducingCameraPoint", Shot(), "collectingCameraPoint", Shot());
             for (int i = 0; i < 4; i++)
-                Pickup<ChessTileCollectable>("Tile" + i, new Vector3(-2f - 1.5f * i, 0.5f, 0f), "tileUniqueID", (Tiles)(1 << i), "hudLocalID", (TileLocalID)(1 << i),
+                SavedPickup<ChessTileCollectable>("Tile" + i, new Vector3(-2f - 1.5f * i, 0.5f, 0f), "tileUniqueID", (Tiles)(1 << i), "hudLocalID", (TileLocalID)(1 << i),
                     "collectingCameraPoint", Shot());
             GameObject panel = Go("TablePanel", null), board = Go("Board", null);
             Add<Animator>(panel);
@@ -51,7 +53,8 @@ public class CollectableTests : GameTest
             for (int i = 0; i < 16; i++) { white.Add(Go("W" + i, board.transform)); black.Add(Go("B" + i, board.transform)); }
             Interactable<ChessTable>("Table", new Vector3(1.5f, 0.5f, 0f), "cameraPoint", New<CameraPoint>("TableShot", null), "panel", panel,
                 "counter", New<Text>("Counter", panel.transform), "tiles_w", white, "tiles_b", black);
-        });
+        }, new GameData { gamebools_01 = 2u });
+        Engine.Step();
         Transform hud = GameMaster.main.chessTilesManager.transform;
         GameObject queen = GameMaster.main.hiddenMajorPiece.gameObject;
         Assert.False(queen.activeSelf);
@@ -59,7 +62,8 @@ public class CollectableTests : GameTest
         for (int i = 0; i < 4; i++)
         {
             ChessTileCollectable tile = Engine.All<ChessTileCollectable>().Find(t => t.name == "Tile" + i);
-            Walk(-1f, () => !tile.GetComponent<Collider>().enabled);
+            Walk(-1f, 0f, () => !tile.GetComponent<Collider>().enabled);
+            Engine.Step();
             Assert.Equal((1u << (i + 1)) - 1, Saved().tiles_w);
             Assert.False(hud.Find("Tile" + (i + 1)).gameObject.activeSelf);
             Seconds(3.2f);
@@ -93,9 +97,9 @@ public class CollectableTests : GameTest
     [Fact]
     public void J24_SaciFoundFirstIsSavedAndCountedThenGivesACoin()
     {
-        Level(() =>
+        LoadLevel(() =>
         {
-            Pickup<SaciStatue>("Saci", new Vector3(-2f, 0.5f, 0f), "uniqueID", GnomeID.saci_02, "gamemasterCamera", New<CameraPoint>("SaciShot", null));
+            SavedPickup<SaciStatue>("Saci", new Vector3(-2f, 0.5f, 0f), "uniqueID", GnomeID.saci_02, "gamemasterCamera", New<CameraPoint>("SaciShot", null));
             GameObject panel = Go("SaciPanel", null);
             Add<Animator>(panel);
             Add<SacisManager>(Go("Sacis", null), "counterSaci", New<Text>("Counter", panel.transform), "messageSaci", New<Text>("Message", panel.transform),
@@ -103,9 +107,11 @@ public class CollectableTests : GameTest
             GameObject counter = Go("SaciCounter", Named("PausePanel").transform);
             Add<UISaciCounter>(counter, "counterLabel", New<Text>("Label", counter.transform), "counterPanel", counter);
         });
+        Engine.Step();
         SaciStatue saci = Engine.All<SaciStatue>()[0];
 
-        Walk(-1f, () => !saci.GetComponent<Collider>().enabled);
+        Walk(-1f, 0f, () => !saci.GetComponent<Collider>().enabled);
+        Engine.Step();
         Assert.Equal(2u, Saved().gnomes);
         Assert.True(Named("SaciPanel").activeSelf);
         Assert.Equal("01", Named("SaciPanel").GetComponentInChildren<Text>().text);
@@ -121,7 +127,8 @@ public class CollectableTests : GameTest
         Engine.LoadScene(LevelScene.Name);
         Engine.Step();
         saci = Engine.All<SaciStatue>()[0];
-        Walk(-1f, () => !saci.GetComponent<Collider>().enabled);
+        Walk(-1f, 0f, () => !saci.GetComponent<Collider>().enabled);
+        Engine.Step();
         Assert.Equal(1, GameMaster.main.Coins);
         Assert.False(Named("SaciPanel").activeSelf);
         Assert.Empty(Engine.Errors);

@@ -2,6 +2,8 @@ using FMODUnity;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class CutsceneTests : WorldTest
@@ -15,7 +17,7 @@ public class CutsceneTests : WorldTest
         Add<StudioEventEmitter>(cutscene.gameObject);
         GameIntro intro = Add<GameIntro>(go, "cutsceneIntro", cutscene, "sleepingPlayerPrefab", sleeping, "startCamera", New<CameraPoint>("StartShot", go.transform),
             "endCamera", New<CameraPoint>("EndShot", go.transform), "awakeCamera", New<CameraPoint>("AwakeShot", go.transform),
-            "dialogueRoot", Set(ScriptableObject.CreateInstance<DialogueRoot>(), "prefix", "intro", "sentence", "wake"));
+            "dialogueRoot", Talk("intro", "wake"));
         Set(intro, "onDialogueEndEvent", On(intro.FinishIntro));
         return (sleeping, cutscene);
     }
@@ -32,7 +34,7 @@ public class CutsceneTests : WorldTest
         CloseDialogue();
         Assert.Contains("awake", intro.sleeping.GetComponent<Animator>().firedTriggers);
         Assert.False(intro.sleeping.activeSelf);
-        Assert.NotEqual(0u, SaveLoad.Load<GameData>("data").gamebools_01 & 1u);
+        Assert.NotEqual(0u, Saved().gamebools_01 & 1u);
 
         Engine.LoadScene(LevelScene.Name);
         Engine.Build(() => intro = Intro());
@@ -66,10 +68,10 @@ public class CutsceneTests : WorldTest
         Engine.Step(2);
         // The bracelet's pickup starts the move and its animation ends it.
         bracelet.StartMove();
-        Assert.True(player.anim.GetBool("bracelet"));
+        Assert.True(Player.anim.GetBool("bracelet"));
         Assert.Equal(_GameState.cutscene, GameMaster.main.state);
         bracelet.FinishMove();
-        Assert.False(player.anim.GetBool("bracelet"));
+        Assert.False(Player.anim.GetBool("bracelet"));
         Assert.Equal(_GameState.play, GameMaster.main.state);
         Assert.Equal(1, found);
 
@@ -87,7 +89,7 @@ public class CutsceneTests : WorldTest
         Assert.True(bombs.activeSelf);
         Assert.False(motif.playing);
         Assert.Contains("escape", enemy.GetComponent<Animator>().firedTriggers);
-        Assert.NotEqual(0u, SaveLoad.Load<GameData>("data").gamebools_01 & 64u);
+        Assert.NotEqual(0u, Saved().gamebools_01 & 64u);
         Engine.Step(125);
         Assert.False(table.activeSelf);
         Assert.True(prize.activeSelf);

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class DialogueTests : GameTest
@@ -14,23 +14,14 @@ public class DialogueTests : GameTest
     {
         LoadLevel();
         List<string> heard = new List<string>();
-        Dialogue answer = ScriptableObject.CreateInstance<Dialogue>();
-        answer.sentence = "name";
+        Dialogue answer = Line();
         answer.onFinishFeedback = "read";
-        DialogueRoot root = ScriptableObject.CreateInstance<DialogueRoot>();
-        root.prefix = "page01";
-        root.sentence = "text";
-        root.nodes = new List<Dialogue> { ScriptableObject.CreateInstance<Dialogue>(), answer };
+        DialogueRoot root = Talk("page01", "text", ScriptableObject.CreateInstance<Dialogue>(), answer);
         Engine.Build(() =>
         {
-            GameObject npc = Go("Npc", null);
-            npc.layer = LevelScene.TriggerLayer;
-            Add<BoxCollider>(npc, "center", Vector3.up, "size", new Vector3(2f, 2f, 2f)).isTrigger = true;
-            UnityEvent chose = new UnityEvent(), ended = new UnityEvent();
-            chose.AddListener(() => heard.Add("choice_1"));
-            ended.AddListener(() => heard.Add("end"));
-            Add<DialogueTrigger>(npc, "dialogueRoot", root, "onEndDialogueEvent", ended,
-                "listeners", new List<DialogueSequenceListener> { new DialogueSequenceListener { trigger = "choice_1", onTriggerEvent = chose } });
+            GameObject npc = TriggerBox("Npc", Vector3.zero, new Vector3(2f, 2f, 2f), center: Vector3.up);
+            Add<DialogueTrigger>(npc, "dialogueRoot", root, "onEndDialogueEvent", On(() => heard.Add("end")), "listeners",
+                new List<DialogueSequenceListener> { new DialogueSequenceListener { trigger = "choice_1", onTriggerEvent = On(() => heard.Add("choice_1")) } });
         });
         Transform box = Ui.Find("DialogueBox");
         Text line = box.Find("Text").GetComponent<Text>();
@@ -41,12 +32,10 @@ public class DialogueTests : GameTest
         Engine.Step(9);
         string sentence = Lang.GetString("page01_text").ToUpper();
         Assert.Equal(sentence.Substring(0, 10), line.text);
-        Assert.Equal(Lang.GetString("page01_name").ToUpper(), box.Find("Name").GetComponent<Text>().text);
+        Assert.Equal(SpeakerOf("page01"), Speaker());
         Assert.Equal(_GameState.cutscene, GameMaster.main.state);
-        Input.SetAxis("Horizontal", 1f);
-        Engine.Step(90);
-        Input.ReleaseAll();
-        Assert.Equal(0f, GameObject.FindWithTag("Player").transform.position.x, 3);
+        HoldStick(1f, 90);
+        Assert.Equal(0f, Player.transform.position.x, 3);
         Assert.Equal(sentence, line.text);
 
         GameObject choices = box.Find("Choices").gameObject;

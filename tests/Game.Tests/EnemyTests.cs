@@ -3,6 +3,8 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class EnemyTests : WorldTest
@@ -25,16 +27,13 @@ public class EnemyTests : WorldTest
             "fxHitParticlePrefab", Fx("Hit"), "fxResidualParticlePrefab", Fx("Residual"), "fxDefendHitParticlePrefab", Fx("Defend"));
     }
 
-    static GameObject Fx(string name) { return Engine.Prefab(name).AddComponent<ParticleSystem>().gameObject; }
-
     [Fact]
     public void J28_EnemyChasesIsHurtByThrowAndSlamDiesDropsAndCounts()
     {
         Enemy01 enemy = null;
         Engine.Build(() =>
         {
-            Add<SteamManager>(Go("Steam", null));
-            Add<SteamAchievementsManager>(Go("Achievements", null));
+            SteamClient();
             enemy = Enemy("Enemy", null, new Vector3(4f, 0f, 0f));
             Set(enemy, "health", 2);
         });
@@ -79,7 +78,7 @@ public class EnemyTests : WorldTest
         Engine.Step(5);
         Assert.All(nest.enemiesInside, e => Assert.False(e.activeSelf));
 
-        Assert.True(Walk(() => nest.isTriggered));
+        Walk(1f, 0f, () => nest.isTriggered);
         Assert.True(nest.enemiesInside[0].activeSelf);
         Assert.False(nest.enemiesInside[1].activeSelf);
         Engine.Step(61);
@@ -115,7 +114,7 @@ public class EnemyTests : WorldTest
         // The shot itself is the animation's event.
         plant.SendMessage("Shoot");
         StraightBullet shot = Engine.All<StraightBullet>().Find(b => b.IsActive());
-        CharacterController body = player.GetComponent<CharacterController>();
+        CharacterController body = Player.GetComponent<CharacterController>();
         Assert.True(StepUntil(() => shot.GetComponent<Collider>().bounds.Intersects(body.bounds), 90));
         shot.SendMessage("OnCollisionEnter", new Collision(Vector3.left * 6f));
         Assert.False(shot.transform.GetChild(0).gameObject.activeSelf);

@@ -1,5 +1,7 @@
 using UnityEngine;
 using Xunit;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class HazardTests : WorldTest
@@ -86,7 +88,7 @@ public class HazardTests : WorldTest
         revealer.RemoveEnemy();
         Assert.Equal(1, revealed);
         Assert.Equal(_GameState.play, GameMaster.main.state);
-        Assert.NotSame(player.staticState, player.currentState);
+        Assert.NotSame(Player.staticState, Player.currentState);
     }
 
     [Fact]
@@ -105,10 +107,10 @@ public class HazardTests : WorldTest
         Engine.Step();
         for (int round = 1; round <= 2; round++)
         {
-            ground.Press(player);
+            ground.Press(Player);
             Engine.Step(3);
             Assert.Equal(0f, art.localPosition.y);
-            ground.Press(player);
+            ground.Press(Player);
             // The art sinks from where it stands to moveOffset below in moveDuration, then goes.
             Engine.Step(3);
             Assert.InRange(art.localPosition.y, -0.1f, 0f);

@@ -1,41 +1,11 @@
-using System;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class LevelSessionTests : GameTest
 {
-    static Transform Player { get { return GameObject.FindWithTag("Player").transform; } }
-
-    // The level as its scene loads it, on the given save (none: a new game); no frame run yet.
-    static GameMaster Load(GameData save = null)
-    {
-        if (save != null) SaveLoad.Save(save, "data");
-        Engine.RegisterScene(LevelScene.Name, LevelScene.Build);
-        Engine.LoadScene(LevelScene.Name);
-        return GameMaster.main;
-    }
-
-    static GameObject Find(string name) { return Engine.All<Transform>(true).Single(t => t.name == name).gameObject; }
-
-    static GameData Saved() { return SaveLoad.Load<GameData>("data"); }
-
-    // Held for one frame, then released for one.
-    static void Press(string button) { Input.SetButton(button, true); Engine.Step(); Input.SetButton(button, false); Engine.Step(); }
-
-    static void PressKey(KeyCode key) { Input.SetKey(key, true); Engine.Step(); Input.SetKey(key, false); Engine.Step(); }
-
-    static void Walk(float h, float v, Func<bool> until)
-    {
-        Input.SetAxis("Horizontal", h);
-        Input.SetAxis("Vertical", v);
-        for (int i = 0; i < 600 && !until(); i++) Engine.Step();
-        Input.ReleaseAll();
-        Assert.True(until());
-    }
-
     // The last hit: health 1, then an enemy's damage.
     static void Die(GameMaster gm)
     {
@@ -43,13 +13,13 @@ public class LevelSessionTests : GameTest
         gm.player.ApplyDamage(1, -Vector3.forward, ObjectKind.enemy);
         Engine.Step();
         Assert.Equal(_GameState.gameover, gm.state);
-        Assert.True(Find("GameOverPanel").activeSelf);
+        Assert.True(Named("GameOverPanel").activeSelf);
     }
 
     [Fact]
     public void J07_LevelStartsOnANewSaveAndOnASavedOne()
     {
-        GameMaster gm = Load();
+        GameMaster gm = LoadLevel();
         Engine.Step(90);
         GameData saved = Saved();
         Assert.Equal(LevelScene.LevelId, saved.lastPlayed);
@@ -60,7 +30,7 @@ public class LevelSessionTests : GameTest
         saved.spks = 30;
         saved.brOrb = 0b111;
         saved.lastPlayed = 0;
-        gm = Load(saved);
+        gm = LoadLevel(save: saved);
         Engine.Step();
         Assert.Equal(30, gm.Coins);
         Assert.Equal(8, gm.Breath);
@@ -71,14 +41,15 @@ public class LevelSessionTests : GameTest
     [Fact]
     public void J08_EscapePausesAndResumesAndQuitLoadsTheMainMenu()
     {
-        GameMaster gm = Load(new GameData { playedTime = 3725f });
+        GameMaster gm = LoadLevel(save: new GameData { playedTime = 3725f });
         // The pages counter fades in instead of sliding.
         CanvasGroup fade = gm.pagesCounter.gameObject.AddComponent<CanvasGroup>();
         Scenes.Set(gm.pagesCounter, "enterFrom", EntranceKind.fade, "canvasGroup", fade);
         Engine.Step(30);
 
-        PressKey(KeyCode.Escape);
-        GameObject pause = Find("PausePanel");
+        Press(KeyCode.Escape);
+        Engine.Step();
+        GameObject pause = Named("PausePanel");
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(_GameState.pause, gm.state);
         Assert.True(pause.activeSelf);
@@ -86,15 +57,18 @@ public class LevelSessionTests : GameTest
         Engine.Step(30);
         Assert.Equal(1f, fade.alpha);
 
-        PressKey(KeyCode.Escape);
+        Press(KeyCode.Escape);
+        Engine.Step();
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(_GameState.play, gm.state);
         Assert.Contains("close", pause.GetComponent<Animator>().firedTriggers);
 
-        PressKey(KeyCode.Escape);
+        Press(KeyCode.Escape);
+        Engine.Step();
         Menus.Click(pause, "QuitButton");
-        Assert.True(Find("ConfirmQuitPanel").activeSelf);
+        Assert.True(Named("ConfirmQuitPanel").activeSelf);
         Press("Jump");
+        Engine.Step();
         Assert.Equal(LevelScene.MainMenu, SceneManager.GetActiveScene().name);
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Engine.Errors);
@@ -104,9 +78,9 @@ public class LevelSessionTests : GameTest
     // sequence runs its course.
     static GameMaster GameOverWith(int coins)
     {
-        GameMaster gm = Load(new GameData { spks = coins });
+        GameMaster gm = LoadLevel(save: new GameData { spks = coins });
         Engine.Step(30);
-        Walk(-1f, 0f, () => Player.position.x < -1f);
+        Walk(-1f, 0f, () => Player.transform.position.x < -1f);
         Die(gm);
         Engine.Step(400);
         return gm;
@@ -117,10 +91,10 @@ public class LevelSessionTests : GameTest
     {
         GameMaster gm = GameOverWith(50);
         Assert.Equal(_GameState.play, gm.state);
-        Assert.False(Find("RetryPanel").activeSelf);
+        Assert.False(Named("RetryPanel").activeSelf);
         Assert.Equal(0, gm.Coins);
         Assert.Equal(3, gm.Health);
-        Assert.Equal(Find("StartPoint").transform.Find("Spawn").position, Player.position);
+        Assert.Equal(Named("StartPoint").transform.Find("Spawn").position, Player.transform.position);
         GameData saved = Saved();
         Assert.Equal(0, saved.spks);
         Assert.Equal(1, saved.totalDeaths);
@@ -132,10 +106,11 @@ public class LevelSessionTests : GameTest
     {
         GameMaster gm = GameOverWith(10);
         Assert.Equal(_GameState.gameover, gm.state);
-        Assert.True(Find("RetryPanel").activeSelf);
+        Assert.True(Named("RetryPanel").activeSelf);
         Assert.Equal(0, Saved().spks);
 
         Press("Jump");
+        Engine.Step();
         Assert.NotSame(gm, GameMaster.main);
         Assert.Equal(0, GameMaster.main.Coins);
         Assert.Empty(Engine.Errors);
@@ -144,25 +119,26 @@ public class LevelSessionTests : GameTest
     [Fact]
     public void J10_DyingAfterACheckpointRestartsThereWithItsStateAndTheCoinBack()
     {
-        GameMaster gm = Load();
+        GameMaster gm = LoadLevel();
         Engine.Step(30);
         gm.player.ApplyDamage(1, -Vector3.forward, ObjectKind.enemy);
         Engine.Step(120);
         Assert.Equal(2, gm.Health);
 
         // Round the coin to the checkpoint, then back for the coin.
-        Walk(0f, 1f, () => Player.position.z > 1.2f);
+        Walk(0f, 1f, () => Player.transform.position.z > 1.2f);
         Walk(1f, 0f, () => CheckpointManager.main.lastCheckpoint.name == "Checkpoint");
         Assert.Equal(0, gm.Coins);
-        Walk(-1f, 0f, () => Player.position.x < LevelScene.CoinPosition.x);
+        Walk(-1f, 0f, () => Player.transform.position.x < LevelScene.CoinPosition.x);
         Walk(0f, -1f, () => gm.Coins == 1);
-        GameObject coinArt = Find("Coin").transform.Find("Art").gameObject;
+        GameObject coinArt = Child(Named("Coin").transform, "Art");
         Assert.False(coinArt.activeSelf);
 
         Die(gm);
         Engine.Step(400);
         Press("Start");
-        Assert.Equal(Find("Checkpoint").transform.Find("Spawn").position, Player.position);
+        Engine.Step();
+        Assert.Equal(Named("Checkpoint").transform.Find("Spawn").position, Player.transform.position);
         Assert.Equal(2, gm.Health);
         Assert.Equal(_GameState.play, gm.state);
         Assert.True(coinArt.activeSelf);
@@ -172,7 +148,7 @@ public class LevelSessionTests : GameTest
     [Fact]
     public void J11_ReachingTheFinishUnlocksTheNextLevelAndJumpLoadsTheMainMenu()
     {
-        GameMaster gm = Load();
+        GameMaster gm = LoadLevel();
         Engine.Step(30);
         Walk(1f, 0f, () => gm.state == _GameState.finished);
         GameData saved = Saved();
@@ -182,11 +158,13 @@ public class LevelSessionTests : GameTest
         Assert.Equal(1, saved.spks);
 
         Engine.Step(150);
-        Assert.True(Find("FinishPanel").activeSelf);
+        Assert.True(Named("FinishPanel").activeSelf);
         Press("Jump");
+        Engine.Step();
         Assert.Equal(LevelScene.Name, SceneManager.GetActiveScene().name);
         Engine.Step(60);
         Press("Jump");
+        Engine.Step();
         Assert.Equal(LevelScene.MainMenu, SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }

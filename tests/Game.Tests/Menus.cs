@@ -11,7 +11,7 @@ public static class Menus
         Engine.RegisterScene(SplashScene.Name, SplashScene.Build);
         Engine.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
         Engine.LoadScene(scene);
-        for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != MainMenuScene.Name; i++) Engine.Step();
+        Play.StepUntil(() => SceneManager.GetActiveScene().name == MainMenuScene.Name);
         Engine.Step();
         return Engine.All<MainMenuManager>()[0];
     }

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
-using static Collect;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class NpcTests : GameTest
@@ -14,8 +13,7 @@ public class NpcTests : GameTest
     public void J26_DiaryReaderOpensOnJumpTurnsThroughFoundPagesAndCloses()
     {
         // Pages 1 and 6 found: the first and third pages of the reader.
-        SaveLoad.Save(new GameData { drPag = 1u | 32u }, "data");
-        Level(() =>
+        LoadLevel(() =>
         {
             GameObject panel = Go("ReaderPanel", null), pages = Go("Pages", null);
             Add<Animator>(panel);
@@ -26,11 +24,11 @@ public class NpcTests : GameTest
             }
             Interactable<PagesReaderMaster>("Reader", new Vector3(-2f, 0.5f, 0f), "pagesContainer", pages.transform, "pageTitle", New<Text>("Title", panel.transform),
                 "pageContent", New<Text>("Content", panel.transform), "uiPanel", panel);
-        });
-        Engine.Step();
+        }, new GameData { drPag = 1u | 32u });
+        Engine.Step(2);
         GameObject readerPanel = Named("ReaderPanel");
         Assert.False(readerPanel.activeSelf);
-        Assert.False(Named("Page1").transform.Find("Found").gameObject.activeSelf);
+        Assert.False(Child(Named("Page1").transform, "Found").activeSelf);
 
         WalkTo(-2f);
         Press("Jump");
@@ -39,16 +37,12 @@ public class NpcTests : GameTest
         Assert.Equal(Lang.GetString("page01_name"), Named("Title").GetComponent<Text>().text);
 
         // Right skips the page not found, and holding it turns one page only; left turns back.
-        Input.SetAxis("Horizontal", 1f);
-        Seconds(0.5f);
-        Input.SetAxis("Horizontal", 0f);
+        HoldStick(1f, 30);
         Engine.Step();
         Assert.Equal(Lang.GetString("page06_name"), Named("Title").GetComponent<Text>().text);
-        Assert.True(Named("Page2").transform.Find("Active").gameObject.activeSelf);
-        Assert.False(Named("Page0").transform.Find("Active").gameObject.activeSelf);
-        Input.SetAxis("Horizontal", -1f);
-        Engine.Step();
-        Input.SetAxis("Horizontal", 0f);
+        Assert.True(Child(Named("Page2").transform, "Active").activeSelf);
+        Assert.False(Child(Named("Page0").transform, "Active").activeSelf);
+        HoldStick(-1f, 1);
         Engine.Step();
         Assert.Equal(Lang.GetString("page01_name"), Named("Title").GetComponent<Text>().text);
 
@@ -62,7 +56,7 @@ public class NpcTests : GameTest
     [Fact]
     public void J27_TvTurnsOnAndOffOnJumpAndThePadGoesBackAsItWas()
     {
-        Level(() =>
+        LoadLevel(() =>
         {
             N64Interact tv = Interactable<N64Interact>("TV", new Vector3(-2f, 0.5f, 0f));
             // A turned TV, with the pad lying turned beside it.
@@ -73,6 +67,7 @@ public class NpcTests : GameTest
                 "videoPlayer", Add<VideoPlayer>(tv.gameObject), "tvScreenMaterial", new Material(Shader.Find("Screen")), "videos", new List<VideoClip> { new VideoClip() },
                 "introCameraPoint", New<CameraPoint>("Intro", null), "outroCameraPoint", New<CameraPoint>("Outro", null));
         });
+        Engine.Step();
         N64Interact tv = Engine.All<N64Interact>()[0];
         Transform pad = Named("Gamepad").transform;
         VideoPlayer video = tv.GetComponent<VideoPlayer>();
@@ -100,7 +95,7 @@ public class NpcTests : GameTest
     [Fact]
     public void J27_LockedChestOpensWithTheKeyCarriedToIt()
     {
-        Level(() =>
+        LoadLevel(() =>
         {
             Carryable("Key", new Vector3(1.5f, 0f, 0f), ObjectKind.treasureKey);
             TreasureChest chest = Interactable<TreasureChest>("Chest", new Vector3(-2f, 0.5f, 0f), "actionStart", ActionTag.toOpen);
@@ -112,6 +107,7 @@ public class NpcTests : GameTest
                 "prizeObj", prize, "shaftsObject", Go("Shafts", chest.transform), "fxOpen", New<ParticleSystem>("OpenFx", chest.transform),
                 "fxUnlock", New<ParticleSystem>("UnlockFx", chest.transform));
         });
+        Engine.Step();
         GameObject key = Named("Key"), prize = Named("Prize");
 
         WalkTo(-2f);
@@ -141,7 +137,6 @@ public class NpcTests : GameTest
     [Fact]
     public void J27_LotteryTakesFiftyForABetAndPaysByTheDigitsMatched()
     {
-        SaveLoad.Save(new GameData { spks = 60 }, "data");
         System.Action vulture = () =>
         {
             VultureLottery v = Interactable<VultureLottery>("Vulture", new Vector3(-2f, 0.5f, 0f), "actionStart", ActionTag.toTalk,
@@ -157,7 +152,8 @@ public class NpcTests : GameTest
                 "symbolsContainer", Slots("Symbol", bet), "symbolsList", new List<Sprite> { new Sprite(), new Sprite(), new Sprite(), new Sprite() },
                 "panelResults", results, "congratsText", New<Text>("Congrats", results.transform), "resultsContainer", Slots("Result", results), "betContainer", Slots("Bet", results));
         };
-        Level(vulture);
+        LoadLevel(vulture, new GameData { spks = 60 });
+        Engine.Step();
 
         // Yes to the offer, then the bet: up on the hundreds, right, up on the tens.
         WalkTo(-2f);
@@ -210,16 +206,14 @@ public class NpcTests : GameTest
     [Fact]
     public void J27_ScarecrowTalkFollowsThePumpkinsFound()
     {
-        Level(() =>
+        LoadLevel(() =>
         {
             Scarecrow crow = Interactable<Scarecrow>("Scarecrow", new Vector3(-2f, 0.5f, 0f), "actionStart", ActionTag.toTalk);
             Add<Animator>(crow.gameObject);
             GameObject patch = Go("Patch", null, -5f, 0.5f, 0f);
             Add<BoxCollider>(patch, "size", new Vector3(2f, 1f, 4f)).isTrigger = true;
-            UnityEvent foundAll = new UnityEvent();
-            foundAll.AddListener(crow.FoundAllPumpkins);
             FruitsCounter counter = Add<FruitsCounter>(patch, "acceptedObjects", ObjectKind.pumpkin, "counter", New<Text>("PumpkinsCounter", null),
-                "onActivateEvent", foundAll);
+                "onActivateEvent", On(crow.FoundAllPumpkins));
             GameObject pumpkins = Go("Pumpkins", null);
             foreach (float x in new[] { -7f, -8f })
             {
@@ -233,6 +227,7 @@ public class NpcTests : GameTest
                 "dialogue_finished_pumpkinHead", Talk("page05"), "dialogue_skin", Talk("page06"), "dialogue_usingSkin", Talk("page07"),
                 "cam_talking", New<CameraPoint>("TalkShot", null), "cam_finishQuest", Shot(), "cam_showTile", New<CameraPoint>("TileShot", null), "cam_prizingSkin", Shot());
         });
+        Engine.Step();
         GameObject pumpkin1 = Named("Pumpkins").transform.GetChild(0).gameObject, pumpkin2 = Named("Pumpkins").transform.GetChild(1).gameObject;
 
         WalkTo(-2f);
@@ -288,7 +283,8 @@ public class NpcTests : GameTest
     [Fact]
     public void J15_HarvestedTruffleFallingOnThePlayerDoesNotBounce()
     {
-        Level(() => Carryable("Truffle", new Vector3(1.5f, 0f, 0f), ObjectKind.truffle));
+        LoadLevel(() => Carryable("Truffle", new Vector3(1.5f, 0f, 0f), ObjectKind.truffle));
+        Engine.Step();
         GameObject truffle = Named("Truffle");
         WalkTo(0.7f);
         Grab();
@@ -296,7 +292,7 @@ public class NpcTests : GameTest
 
         truffle.transform.position = Player.transform.position + Vector3.up * 3f;
         Rigidbody rb = truffle.GetComponent<Rigidbody>();
-        for (int i = 0; i < 120 && !FMODUnity.RuntimeManager.Played.Exists(p => p.path == "event:/GrabbableTruffle/sfx_Kick"); i++) Engine.Step();
+        StepUntil(() => FMODUnity.RuntimeManager.Played.Exists(p => p.path == "event:/GrabbableTruffle/sfx_Kick"), 120);
         Assert.True(truffle.transform.Find("Smell").GetComponent<ParticleSystem>().isPlaying);
         Assert.Equal(Vector3.zero, rb.velocity);
         Assert.True(truffle.transform.position.y > 1.4f);

@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class PlatformTests : WorldTest
 {
-    static AnimationCurve Linear() { return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)); }
-
     [Fact]
     public void J34_PathPlatformGoesForthThenBack()
     {
@@ -43,10 +43,10 @@ public class PlatformTests : WorldTest
             Add<BoxCollider>(zone, "isTrigger", true).size = new Vector3(1f, 1f, 4f);
             Add<ColliderTrigger>(zone, "onTriggerEnterEvent", On(rise.MoveUp), "onTriggerExitEvent", On(rise.MoveDown));
         });
-        Assert.True(Walk(() => platform.position.y > 0f));
+        Walk(1f, 0f, () => platform.position.y > 0f);
         Engine.Step(70);
         Assert.Equal(2f, platform.position.y, 3);
-        Assert.True(Walk(() => platform.position.y < 2f));
+        Walk(1f, 0f, () => platform.position.y < 2f);
         Engine.Step(70);
         Assert.Equal(0f, platform.position.y, 3);
         Assert.Empty(Engine.Errors);
@@ -65,7 +65,7 @@ public class PlatformTests : WorldTest
             art = Go("Art", go.transform).transform;
             Add<PlatformFalling>(go, "artObj", art, "platCollider", solid, "walkableTime", 0.5f, "recoverTime", 1f, "moveTime", 0.5f);
         });
-        player.transform.position = new Vector3(3f, 2f, 0f);
+        Player.transform.position = new Vector3(3f, 2f, 0f);
         Assert.True(StepUntil(() => !solid.enabled, 90));
         Engine.Step(35);
         Assert.InRange(Quaternion.Angle(Quaternion.identity, art.localRotation), 89f, 91f);
@@ -76,7 +76,7 @@ public class PlatformTests : WorldTest
         Engine.Step(20);
         Assert.True(solid.enabled);
         Assert.Equal(Quaternion.identity, art.localRotation);
-        Assert.True(player.transform.position.y < 0.1f);
+        Assert.True(Player.transform.position.y < 0.1f);
     }
 
     [Fact]

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static PlayerHelpers;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class PlayerTests : WorldTest
@@ -11,7 +11,7 @@ public class PlayerTests : WorldTest
     [Fact]
     public void J13_RunsTurnsJumpsLandsAndDoubleJumpsOnlyWithThePowerUp()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         Input.SetAxis("Horizontal", 1f);
         Engine.Step(30);
         Assert.Same(p.runningState, p.currentState);
@@ -33,13 +33,13 @@ public class PlayerTests : WorldTest
     [Fact]
     public void J14_ActionInTheAirSlamsDownAndPressesWhatIsInReach()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         int presses = 0;
         GameObject art = null;
         ParticleSystem hitFx = null;
         Engine.Build(() =>
         {
-            Add<PoundButton>(Trigger("PoundButton", new Vector3(0.2f, 0.1f, 0f), Vector3.one * 0.3f), "onPressEvent", On(() => presses++));
+            Add<PoundButton>(TriggerBox("PoundButton", new Vector3(0.2f, 0.1f, 0f), Vector3.one * 0.3f), "onPressEvent", On(() => presses++));
             GameObject slab = Go("BreakableGround", null, 0f, -0.25f, 0f);
             Add<BoxCollider>(slab).size = new Vector3(1f, 0.5f, 1f);
             art = Go("Art", slab.transform);
@@ -61,14 +61,14 @@ public class PlayerTests : WorldTest
     [Fact]
     public void J15_GrabsCarriesThrowsDropsAndPlacesIntoACauldron()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         GameObject fruit = null;
         Engine.Build(() =>
         {
             fruit = Fruit(ObjectKind.orange, new Vector3(0f, 0.25f, 0.7f), false).gameObject;
             // Drag stands for the ground's friction, which the physics stand-in leaves out.
             fruit.GetComponent<Rigidbody>().drag = 3f;
-            GameObject pot = Trigger("Cauldron", new Vector3(7.5f, 0.5f, 0f), Vector3.one);
+            GameObject pot = TriggerBox("Cauldron", new Vector3(7.5f, 0.5f, 0f), Vector3.one);
             Add<Animator>(pot);
             Add<MagicCaldron>(pot, "interactWith", ObjectKind.orange, "activateWith", ObjectKind.orange, "circleSmoke", New<Renderer>("Smoke", pot.transform).gameObject,
                 "cameraInteract", New<CameraPoint>("Shot", pot.transform), "cameraZoom", New<CameraPoint>("Zoom", pot.transform), "fxPuffParticle", New<ParticleSystem>("Puff", pot.transform),
@@ -78,42 +78,38 @@ public class PlayerTests : WorldTest
         Engine.Step(10);
 
         // Standing still, Action lifts it and Action again puts it down at the feet.
-        Grab(p, fruit, hand);
+        Lift(p, fruit, hand);
         Press("Action");
         Assert.Same(p.droppingState, p.currentState);
-        Animation(p, "drop", "DropGrabbedObj");
+        ClipEvent("drop", "DropGrabbedObj");
         Engine.Step(50);
         Assert.Null(fruit.transform.parent);
         Assert.True(Vector3.Distance(fruit.transform.position, p.transform.position) < 1f);
 
         // Moving, Action throws it ahead.
-        Grab(p, fruit, hand);
+        Lift(p, fruit, hand);
         Input.SetAxis("Horizontal", 1f);
         Engine.Step(10);
         Assert.Same(p.grabRunningState, p.currentState);
         Press("Action");
         Input.ReleaseAll();
         Assert.Same(p.throwingState, p.currentState);
-        Animation(p, "throw", "TrowGrabbedObj");
+        ClipEvent("throw", "TrowGrabbedObj");
         Engine.Step(60);
         Assert.Same(p.idleState, p.currentState);
         Assert.Null(fruit.transform.parent);
         Assert.True(fruit.transform.position.x > p.transform.position.x + 2f);
 
         // Carried to the cauldron and dropped beside it, it goes in.
-        Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => fruit.transform.position.x - p.transform.position.x < 0.7f));
-        Input.ReleaseAll();
+        Walk(1f, 0f, () => fruit.transform.position.x - p.transform.position.x < 0.7f);
         Engine.Step(2);
-        Grab(p, fruit, hand);
-        Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => p.transform.position.x > 6.2f));
-        Input.ReleaseAll();
+        Lift(p, fruit, hand);
+        Walk(1f, 0f, () => p.transform.position.x > 6.2f);
         Engine.Step(5);
         Press("Action");
         Assert.Same(p.droppingState, p.currentState);
         Assert.Equal(6.9f, p.transform.position.x, 2);
-        Animation(p, "placeItem", "MechInteract");
+        ClipEvent("placeItem", "MechInteract");
         Engine.Step(5);
         Assert.False(fruit.activeSelf);
         Assert.True(StepUntil(() => GameMaster.main.state == _GameState.play));
@@ -125,7 +121,7 @@ public class PlayerTests : WorldTest
     [Fact]
     public void J16_SwimsDivesRunsOutOfBreathAndABreathOrbRaisesIt()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         Assert.Equal(5, GameMaster.main.Breath);
         Transform miniatures = p.miniaturesHolder.transform;
         Engine.Build(() =>
@@ -133,8 +129,7 @@ public class PlayerTests : WorldTest
             GameObject orb = Go("BreathOrb", null, -0.8f, 0.5f, 0f);
             Add<SphereCollider>(orb, "isTrigger", true, "radius", 0.3f);
             Add<Animator>(orb);
-            GameObject fx = Engine.Prefab("OrbFx");
-            fx.AddComponent<ParticleSystem>();
+            GameObject fx = Fx("OrbFx");
             Add<BreathOrb>(orb, "uniqueID", BreathOrbID.orb_01, "miniatureIndex", 1, "collectObj", Go("Art", orb.transform), "vfxNewCollectPrefab", fx, "vfxOldCollectPrefab", fx,
                 "congratCamera", New<CameraPointTimed>("Shot", orb.transform, "timer", 1f, "freezePlayer", false));
             Pool(p, -4f);
@@ -175,12 +170,12 @@ public class PlayerTests : WorldTest
     [Fact]
     public void J17_AHitTakesOneHealthAndGrantsTimeThenADeadZoneEndsTheGame()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         Engine.Build(() =>
         {
             foreach (float x in new[] { 1f, 2f, 4.5f })
-                Add<DamageTrigger>(Trigger("Thorns", new Vector3(x, 0.5f, 0f), new Vector3(0.4f, 1f, 4f)), "damageKind", ObjectKind.enemy);
-            Trigger("DeadZone", new Vector3(5.5f, 0.5f, 0f), new Vector3(0.4f, 1f, 4f), "DeadZone");
+                Add<DamageTrigger>(TriggerBox("Thorns", new Vector3(x, 0.5f, 0f), new Vector3(0.4f, 1f, 4f)), "damageKind", ObjectKind.enemy);
+            TriggerBox("DeadZone", new Vector3(5.5f, 0.5f, 0f), new Vector3(0.4f, 1f, 4f), "DeadZone");
         });
         Input.SetAxis("Horizontal", 1f);
 
@@ -206,7 +201,7 @@ public class PlayerTests : WorldTest
     [Fact]
     public void J18_EachPickupDoesItsPartAndARespawningOneComesBack()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         PickupableObject coin = Engine.All<PickupableObject>()[0];
         Set(coin, "respawn", true, "respawnDelay", 1f);
         PickupableObject heal = null, full = null, bubble = null;
@@ -224,12 +219,12 @@ public class PlayerTests : WorldTest
         // Health up to the cap of six; at the cap a heart stays where it is.
         Assert.True(StepUntil(() => p.transform.position.x > 2.5f));
         Assert.Equal(6, GameMaster.main.Health);
-        Assert.False(Art(heal).activeSelf);
-        Assert.True(Art(full).activeSelf);
+        Assert.False(Child(heal, "Art").activeSelf);
+        Assert.True(Child(full, "Art").activeSelf);
         Assert.True(StepUntil(() => GameMaster.main.Coins == 1));
-        Assert.False(Art(coin).activeSelf);
+        Assert.False(Child(coin, "Art").activeSelf);
         Assert.True(StepUntil(() => p.currentState == p.swimState));
-        Assert.True(Art(coin).activeSelf);
+        Assert.True(Child(coin, "Art").activeSelf);
         Assert.Contains(FMODUnity.RuntimeManager.Played, e => e.path == "event:/MasterSFX/sfx_PruSeed");
         Assert.True(p.canDoubleJump);
 
@@ -242,7 +237,7 @@ public class PlayerTests : WorldTest
         Engine.Step(250);
         Assert.Equal(3f / 15f, bar.fillAmount, 3);
         Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => !Art(bubble).activeSelf));
+        Assert.True(StepUntil(() => !Child(bubble, "Art").activeSelf));
         Assert.Equal(5f / 15f, bar.fillAmount, 3);
         Assert.Same(p.diveState, p.currentState);
         Assert.Empty(Engine.Errors);
@@ -251,13 +246,13 @@ public class PlayerTests : WorldTest
     [Fact]
     public void J19_VisionWidensTheInvisibleSurfacesThenEndsAndDoubleJumpLastsItsTime()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         Material mat = new Material(Shader.Find("Invisible"));
         Collider hidden = null;
         PowerUpObject second = null;
         Engine.Build(() =>
         {
-            Add<InvisibleSurfaceControl>(Trigger("InvisibleArea", new Vector3(2f, 1f, 0f), new Vector3(8f, 2f, 8f)), "mats", new List<Material> { mat });
+            Add<InvisibleSurfaceControl>(TriggerBox("InvisibleArea", new Vector3(2f, 1f, 0f), new Vector3(8f, 2f, 8f)), "mats", new List<Material> { mat });
             GameObject ledge = Go("InvisibleLedge", null, 2f, 2f, 2f);
             hidden = Add<BoxCollider>(ledge);
             Add<Renderer>(ledge);
@@ -286,10 +281,8 @@ public class PlayerTests : WorldTest
         Assert.True(Time.time > firstAt + 4.5f);
 
         // A second double jump, five seconds on, runs its own ten seconds past the first one's end.
-        Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => !Art(second).activeSelf));
+        Walk(1f, 0f, () => !Child(second, "Art").activeSelf);
         float secondAt = Time.time;
-        Input.ReleaseAll();
         Assert.True(StepUntil(() => Time.time > firstAt + 10.2f));
         Assert.True(p.canDoubleJump);
         Assert.True(StepUntil(() => Time.time > secondAt + 10.2f));
@@ -300,15 +293,13 @@ public class PlayerTests : WorldTest
     // A pickup with its art; taken, the art and the trigger go off until it is restored.
     static T Pickup<T>(Vector3 at, string kind, params object[] fields) where T : PickupableObject
     {
-        GameObject go = Trigger(kind, at, Vector3.one * 0.5f);
+        GameObject go = TriggerBox(kind, at, Vector3.one * 0.5f);
         GameObject art = Go("Art", go.transform);
         Collider trigger = go.GetComponent<Collider>();
-        T pickup = Add<T>(go, "pickupKind", kind, "fxParticlePrefab", Engine.Prefab("Fx").AddComponent<ParticleSystem>().gameObject,
+        T pickup = Add<T>(go, "pickupKind", kind, "fxParticlePrefab", Fx("Fx"),
             "onPickupEvent", On(() => { art.SetActive(false); trigger.enabled = false; }), "onRestoreEvent", On(() => { art.SetActive(true); trigger.enabled = true; }));
         return Set(pickup, fields);
     }
-
-    static GameObject Art(PickupableObject pickup) { return pickup.transform.Find("Art").gameObject; }
 
     // A pool over the ground around x: water from the floor up to y 1.5. The player floats with its
     // middle on the surface (the scene's float offset).
@@ -317,33 +308,22 @@ public class PlayerTests : WorldTest
         p.floatOffset = 0.7f;
         // The breath bar stays on screen through a dive, until the dive ends it.
         Set(GameMaster.main.breathBar, "autoHide", false);
-        GameObject water = Trigger("Water", new Vector3(x, 1.5f, 0f), new Vector3(3f, 2f, 8f), "Water");
-        water.layer = LevelScene.WaterLayer;
-        water.GetComponent<BoxCollider>().center = new Vector3(0f, -1f, 0f);
+        TriggerBox("Water", new Vector3(x, 1.5f, 0f), new Vector3(3f, 2f, 8f), "Water", new Vector3(0f, -1f, 0f)).layer = LevelScene.WaterLayer;
     }
 
-    // Action facing the object lifts it; the lift clip puts it in the hand, then the player may move.
-    static void Grab(PlayerMaster p, GameObject obj, Transform hand)
+    // Grab, then the player holds obj in the hand and may move.
+    static void Lift(PlayerMaster p, GameObject obj, Transform hand)
     {
-        Press("Action");
+        Grab();
         Assert.Same(p.grabIdleState, p.currentState);
-        Animation(p, "lift", "ParentGrabbedObj");
         Assert.Same(hand, obj.transform.parent);
         Engine.Step(61);
-    }
-
-    // The engine's part: the clip that the trigger starts calls the player's event method.
-    static void Animation(PlayerMaster p, string trigger, string clipEvent)
-    {
-        Assert.Contains(trigger, p.anim.firedTriggers);
-        p.anim.firedTriggers.Clear();
-        p.SendMessage(clipEvent);
     }
 
     // Jump, Action at the top: the slam falls straight down and ends standing.
     static void Slam(PlayerMaster p)
     {
-        Hold("Jump", 12);
+        Press("Jump", 12);
         Press("Action");
         Assert.Same(p.grounPoundState, p.currentState);
         Assert.True(StepUntil(() => p.currentState != p.grounPoundState, 120));
@@ -355,10 +335,10 @@ public class PlayerTests : WorldTest
     static float JumpTwice(PlayerMaster p)
     {
         float apex = 0f;
-        Hold("Jump", 10);
+        Press("Jump", 10);
         Assert.Same(p.jumpingState, p.currentState);
         Engine.Step(5);
-        Hold("Jump", 10);
+        Press("Jump", 10);
         StepUntil(() => { apex = Mathf.Max(apex, p.transform.position.y); return p.currentState != p.jumpingState; }, 200);
         return apex;
     }

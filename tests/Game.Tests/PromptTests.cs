@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static PresentHelpers;
+using static Play;
 using static Scenes;
 
 public class PromptTests : GameTest
@@ -66,7 +66,7 @@ public class PromptTests : GameTest
         Press("Jump");
         Assert.Equal(new[] { "exit" }, keyboardPanel.GetComponent<Animator>().firedTriggers);
         Assert.Equal(_GameState.play, GameMaster.main.state);
-        Assert.Equal(1u, SaveLoad.Load<GameData>("data").tutors & 1);
+        Assert.Equal(1u, Saved().tutors & 1);
 
         tutorials.ShowTutorialBasics();
         Assert.Equal(_GameState.play, GameMaster.main.state);

@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static PlayerHelpers;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class PruAndCloneTests : WorldTest
@@ -10,26 +10,24 @@ public class PruAndCloneTests : WorldTest
     [Fact]
     public void J20_PruOnceOutOfHerBoxSwapsInFliesTiresRecoversAndDies()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         PlayerPru pru = null;
         Engine.Build(() =>
         {
             pru = BuildPru(new Vector3(-2f, 0f, 0f));
-            GameObject box = Trigger("PruBox", new Vector3(1f, 0.5f, 0f), Vector3.one * 0.5f);
+            GameObject box = TriggerBox("PruBox", new Vector3(1f, 0.5f, 0f), Vector3.one * 0.5f);
             PruBox pruBox = Add<PruBox>(box, "closedBox", Go("Closed", box.transform), "openedBox", Go("Opened", box.transform), "pruObject", New<Animator>("Pru", box.transform).gameObject,
                 "cameraPoint", New<CameraPointTimed>("Shot", box.transform, "timer", 1f, "freezePlayer", false));
             pruBox.onCameraCallbackEvent.AddListener(() => { pru.SetAvailable(true); pru.SetSwap(true); });
-            Add<SecondaryPlayerDamageTrigger>(Trigger("Thorns", new Vector3(-3f, 0.5f, 0f), new Vector3(0.4f, 1f, 8f)), "damageKind", ObjectKind.enemy);
-            Trigger("DeadZone", new Vector3(-5f, 0.5f, 0f), new Vector3(0.4f, 1f, 8f), "DeadZone");
+            Add<SecondaryPlayerDamageTrigger>(TriggerBox("Thorns", new Vector3(-3f, 0.5f, 0f), new Vector3(0.4f, 1f, 8f)), "damageKind", ObjectKind.enemy);
+            TriggerBox("DeadZone", new Vector3(-5f, 0.5f, 0f), new Vector3(0.4f, 1f, 8f), "DeadZone");
         });
         Engine.Step();
 
         // Not yet available, BButton does nothing; the box opens and she is.
         Press("BButton");
         Assert.IsType<PruInactiveState>(pru.currentState);
-        Input.SetAxis("Horizontal", 1f);
-        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.cutscene));
-        Input.ReleaseAll();
+        Walk(1f, 0f, () => GameMaster.main.state == _GameState.cutscene);
         Assert.True(StepUntil(() => GameMaster.main.state == _GameState.play));
         Press("BButton");
         Assert.Equal(_GameState.secPlayer, GameMaster.main.state);
@@ -77,7 +75,7 @@ public class PruAndCloneTests : WorldTest
     [Fact]
     public void J21_ActivatedClonesAppearFollowOrMirrorTheAxesAndDieWhenTheirTimeRunsOut()
     {
-        PlayerMaster p = player;
+        PlayerMaster p = Player;
         RaccooCloneMaster black = null, white = null;
         Engine.Build(() =>
         {
@@ -93,7 +91,7 @@ public class PruAndCloneTests : WorldTest
         foreach (RaccooCloneMaster clone in new[] { black, white })
         {
             Assert.IsType<RaccooCloneIdleState>(clone.currentState);
-            Assert.True(clone.transform.Find("Mesh").gameObject.activeSelf);
+            Assert.True(Child(clone, "Mesh").activeSelf);
             Assert.Contains(clone.transform, SharedManager.players);
         }
         Assert.Equal(new Vector3(0f, 0f, 2f), black.transform.position);
@@ -102,9 +100,7 @@ public class PruAndCloneTests : WorldTest
 
         // Once awake, the white clone runs with the stick and the black one against it.
         Engine.Step(60);
-        Input.SetAxis("Horizontal", 1f);
-        Engine.Step(30);
-        Input.ReleaseAll();
+        HoldStick(1f, 30);
         Assert.True(p.transform.position.x > 1f);
         Assert.True(white.transform.position.x > 1f);
         Assert.True(black.transform.position.x < -1f);
@@ -119,7 +115,7 @@ public class PruAndCloneTests : WorldTest
         Assert.True(StepUntil(() => black.currentState is RaccooCloneDeadState));
         int frames = Time.frameCount - spawned;
         Assert.InRange(frames, (int)(4.2f * 60) - 5, (int)(4.2f * 60) + 5);
-        Assert.False(black.transform.Find("Mesh").gameObject.activeSelf);
+        Assert.False(Child(black, "Mesh").activeSelf);
         Assert.DoesNotContain(black.transform, SharedManager.players);
         Assert.True(StepUntil(() => white.currentState is RaccooCloneDeadState));
         Assert.DoesNotContain(white.transform, SharedManager.players);
@@ -133,8 +129,8 @@ public class PruAndCloneTests : WorldTest
         GameObject bar = Go(name + "LifeTime", null);
         bar.tag = name + "UILifeTime";
         UICloneLifeTime life = Add<UICloneLifeTime>(bar);
-        life.counter = Img(life);
-        life.counterBg = Img(life);
+        life.counter = ChildImage(life);
+        life.counterBg = ChildImage(life);
         Add<Animator>(bar);
 
         GameObject go = Go(name, null, 0f, 0f, -20f);
@@ -149,11 +145,11 @@ public class PruAndCloneTests : WorldTest
         return Add<RaccooCloneMaster>(go, "isMirrored", mirrored, "playerObject", Go("Model", t), "baseMesh", Go("Mesh", t), "standingColliderObj", Go("Standing", t),
             "grabbingColliderObj", Go("Grabbing", t), "divingColliderObj", Go("Diving", t), "grabAnchor", Go("Hand", t, 0f, 0.6f, 0.4f).transform, "playerShadow", Go("Shadow", t),
             "groundLayer", ground, "groundPoundLayer", ground, "waterLayer", (LayerMask)(1 << LevelScene.WaterLayer), "receiveDamageFrom", ObjectKind.enemy,
-            "fxRunningTrail", Fx(t), "fxGroundPound", Fx(t), "fxUnderwaterBubbles", Fx(t), "fxWaterPuddle", Fx(t), "fxJump", Fx(t), "fxLand", Fx(t),
-            "fxInvisibleFloor", Fx(t), "fxPoundTrail", Fx(t), "fxDissolve", Fx(t), "fxAwake", Fx(t));
+            "fxRunningTrail", Particles(t), "fxGroundPound", Particles(t), "fxUnderwaterBubbles", Particles(t), "fxWaterPuddle", Particles(t), "fxJump", Particles(t), "fxLand", Particles(t),
+            "fxInvisibleFloor", Particles(t), "fxPoundTrail", Particles(t), "fxDissolve", Particles(t), "fxAwake", Particles(t));
     }
 
-    static ParticleSystem Fx(Transform parent) { return New<ParticleSystem>("Fx", parent); }
+    static ParticleSystem Particles(Transform parent) { return New<ParticleSystem>("Fx", parent); }
 
     // Pru as a level holds her: her controller and canvas, and her own camera view.
     static PlayerPru BuildPru(Vector3 at)
@@ -172,10 +168,10 @@ public class PruAndCloneTests : WorldTest
 
         Transform ui = Go("PruCanvas", null).transform;
         HealthBar health = New<HealthBar>("Health", ui, "from", "remote", "belongsTo", BelongsTo.secPlayer);
-        Set(health, "healthDisc", Img(health), "healthDiscInner", Img(health), "healthDiscOuter", Img(health));
+        Set(health, "healthDisc", ChildImage(health), "healthDiscInner", ChildImage(health), "healthDiscOuter", ChildImage(health));
         UIPruStamina stamina = New<UIPruStamina>("Stamina", ui);
-        stamina.counter = Img(stamina);
-        stamina.counterBg = Img(stamina);
+        stamina.counter = ChildImage(stamina);
+        stamina.counterBg = ChildImage(stamina);
         UISwapIcon icon = New<UISwapIcon>("SwapIcon", ui);
         foreach (Component c in new Component[] { health, stamina, icon }) Add<Animator>(c.gameObject);
         PlayerPruCanvas canvas = Add<PlayerPruCanvas>(ui.gameObject, "healthBar", health, "staminaBar", stamina, "fxStaminaCircle", Go("StaminaCircle", ui), "swapIcon", icon);
@@ -189,5 +185,5 @@ public class PruAndCloneTests : WorldTest
             "fxFeathers", New<ParticleSystem>("Feathers", go.transform), "fxFeathersGliding", New<ParticleSystem>("Gliding", go.transform), "fxLanding", New<ParticleSystem>("Landing", go.transform));
     }
 
-    static Image Img(Component parent) { return New<Image>("Image", parent.transform); }
+    static Image ChildImage(Component parent) { return New<Image>("Image", parent.transform); }
 }

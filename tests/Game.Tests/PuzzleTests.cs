@@ -4,6 +4,8 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class PuzzleTests : WorldTest
@@ -80,8 +82,7 @@ public class PuzzleTests : WorldTest
         MagicCaldron cauldron = null;
         Engine.Build(() =>
         {
-            Add<SteamManager>(Go("Steam", null));
-            Add<SteamAchievementsManager>(Go("Achievements", null));
+            SteamClient();
             GameObject go = Zone("Cauldron", null, new Vector3(4f, 0.5f, 0f), new Vector3(1.5f, 1f, 1.5f));
             Add<Animator>(go);
             GameObject smoke = Go("Smoke", go.transform);
@@ -92,7 +93,7 @@ public class PuzzleTests : WorldTest
             foreach (string fx in new[] { "fxPuffParticle", "fxPuffDissolveParticle", "fxBubbles", "fxBoil" })
                 Set(cauldron, fx, New<ParticleSystem>(fx, go.transform));
         });
-        GameObject smokeRing = cauldron.transform.Find("Smoke").gameObject;
+        GameObject smokeRing = Child(cauldron, "Smoke");
         foreach (ObjectKind kind in new[] { ObjectKind.orange, ObjectKind.lemon })
         {
             Engine.Build(() => Fruit(kind, new Vector3(4f, 1.5f, 0f), false));
@@ -102,7 +103,7 @@ public class PuzzleTests : WorldTest
         Assert.Contains(RuntimeManager.Played, p => p.path == "event:/MagicCaldron/sfx_Error");
         Engine.Step(40);
         Assert.Equal(1, solved);
-        Assert.Equal((uint)(ObjectKind.orange | ObjectKind.lemon), SaveLoad.Load<GameData>("data").fruitsCooked);
+        Assert.Equal((uint)(ObjectKind.orange | ObjectKind.lemon), Saved().fruitsCooked);
         Assert.Equal(2, SteamUserStats.StoredStats["stat_cookTimes"]);
         Assert.Equal(_GameState.play, GameMaster.main.state);
         Assert.Empty(Engine.Errors);
@@ -144,9 +145,9 @@ public class PuzzleTests : WorldTest
             }
             Add<PlayerPathChecker>(Go("Checker", null), "pathGroup", path, "onFinishEvent", On(() => solved++));
         });
-        Assert.True(Walk(() => player.transform.position.x > 3.8f));
+        Walk(1f, 0f, () => Player.transform.position.x > 3.8f);
         Assert.Equal(0, solved);
-        Assert.True(Walk(() => player.transform.position.x > 5.2f));
+        Walk(1f, 0f, () => Player.transform.position.x > 5.2f);
         Assert.Equal(1, solved);
         Assert.All(points, p => Assert.False(p.activeSelf));
     }
@@ -161,7 +162,7 @@ public class PuzzleTests : WorldTest
         {
             GameObject cell = Go("Jail", null, 8f, 0f, 0f);
             jail = Add<GridJail>(cell, "artObj", Go("Bars", cell.transform), "collliderObj", New<BoxCollider>("Block", cell.transform).gameObject,
-                "fxMove", New<ParticleSystem>("Fx", cell.transform), "moveCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)), "moveTime", 0.5f);
+                "fxMove", New<ParticleSystem>("Fx", cell.transform), "moveCurve", Linear(), "moveTime", 0.5f);
             GameObject grid = Go("Grid", null);
             Vector3[] at = { new Vector3(3f, 0f, 2f), new Vector3(4f, 0f, 0f) };
             for (int i = 0; i < 2; i++)
@@ -188,10 +189,10 @@ public class PuzzleTests : WorldTest
         Assert.Equal(0.02f, padA.localPosition.y, 3);
         Assert.False(jail.isOpen);
 
-        Assert.True(Walk(() => jail.isOpen));
+        Walk(1f, 0f, () => jail.isOpen);
         Engine.Step(40);
         Assert.Equal(-jail.moveSize, jail.artObj.transform.localPosition.y, 3);
-        Assert.False(jail.transform.Find("Block").gameObject.activeSelf);
+        Assert.False(Child(jail, "Block").activeSelf);
         Assert.Empty(Engine.Errors);
     }
 }

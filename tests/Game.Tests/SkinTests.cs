@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using static Collect;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class SkinTests : GameTest
@@ -11,16 +11,15 @@ public class SkinTests : GameTest
     [Fact]
     public void J25_ChangerSavesTheSkinAndReturnsToTheFlaggedScene()
     {
-        SaveLoad.Save(new GameData { skins = (uint)(SkinID.cheff | SkinID.pumpkinHead) }, "data");
         Engine.RegisterScene(SkinChangerScene.Name, SkinChangerScene.Build);
-        Level(() =>
+        LoadLevel(() =>
         {
             GameObject rack = Go("Rack", null);
             Interactable<SkinShowRoom>("Showroom", new Vector3(-2f, 0.5f, 0f), "cameraPoint", New<CameraPoint>("ShowroomShot", null),
                 "sceneSkinChangerName", SkinChangerScene.Name, "returnToLevel00", true, "spawnPoint", Go("Spawn", null, -2f, 0f, 1f).transform,
                 "hangers", new List<SkinHanger> { New<SkinHanger>("CheffHanger", rack.transform, "id", SkinID.cheff), New<SkinHanger>("PumpkinHanger", rack.transform, "id", SkinID.pumpkinHead) });
-        });
-        Engine.Step();
+        }, new GameData { skins = (uint)(SkinID.cheff | SkinID.pumpkinHead) });
+        Engine.Step(2);
         Assert.True(Named("CheffHanger").activeSelf && Named("PumpkinHanger").activeSelf);
 
         WalkTo(-2f);
@@ -31,9 +30,7 @@ public class SkinTests : GameTest
         Engine.Step(2);
 
         // One step right along the hangers dresses the player; Jump, then Jump on the confirm screen.
-        Input.SetAxis("Horizontal", 1f);
-        Engine.Step();
-        Input.SetAxis("Horizontal", 0f);
+        HoldStick(1f, 1);
         Seconds(0.5f);
         Assert.Equal(SkinID.cheff, SkinManager.activeSkin.id);
         Press("Jump");

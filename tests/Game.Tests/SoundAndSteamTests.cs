@@ -5,7 +5,8 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static PresentHelpers;
+using static Play;
+using static ScenePieces;
 using static Scenes;
 
 public class SoundAndSteamTests : GameTest
@@ -15,12 +16,9 @@ public class SoundAndSteamTests : GameTest
     static float Snapshot(string name, string parameter) { return Instance("event:/AudioManager/snapshot_" + name).Parameters[parameter]; }
 
     // A trigger box whose top is one unit above its position.
-    static GameObject Zone(string name, float x, float y)
+    static GameObject Zone(string name, float x, float y, string tag = "Untagged")
     {
-        GameObject zone = Go(name, null, x, y);
-        zone.layer = LevelScene.TriggerLayer;
-        Add<BoxCollider>(zone, "center", Vector3.down, "size", new Vector3(2f, 4f, 2f)).isTrigger = true;
-        return zone;
+        return TriggerBox(name, new Vector3(x, y, 0f), new Vector3(2f, 4f, 2f), tag, Vector3.down);
     }
 
     [Fact]
@@ -47,8 +45,8 @@ public class SoundAndSteamTests : GameTest
         Press(KeyCode.Escape);
         Assert.Equal(0f, Snapshot("pause", "pauseInt"));
 
-        DialogueRoot talk = ScriptableObject.CreateInstance<DialogueRoot>();
-        Set(talk, "prefix", "page01", "sentence", "text", "backGroundMusic", "event:/Music/Talk");
+        DialogueRoot talk = Talk("page01", "text");
+        talk.backGroundMusic = "event:/Music/Talk";
         DialogueManager.main.StartDialogue(talk);
         Assert.Equal(1f, Snapshot("dialogueBgm", "dialogueBgmInt"));
         Assert.True(Instance("event:/Music/Talk").playing);
@@ -61,12 +59,10 @@ public class SoundAndSteamTests : GameTest
         Assert.Equal(1f, Snapshot("battle", "battleInt"));
 
         // Leaving the zone stops its music; water deep enough to swim splashes, and diving goes underwater.
-        Input.SetAxis("Horizontal", -1f);
-        Engine.Step(60);
-        Input.ReleaseAll();
+        HoldStick(-1f, 60);
         Assert.False(Instance("event:/AudioTrigger/bgm_LocalMusic").playing);
         Assert.Equal(0f, Snapshot("localMusic", "localMusicInt"));
-        Engine.Build(() => Zone("Water", GameObject.FindWithTag("Player").transform.position.x, 1f).tag = "Water");
+        Engine.Build(() => Zone("Water", Player.transform.position.x, 1f, "Water"));
         Engine.Step(30);
         Assert.Contains(RuntimeManager.Played, p => p.path == "event:/MasterSFX/sfx_WaterSplash");
         Press("Action");

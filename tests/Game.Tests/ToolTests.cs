@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using static PresentHelpers;
+using static Play;
 using static Scenes;
 
 public class ToolTests : GameTest

@@ -3,24 +3,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class WorldMapTests : GameTest
 {
     static LevelPin3D Pin(int id) { return Engine.All<LevelPin3D>().Single(p => p.sceneName == WorldMapScene.PinScenes[id]); }
-
-    static GameObject Part(LevelPin3D pin, string path)
-    {
-        Transform t = pin.transform;
-        foreach (string name in path.Split('/')) t = t.Find(name);
-        return t.gameObject;
-    }
-
-    static void Open(GameData data)
-    {
-        SaveLoad.Save(data, "data");
-        Engine.RegisterScene(WorldMapScene.Name, WorldMapScene.Build);
-        Engine.LoadScene(WorldMapScene.Name);
-    }
 
     [Fact]
     public void J12_MapShowsTheSaveAndJumpOnAPinLoadsItsScene()
@@ -30,7 +17,7 @@ public class WorldMapTests : GameTest
         data.levels.Add(0, new LevelData { id = 0, fnsh = true, tiles = (uint)TileLocalID.top, pieces = 1 });
         data.levels.Add(1, new LevelData { id = 1, fnsh = true });
         data.levels.Add(2, new LevelData { id = 2 });
-        Open(data);
+        LoadScene(WorldMapScene.Name, WorldMapScene.Build, data);
         Engine.Step();
 
         LevelSelectManager map = LevelSelectManager.main;
@@ -39,24 +26,21 @@ public class WorldMapTests : GameTest
         Text[] counters = map.panel_gameStats.GetComponentsInChildren<Text>(true);
         Assert.Equal(new[] { "00", "03", "03", "02", "42" }, counters.Select(c => c.text));
         Assert.False(counters[0].transform.parent.gameObject.activeSelf);
-        Assert.True(Part(Pin(0), "Board").activeSelf && Part(Pin(0), "Board/Top").activeSelf && Part(Pin(0), "Board/Pawn").activeSelf);
-        Assert.True(Part(Pin(0), "Plasma").activeSelf && Part(Pin(0), "Pin Object").activeSelf);
+        Assert.True(Child(Pin(0), "Board").activeSelf && Child(Pin(0), "Board/Top").activeSelf && Child(Pin(0), "Board/Pawn").activeSelf);
+        Assert.True(Child(Pin(0), "Plasma").activeSelf && Child(Pin(0), "Pin Object").activeSelf);
         Assert.Equal("finish", Pin(1).GetComponent<Animator>().firedTriggers.Single());
-        Assert.True(Part(Pin(2), "New Level").activeSelf);
-        Assert.False(Part(Pin(3), "Pin Object").activeSelf);
-        Assert.False(SaveLoad.Load<GameData>("data").newLv);
+        Assert.True(Child(Pin(2), "New Level").activeSelf);
+        Assert.False(Child(Pin(3), "Pin Object").activeSelf);
+        Assert.False(Saved().newLv);
         Assert.Equal(LevelSelectManager._State.cutscene, map.state);
 
         Engine.Step(300);
         Assert.Equal(LevelSelectManager._State.play, map.state);
-        Assert.True(Part(Pin(2), "Pin Object").activeSelf);
+        Assert.True(Child(Pin(2), "Pin Object").activeSelf);
 
-        Input.SetAxis("Horizontal", 1f);
-        Engine.Step(120);
-        Input.ReleaseAll();
+        HoldStick(1f, 120);
         Assert.True(map.panel_levelName.activeSelf);
-        Input.SetButton("Jump", true);
-        Engine.Step(2);
+        Press("Jump", 2);
         Assert.Equal("Level02", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Errors);
     }
@@ -67,7 +51,7 @@ public class WorldMapTests : GameTest
         GameData data = new GameData { lastPlayed = 3 };
         for (int id = 0; id <= WorldMapScene.PinScenes.Length; id++)
             data.levels.Add(id, new LevelData { id = id, fnsh = id < WorldMapScene.PinScenes.Length });
-        Open(data);
+        LoadScene(WorldMapScene.Name, WorldMapScene.Build, data);
         Engine.Step();
 
         Assert.Empty(Engine.Errors);
