@@ -18,7 +18,7 @@ namespace FMODUnity
 
         static RuntimeManager() { Engine.Resetting += Reset; }
 
-        public static void Reset()
+        static void Reset()
         {
             Played.Clear();
             Instances.Clear();
@@ -52,19 +52,9 @@ namespace FMODUnity
         }
     }
 
+    // No event is set on an emitter here, so playing it plays nothing.
     public class StudioEventEmitter : MonoBehaviour
     {
-        public string Event;
-        public EventInstance Instance { get; private set; }
-
-        public void Play()
-        {
-            if (!Instance.valid)
-            {
-                Instance = RuntimeManager.CreateInstance(Event);
-                RuntimeManager.AttachInstanceToGameObject(Instance, transform, null);
-            }
-            Instance.start();
-        }
+        public void Play() { }
     }
 }

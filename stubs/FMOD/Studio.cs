@@ -2,11 +2,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace FMOD
-{
-    public enum RESULT { OK, ERR_INVALID_HANDLE }
-}
-
 namespace FMOD.Studio
 {
     public enum PLAYBACK_STATE { PLAYING, STOPPED }
@@ -30,47 +25,29 @@ namespace FMOD.Studio
 
         public string path => s?.path;
         public bool playing => s != null && s.playing;
-        public bool released => s != null && s.released;
-        public Transform attachedTo => s?.attachedTo;
         public Dictionary<string, float> Parameters => s?.parameters;
 
-        public RESULT start()
+        public void start()
         {
-            if (s == null || s.released) return RESULT.ERR_INVALID_HANDLE;
+            if (s == null || s.released) return;
             s.playing = true;
             FMODUnity.RuntimeManager.Record(s.path, s.attachedTo != null ? s.attachedTo.position : Vector3.zero);
-            return RESULT.OK;
         }
 
-        public RESULT stop(STOP_MODE mode)
-        {
-            if (!valid) return RESULT.ERR_INVALID_HANDLE;
-            s.playing = false;
-            return RESULT.OK;
-        }
+        public void stop(STOP_MODE mode) { if (valid) s.playing = false; }
 
         // Released while playing, the instance lives on until it is stopped.
-        public RESULT release()
-        {
-            if (!valid) return RESULT.ERR_INVALID_HANDLE;
-            s.released = true;
-            return RESULT.OK;
-        }
+        public void release() { if (valid) s.released = true; }
 
-        public RESULT getPlaybackState(out PLAYBACK_STATE state)
-        {
-            state = playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
-            return valid ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
+        public void getPlaybackState(out PLAYBACK_STATE state) { state = playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED; }
 
         // Any name is accepted; a parameter starts at 0.
-        public RESULT getParameter(string name, out ParameterInstance instance)
+        public void getParameter(string name, out ParameterInstance instance)
         {
             instance = default;
-            if (!valid) return RESULT.ERR_INVALID_HANDLE;
+            if (!valid) return;
             s.parameters.TryAdd(name, 0f);
             instance = new ParameterInstance(s, name);
-            return RESULT.OK;
         }
     }
 
@@ -80,12 +57,7 @@ namespace FMOD.Studio
         readonly string name;
         internal ParameterInstance(EventState state, string name) { s = state; this.name = name; }
 
-        public RESULT setValue(float value)
-        {
-            if (!new EventInstance(s).valid) return RESULT.ERR_INVALID_HANDLE;
-            s.parameters[name] = value;
-            return RESULT.OK;
-        }
+        public void setValue(float value) { if (new EventInstance(s).valid) s.parameters[name] = value; }
     }
 
     public struct VCA
@@ -93,11 +65,6 @@ namespace FMOD.Studio
         internal readonly string path;
         internal VCA(string path) { this.path = path; }
 
-        public RESULT setVolume(float volume)
-        {
-            if (path == null) return RESULT.ERR_INVALID_HANDLE;
-            FMODUnity.RuntimeManager.Volumes[path] = volume;
-            return RESULT.OK;
-        }
+        public void setVolume(float volume) { if (path != null) FMODUnity.RuntimeManager.Volumes[path] = volume; }
     }
 }

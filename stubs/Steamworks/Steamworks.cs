@@ -46,7 +46,7 @@ namespace Steamworks
 
         public static void OpenOverlay(bool active) => queue.Add(new GameOverlayActivated_t { m_bActive = (byte)(active ? 1 : 0) });
 
-        public static void Reset()
+        static void Reset()
         {
             running = false;
             handlers.Clear();

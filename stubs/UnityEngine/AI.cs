@@ -11,8 +11,6 @@ namespace UnityEngine.AI
 
     public sealed class NavMeshPath
     {
-        public NavMeshPath() { }
-
         public Vector3[] corners { get; internal set; } = new Vector3[0];
         public NavMeshPathStatus status { get; internal set; }
     }

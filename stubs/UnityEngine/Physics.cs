@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum ForceMode { Impulse = 1, VelocityChange = 2 }
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+    public enum QueryTriggerInteraction { Ignore, Collide }
 
     public class PhysicMaterial : Object { }
 
@@ -36,14 +36,13 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
-        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (2f * radius); }
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = Vector3.one * (2f * radius); }
 
         internal override bool Sphere(out Vector3 c, out float r)
         {
             Vector3 l = transform.lossyScale;
-            c = transform.TransformPoint(center);
+            c = transform.position;
             r = radius * Mathf.Max(Mathf.Abs(l.x), Mathf.Max(Mathf.Abs(l.y), Mathf.Abs(l.z)));
             return true;
         }
@@ -184,15 +183,15 @@ namespace UnityEngine
 
         // Queries
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = -1, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
+            int layerMask = -1, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.Collide)
         {
             return Nearest(Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction, false), out hitInfo);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
-            return Cast(origin, direction, 0f, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, false).Count > 0;
+            return Cast(origin, direction, 0f, maxDistance, layerMask, QueryTriggerInteraction.Collide, false).Count > 0;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -201,7 +200,7 @@ namespace UnityEngine
         }
 
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
-            int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.Collide)
         {
             return Nearest(Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, false), out hitInfo);
         }
@@ -209,7 +208,7 @@ namespace UnityEngine
         // Shapes already overlapping the sphere at the start come back with distance 0 and point zero.
         public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask)
         {
-            List<RaycastHit> hits = Cast(origin, direction, radius, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, true);
+            List<RaycastHit> hits = Cast(origin, direction, radius, maxDistance, layerMask, QueryTriggerInteraction.Collide, true);
             int n = Math.Min(hits.Count, results.Length);
             hits.CopyTo(0, results, 0, n);
             return n;
@@ -217,11 +216,11 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
         {
-            return Overlap(position, radius, layerMask, QueryTriggerInteraction.UseGlobal).ToArray();
+            return Overlap(position, radius, layerMask, QueryTriggerInteraction.Collide).ToArray();
         }
 
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = -1,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.Collide)
         {
             return Fill(Overlap(position, radius, layerMask, queryTriggerInteraction), results);
         }
@@ -239,7 +238,7 @@ namespace UnityEngine
             box.Encapsulate(point1);
             box.SetMinMax(box.min - r, box.max + r);
             List<Collider> found = new List<Collider>();
-            foreach (Collider c in Candidates(layerMask, QueryTriggerInteraction.UseGlobal))
+            foreach (Collider c in Candidates(layerMask, QueryTriggerInteraction.Collide))
                 if (Overlaps(box, c.bounds)) found.Add(c);
             return Fill(found, results);
         }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's renderers, materials, cameras, animation, particles, audio sources, screen
-// and canvas objects: plain objects that keep what is set on them, with nothing drawn or played.
+// and canvas objects: plain objects that keep what is read back from them, with nothing drawn or played.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,17 +26,12 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] m_Positions = new Vector3[0];
-
         public Color startColor = Color.white;
         public Color endColor = Color.white;
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { System.Array.Resize(ref m_Positions, Mathf.Max(0, value)); }
-        }
+        public int positionCount { get; set; }
 
-        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
+        // Nothing is drawn, so the points are not kept.
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class Shader : Object
@@ -63,14 +58,13 @@ namespace UnityEngine
         public Material(Shader shader) { }
         public Material(Material source) { name = source.name + " (Instance)"; values = new Dictionary<int, object>(source.values); }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Color color { get { return Get("_Color", Color.white); } set { SetColor("_Color", value); } }
 
         T Get<T>(string name, T fallback) { return values.TryGetValue(Shader.PropertyToID(name), out object v) ? (T)v : fallback; }
 
         public float GetFloat(string name) { return Get(name, 0f); }
         public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
         public void SetFloat(int nameID, float value) { values[nameID] = value; }
-        public Color GetColor(string name) { return Get(name, Color.white); }
         public void SetColor(string name, Color value) { values[Shader.PropertyToID(name)] = value; }
         public void SetVector(string name, Vector4 value) { values[Shader.PropertyToID(name)] = value; }
         public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
@@ -166,16 +160,13 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite(); }
     }
 
+    // There are no clips, so no state has a tag.
     public struct AnimatorStateInfo
     {
-        readonly string m_Tag;
-
-        internal AnimatorStateInfo(string tag) { m_Tag = tag; }
-
-        public bool IsTag(string tag) { return m_Tag == tag; }
+        public bool IsTag(string tag) { return false; }
     }
 
-    // Keeps its parameters and triggers; there are no clips, so the host sets the current state's tag.
+    // Keeps its parameters and triggers.
     public class Animator : Behaviour
     {
         // Made on first use, so the clones of one prefab never share it.
@@ -183,7 +174,6 @@ namespace UnityEngine
 
         public bool applyRootMotion;
         public float speed = 1f;
-        public string currentTag = "";
         // Every trigger set, in order.
         public readonly List<string> firedTriggers = new List<string>();
 
@@ -195,9 +185,8 @@ namespace UnityEngine
         public void ResetTrigger(string name) { Params[name] = false; }
         // A trigger reads as a bool that is true while it is set.
         public bool GetBool(string name) { return m_Params != null && m_Params.TryGetValue(name, out object v) && v is bool b && b; }
-        public float GetFloat(string name) { return m_Params != null && m_Params.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(currentTag); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
 
         // Back to the default parameter values.
         public void Rebind() { m_Params = null; }
@@ -205,48 +194,24 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        float m_StartRotation;
-        Color m_StartColor = Color.white;
-
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Clear() { }
 
-        public MainModule main { get { return new MainModule(this); } }
+        public MainModule main { get { return default(MainModule); } }
 
+        // No particles are made, so the start values are not kept.
         public struct MainModule
         {
-            readonly ParticleSystem m_System;
-
-            internal MainModule(ParticleSystem system) { m_System = system; }
-
-            public MinMaxGradient startColor
-            {
-                get { return m_System.m_StartColor; }
-                set { m_System.m_StartColor = value.color; }
-            }
-
-            public MinMaxCurve startRotation
-            {
-                get { return m_System.m_StartRotation; }
-                set { m_System.m_StartRotation = value.constant; }
-            }
+            public Color startColor { set { } }
+            public MinMaxCurve startRotation { set { } }
         }
 
         public struct MinMaxCurve
         {
-            public float constant { get; set; }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve { constant = constant }; }
-        }
-
-        public struct MinMaxGradient
-        {
-            public Color color { get; set; }
-
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient { color = color }; }
+            public static implicit operator MinMaxCurve(float constant) { return default(MinMaxCurve); }
         }
     }
 
@@ -254,10 +219,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        // Every clip played, with its volume scale, in order.
-        public readonly List<(AudioClip clip, float volume)> oneShots = new List<(AudioClip clip, float volume)>();
-
-        public void PlayOneShot(AudioClip clip, float volumeScale) { oneShots.Add((clip, volumeScale)); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public struct Resolution
@@ -343,5 +305,5 @@ namespace UnityEngine
         public KeyCode keyCode { get; set; }
     }
 
-    public enum SystemLanguage { English, German, Portuguese, Spanish }
+    public enum SystemLanguage { English, Portuguese, Spanish }
 }

@@ -1,13 +1,12 @@
 // Stand-in for the engine's UI components: graphics keep what is set on them, and buttons, toggles,
 // sliders and dropdowns raise their events when the host clicks, submits or changes them.
-using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Graphic : UIBehaviour
+    public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
     }
@@ -26,12 +25,12 @@ namespace UnityEngine.UI
         public int fontSize = 14;
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         public RectTransform content;
     }
 
-    public class Selectable : UIBehaviour, ISelectHandler
+    public class Selectable : MonoBehaviour, ISelectHandler
     {
         public bool interactable = true;
 
@@ -44,18 +43,17 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, ISubmitHandler
     {
         public UnityEvent onClick = new UnityEvent();
 
         // A click by the host: onClick runs if the button is active, enabled and interactable.
         public void Click() { if (isActiveAndEnabled && interactable) onClick.Invoke(); }
 
-        public virtual void OnPointerClick(PointerEventData eventData) { Click(); }
         public virtual void OnSubmit(BaseEventData eventData) { Click(); }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, ISubmitHandler
     {
         [SerializeField] bool m_IsOn;
 
@@ -67,9 +65,7 @@ namespace UnityEngine.UI
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData) { Flip(); }
-        public virtual void OnSubmit(BaseEventData eventData) { Flip(); }
-        void Flip() { if (isActiveAndEnabled && interactable) isOn = !isOn; }
+        public virtual void OnSubmit(BaseEventData eventData) { if (isActiveAndEnabled && interactable) isOn = !isOn; }
     }
 
     public class Slider : Selectable
@@ -88,21 +84,12 @@ namespace UnityEngine.UI
 
     public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        [Serializable]
-        public class OptionData
-        {
-            public string text;
-
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-        }
-
         const float ItemHeight = 20f;
 
         [SerializeField] int m_Value;
+        [SerializeField] List<string> m_Options = new List<string>();
         GameObject m_List;
 
-        public List<OptionData> options = new List<OptionData>();
         public UnityEvent<int> onValueChanged = new UnityEvent<int>();
 
         // Kept within the options; a change raises onValueChanged.
@@ -111,16 +98,16 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                if (options.Count == 0) return;
-                int v = Mathf.Clamp(value, 0, options.Count - 1);
+                if (m_Options.Count == 0) return;
+                int v = Mathf.Clamp(value, 0, m_Options.Count - 1);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
             }
         }
 
-        public void AddOptions(List<string> options) { foreach (string o in options) this.options.Add(new OptionData(o)); }
-        public void ClearOptions() { options.Clear(); m_Value = 0; }
+        public void AddOptions(List<string> options) { m_Options.AddRange(options); }
+        public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
 
         // The caption is not drawn.
         public void RefreshShownValue() { }
@@ -139,17 +126,17 @@ namespace UnityEngine.UI
             GameObject content = new GameObject("Content", typeof(RectTransform));
             content.transform.SetParent(viewport.transform, false);
             scroll.content = (RectTransform)content.transform;
-            scroll.content.sizeDelta = new Vector2(0f, ItemHeight * options.Count);
+            scroll.content.sizeDelta = new Vector2(0f, ItemHeight * m_Options.Count);
             GameObject template = new GameObject("Item", typeof(RectTransform));
             template.transform.SetParent(content.transform, false);
             template.SetActive(false);
 
             Toggle current = null;
-            for (int i = 0; i < options.Count; i++)
+            for (int i = 0; i < m_Options.Count; i++)
             {
-                GameObject item = new GameObject("Item " + i + ": " + options[i].text, typeof(RectTransform));
+                GameObject item = new GameObject("Item " + i + ": " + m_Options[i], typeof(RectTransform));
                 item.transform.SetParent(content.transform, false);
-                item.AddComponent<Text>().text = options[i].text;
+                item.AddComponent<Text>().text = m_Options[i];
                 Toggle toggle = item.AddComponent<Toggle>();
                 toggle.isOn = i == m_Value;
                 int index = i;
