@@ -52,9 +52,20 @@ namespace FMODUnity
         }
     }
 
-    // No event is set on an emitter here, so playing it plays nothing.
     public class StudioEventEmitter : MonoBehaviour
     {
-        public void Play() { }
+        // The event the scene sets on the emitter; playing it records an instance started there.
+        public string Event;
+        public EventInstance Instance { get; private set; }
+
+        public void Play()
+        {
+            if (!Instance.valid)
+            {
+                Instance = RuntimeManager.CreateInstance(Event);
+                RuntimeManager.AttachInstanceToGameObject(Instance, transform, null);
+            }
+            Instance.start();
+        }
     }
 }

@@ -14,7 +14,7 @@ public class CutsceneTests : WorldTest
         GameObject go = Go("Intro", null), sleeping = Go("SleepingPlayer", go.transform, active: false);
         Add<Animator>(sleeping);
         Game_CutsceneIntro cutscene = New<Game_CutsceneIntro>("Cutscene", go.transform);
-        Add<StudioEventEmitter>(cutscene.gameObject);
+        Add<StudioEventEmitter>(cutscene.gameObject).Event = "event:/Intro";
         GameIntro intro = Add<GameIntro>(go, "cutsceneIntro", cutscene, "sleepingPlayerPrefab", sleeping, "startCamera", New<CameraPoint>("StartShot", go.transform),
             "endCamera", New<CameraPoint>("EndShot", go.transform), "awakeCamera", New<CameraPoint>("AwakeShot", go.transform),
             "dialogueRoot", Talk("intro", "wake"));
@@ -29,7 +29,9 @@ public class CutsceneTests : WorldTest
         Engine.Build(() => intro = Intro());
         Engine.Step(2);
         Assert.True(intro.sleeping.activeSelf);
-        // The cutscene's animation ends it, then the dialogue runs.
+        // The cutscene's animation starts its theme and ends it, then the dialogue runs.
+        intro.cutscene.SendMessage("StartTheme");
+        Assert.Contains(RuntimeManager.Played, p => p.path == "event:/Intro");
         intro.cutscene.SendMessage("Finish");
         CloseDialogue();
         Assert.Contains("awake", intro.sleeping.GetComponent<Animator>().firedTriggers);
