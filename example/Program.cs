@@ -31,7 +31,6 @@ public static class Program
     {
         int frames = 1;
         Input.ReleaseAll();
-        string[] presses = new string[0];
         foreach (string token in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
         {
             if (int.TryParse(token, out int n)) frames = n;
