@@ -35,16 +35,13 @@ namespace UnityEngine
         {
             // Everything is unloaded as a scene is, so the scripts' OnDisable and OnDestroy let go of it.
             building = 0;
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parentInternal == null) DestroyNow(go);
-            objects.Clear();
+            Unload(true);
             builders.Clear();
             coroutines.Clear();
             invokes.Clear();
             destroys.Clear();
             Errors.Clear();
             Debug.Lines.Clear();
-            building = 0;
             fixedAccumulator = 0f;
             pendingScene = null;
             SceneManager.RaiseUnloaded(SceneManager.active);
@@ -88,13 +85,19 @@ namespace UnityEngine
         {
             pendingScene = null;
             Scene old = SceneManager.active;
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && !go.isAsset && go.transform.parentInternal == null) DestroyNow(go);
-            objects.RemoveAll(go => go.destroyed);
+            Unload(false);
             SceneManager.RaiseUnloaded(old);
             SceneManager.active = new Scene(name);
             Time.timeSinceLevelLoad = 0f;
             if (builders.TryGetValue(name, out Action builder)) Build(builder);
+        }
+
+        // Destroys every root object (and the host's prefabs too, when asked) with their callbacks.
+        static void Unload(bool assets)
+        {
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && (assets || !go.isAsset) && go.transform.parentInternal == null) DestroyNow(go);
+            objects.RemoveAll(go => go.destroyed);
         }
 
         public static void Step(int frames = 1)
