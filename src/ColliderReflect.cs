@@ -17,10 +17,9 @@ public class ColliderReflect : MonoBehaviour {
     }
 
     private void Update() {
-        // Measures the previous frame's net move, including the push-out, before this frame's
-        // input is applied.
-        deltaPos = transform.position - lastPos;
+        // Measures this frame's input move, so the push-out in LateUpdate is as long as it.
         transform.position += GetInput() * speed * Time.deltaTime;
+        deltaPos = transform.position - lastPos;
     }
 
     private void LateUpdate() {
@@ -48,7 +47,7 @@ public class ColliderReflect : MonoBehaviour {
             }
         }
 
-        // The push takes only the summed direction, scaled to last frame's move length; with no
+        // The push takes only the summed direction, scaled to this frame's move length; with no
         // overlap the normalized zero adds nothing.
         transform.position += _override.normalized * (deltaPos.magnitude);
         Debug.DrawLine(capsuleBottom, capsuleTop, Color.red);

@@ -177,10 +177,9 @@ public class LevelSelectManager : Singleton<LevelSelectManager>
             //Is opened level?
             if (lv.Value.fnsh)
             {
-                // The most recently finished level is taken to be the one keyed Count - 2, since
-                // the next unfinished level is also stored; with levels 1..4 stored, level 2
-                // counts as new.
-                bool newLevel = lv.Key == localGameData.levels.Count - 2;
+                // Keys run from 1 and the next unfinished level is also stored, so the most
+                // recently finished level is the one keyed Count - 1.
+                bool newLevel = lv.Key == localGameData.levels.Count - 1;
 
                 levels[lv.Key].SetupOpenedLevel(lv.Value, newLevel && localGameData.newLv);
             }

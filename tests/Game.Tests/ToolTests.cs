@@ -150,6 +150,23 @@ public class ToolTests : GameTest
     }
 
     [Fact]
+    public void J43_ColliderReflectStopsAtAWalkableWall()
+    {
+        Transform body = null;
+        Engine.Build(() =>
+        {
+            body = Add<ColliderReflect>(Go("Body", null), "walkable", (LayerMask)1).transform;
+            body.gameObject.layer = 8;
+            Add<BoxCollider>(Go("Wall", null, 2f), "size", new Vector3(1f, 4f, 4f));
+        });
+        Engine.Step();
+
+        // Five units a second into the wall at 1.5: the push-out takes back each frame's move.
+        HoldStick(1f, 120);
+        Assert.InRange(body.position.x, 0.9f, 1.2f);
+    }
+
+    [Fact]
     public void J44_FrameRateKeysVersionLabelAndUrlButton()
     {
         Text version = null;

@@ -14,8 +14,7 @@ public class WorldMapTests : GameTest
     {
         // Level 1 was just finished: level 2 is new and both get their entry shots.
         GameData data = new GameData { lastPlayed = 1, newLv = true, spks = 42, pieces = 0b1011, tiles_w = 1, tiles_b = 0b110, brOrb = 0b11 };
-        data.levels.Add(0, new LevelData { id = 0, fnsh = true, tiles = (uint)TileLocalID.top, pieces = 1 });
-        data.levels.Add(1, new LevelData { id = 1, fnsh = true });
+        data.levels.Add(1, new LevelData { id = 1, fnsh = true, tiles = (uint)TileLocalID.top, pieces = 1 });
         data.levels.Add(2, new LevelData { id = 2 });
         LoadScene(WorldMapScene.Name, WorldMapScene.Build, data);
         Engine.Step();
@@ -26,8 +25,7 @@ public class WorldMapTests : GameTest
         Text[] counters = map.panel_gameStats.GetComponentsInChildren<Text>(true);
         Assert.Equal(new[] { "00", "03", "03", "02", "42" }, counters.Select(c => c.text));
         Assert.False(counters[0].transform.parent.gameObject.activeSelf);
-        Assert.True(Child(Pin(0), "Board").activeSelf && Child(Pin(0), "Board/Top").activeSelf && Child(Pin(0), "Board/Pawn").activeSelf);
-        Assert.True(Child(Pin(0), "Plasma").activeSelf && Child(Pin(0), "Pin Object").activeSelf);
+        Assert.True(Child(Pin(1), "Board").activeSelf && Child(Pin(1), "Board/Top").activeSelf && Child(Pin(1), "Board/Pawn").activeSelf);
         Assert.Equal("finish", Pin(1).GetComponent<Animator>().firedTriggers.Single());
         Assert.True(Child(Pin(2), "New Level").activeSelf);
         Assert.False(Child(Pin(3), "Pin Object").activeSelf);
@@ -37,6 +35,7 @@ public class WorldMapTests : GameTest
         Engine.Step(300);
         Assert.Equal(LevelSelectManager._State.play, map.state);
         Assert.True(Child(Pin(2), "Pin Object").activeSelf);
+        Assert.True(Child(Pin(1), "Plasma").activeSelf && Child(Pin(1), "Pin Object").activeSelf);
 
         HoldStick(1f, 120);
         Assert.True(map.panel_levelName.activeSelf);
