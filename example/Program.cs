@@ -25,8 +25,9 @@ public static class Program
     }
 
     // One input line: "Axis=value" holds an axis, "hold:Button" holds a button and a bare "Button" presses
-    // it on the first frame, "key:Name" presses a key, "click:Name" clicks the shown UI button of that
-    // name (spaces left out); a last number is the frames to run (default 1).
+    // it on the first frame, "key:Name" presses a key, "click:Name" clicks the shown UI button or flips
+    // the shown toggle of that name (spaces left out), "set:Name=value" sets the shown dropdown's or
+    // slider's value; a last number is the frames to run (default 1).
     public static void Run(string line)
     {
         int frames = 1;
@@ -34,6 +35,7 @@ public static class Program
         foreach (string token in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
         {
             if (int.TryParse(token, out int n)) frames = n;
+            else if (token.StartsWith("set:")) SetValue(token.Substring(4).Split('=')[0], token.Split('=')[1]);
             else if (token.Contains("="))
             {
                 string[] kv = token.Split('=');
@@ -58,7 +60,19 @@ public static class Program
     {
         foreach (UnityEngine.UI.Button b in Engine.All<UnityEngine.UI.Button>())
             if (b.name.Replace(" ", "") == name) { b.Click(); return; }
-        Console.WriteLine("(no button " + name + " shown)");
+        foreach (UnityEngine.UI.Toggle t in Engine.All<UnityEngine.UI.Toggle>())
+            if (t.name.Replace(" ", "") == name) { t.OnSubmit(null); return; }
+        Console.WriteLine("(no button or toggle " + name + " shown)");
+    }
+
+    // Changes the value as a player's pick or drag does: the control raises onValueChanged.
+    static void SetValue(string name, string value)
+    {
+        foreach (UnityEngine.UI.Dropdown d in Engine.All<UnityEngine.UI.Dropdown>())
+            if (d.name.Replace(" ", "") == name) { d.value = int.Parse(value); return; }
+        foreach (UnityEngine.UI.Slider s in Engine.All<UnityEngine.UI.Slider>())
+            if (s.name.Replace(" ", "") == name) { s.value = float.Parse(value, CultureInfo.InvariantCulture); return; }
+        Console.WriteLine("(no dropdown or slider " + name + " shown)");
     }
 
     static void Flush()

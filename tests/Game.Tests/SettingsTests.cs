@@ -26,7 +26,8 @@ public class SettingsTests : GameTest
         MainMenuManager m = StartGame();
         Click(m.panel_main, "Options");
         Assert.Equal(1f, RuntimeManager.Volumes["vca:/Music"]);
-        Option<Slider>(m, "Music Volume").value = 0.25f;
+        // Music, resolution and fullscreen as the host's typed input changes them.
+        Program.Run("set:MusicVolume=0.25");
         Option<Slider>(m, "SFX Volume").value = 0.5f;
         Assert.Equal(0.25f, RuntimeManager.Volumes["vca:/Music"]);
         Assert.Equal(0.5f, RuntimeManager.Volumes["vca:/SFX"]);
@@ -34,9 +35,8 @@ public class SettingsTests : GameTest
         Assert.Contains(RuntimeManager.Played, p => p.path == "event:/UI/Volume Test");
 
         Pick(Option<UIDropdownCallback>(m, "Quality"), 2);
-        Pick(Option<UIDropdownCallback>(m, "Resolution"), 0);
+        Program.Run("set:Resolution=0 click:Fullscreen");
         Pick(Option<UIDropdownCallback>(m, "Language"), 3);
-        Option<Toggle>(m, "Fullscreen").isOn = false;
         Assert.Equal(("Werfen", 1280, false, 2), (Lang.GetString("throw"), Screen.width, Screen.fullScreen, QualitySettings.GetQualityLevel()));
 
         // The next start begins from the engine's defaults and the stored choices only.
