@@ -122,8 +122,9 @@ public static class LevelScene
         gm.onChangeSparksEvent.AddListener(sparks.UpdateValue);
         HealthBar health = Counter<HealthBar>("Health", ui);
         Set(health, "healthDisc", Img(health), "healthDiscInner", Img(health), "healthDiscOuter", Img(health));
+        // The breath bar stays on screen through a dive, until the dive ends it.
         BreathBar breath = Counter<BreathBar>("Breath", ui);
-        Set(breath, "bgBar", Img(breath), "breathBar", Img(breath));
+        Set(breath, "bgBar", Img(breath), "breathBar", Img(breath), "autoHide", false);
         PowerUpContainer container = Counter<PowerUpContainer>("PowerUp", ui);
         Set(container, "iconHolder", Img(container), "counter", Img(container));
         Set(powerUps, "powerUpContainer", container, "visionLens", New<Image>("VisionLens", ui));

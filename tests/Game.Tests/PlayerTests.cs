@@ -306,8 +306,6 @@ public class PlayerTests : WorldTest
     static void Pool(PlayerMaster p, float x)
     {
         p.floatOffset = 0.7f;
-        // The breath bar stays on screen through a dive, until the dive ends it.
-        Set(GameMaster.main.breathBar, "autoHide", false);
         TriggerBox("Water", new Vector3(x, 1.5f, 0f), new Vector3(3f, 2f, 8f), "Water", new Vector3(0f, -1f, 0f)).layer = LevelScene.WaterLayer;
     }
 
