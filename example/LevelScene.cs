@@ -85,7 +85,7 @@ public static class LevelScene
             "divingColliderObj", Go("DivingCollider", p.transform, active: false), "grabAnchor", Go("Hand", art.transform, 0f, 0.6f, 0.4f).transform,
             "playerShadow", shadow, "miniaturesHolder", miniatures, "groundLayer", ground, "groundPoundLayer", ground,
             "waterLayer", (LayerMask)(1 << WaterLayer), "enemyLayer", (LayerMask)(1 << EnemyLayer),
-            "receiveDamageFrom", ObjectKind.enemy | ObjectKind.counterAttack,
+            "receiveDamageFrom", ObjectKind.enemy | ObjectKind.counterAttack | ObjectKind.mushroom,
             "fxRunningTrail", Fx(p), "fxGroundPound", Fx(p), "fxUnderwaterBubbles", Fx(p), "fxWaterPuddle", Fx(p),
             "fxJump", Fx(p), "fxLand", Fx(p), "fxInvisibleFloor", Fx(p), "fxPoundTrail", Fx(p));
         // The skins the player can own, each an art object beside the model.

@@ -119,6 +119,8 @@ public class EnemyTests : WorldTest
         shot.SendMessage("OnCollisionEnter", new Collision(Vector3.left * 6f));
         Assert.False(shot.transform.GetChild(0).gameObject.activeSelf);
         Assert.Contains(RuntimeManager.Played, p => p.path == "event:/StraightBullet/sfx_explosion");
+        // The blast hurts the player.
+        Assert.Equal(2, GameMaster.main.Health);
         Engine.Step(31);
         Assert.False(shot.IsActive());
         Assert.Empty(Engine.Errors);
