@@ -70,9 +70,10 @@ public class CollectableTests : GameTest
             Assert.True(hud.Find("Tile" + (i + 1)).gameObject.activeSelf);
             if (i == 0)
             {
-                // The tile tutorial, once.
+                // The tile tutorial, once: typed out, then Jump closes it.
                 Assert.Equal(16u, Saved().tutors);
-                Press("Jump");
+                Assert.True(StepUntil(() => Named("Next").activeSelf));
+                Next();
                 Assert.False(Named("DialogueBox").activeSelf);
             }
             Assert.Equal(i == 3, queen.activeSelf);
