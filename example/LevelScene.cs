@@ -135,7 +135,10 @@ public static class LevelScene
         Image pawn = Img(tiles), major = Img(tiles);
         Add<Animator>(pawn.gameObject);
         Add<Animator>(major.gameObject);
-        Set(tiles, "tilesIcons", icons, "pawnIcon", pawn, "majorPieceIcon", major, "pieceIconsPack", ScriptableObject.CreateInstance<PieceIconsPack>(), "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
+        // The piece art is missing: each icon is a blank placeholder.
+        PieceIconsPack pieceIcons = ScriptableObject.CreateInstance<PieceIconsPack>();
+        foreach (System.Reflection.FieldInfo f in typeof(PieceIconsPack).GetFields()) f.SetValue(pieceIcons, new Sprite());
+        Set(tiles, "tilesIcons", icons, "pawnIcon", pawn, "majorPieceIcon", major, "pieceIconsPack", pieceIcons, "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
         UIPagesCounter pages = Counter<UIPagesCounter>("Pages", ui);
         Set(pages, "textLabel", New<Text>("Label", pages.transform));
         GameObject congrats = Go("Congrats", ui);
