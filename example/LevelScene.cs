@@ -85,7 +85,7 @@ public static class LevelScene
             "divingColliderObj", Go("DivingCollider", p.transform, active: false), "grabAnchor", Go("Hand", art.transform, 0f, 0.6f, 0.4f).transform,
             "playerShadow", shadow, "miniaturesHolder", miniatures, "groundLayer", ground, "groundPoundLayer", ground,
             "waterLayer", (LayerMask)(1 << WaterLayer), "enemyLayer", (LayerMask)(1 << EnemyLayer),
-            "receiveDamageFrom", ObjectKind.enemy | ObjectKind.counterAttack,
+            "receiveDamageFrom", ObjectKind.enemy | ObjectKind.counterAttack | ObjectKind.mushroom,
             "fxRunningTrail", Fx(p), "fxGroundPound", Fx(p), "fxUnderwaterBubbles", Fx(p), "fxWaterPuddle", Fx(p),
             "fxJump", Fx(p), "fxLand", Fx(p), "fxInvisibleFloor", Fx(p), "fxPoundTrail", Fx(p));
         // The skins the player can own, each an art object beside the model.
@@ -122,8 +122,9 @@ public static class LevelScene
         gm.onChangeSparksEvent.AddListener(sparks.UpdateValue);
         HealthBar health = Counter<HealthBar>("Health", ui);
         Set(health, "healthDisc", Img(health), "healthDiscInner", Img(health), "healthDiscOuter", Img(health));
+        // The breath bar stays on screen through a dive, until the dive ends it.
         BreathBar breath = Counter<BreathBar>("Breath", ui);
-        Set(breath, "bgBar", Img(breath), "breathBar", Img(breath));
+        Set(breath, "bgBar", Img(breath), "breathBar", Img(breath), "autoHide", false);
         PowerUpContainer container = Counter<PowerUpContainer>("PowerUp", ui);
         Set(container, "iconHolder", Img(container), "counter", Img(container));
         Set(powerUps, "powerUpContainer", container, "visionLens", New<Image>("VisionLens", ui));
@@ -134,7 +135,10 @@ public static class LevelScene
         Image pawn = Img(tiles), major = Img(tiles);
         Add<Animator>(pawn.gameObject);
         Add<Animator>(major.gameObject);
-        Set(tiles, "tilesIcons", icons, "pawnIcon", pawn, "majorPieceIcon", major, "pieceIconsPack", ScriptableObject.CreateInstance<PieceIconsPack>(), "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
+        // The piece art is missing: each icon is a blank placeholder.
+        PieceIconsPack pieceIcons = ScriptableObject.CreateInstance<PieceIconsPack>();
+        foreach (System.Reflection.FieldInfo f in typeof(PieceIconsPack).GetFields()) f.SetValue(pieceIcons, new Sprite());
+        Set(tiles, "tilesIcons", icons, "pawnIcon", pawn, "majorPieceIcon", major, "pieceIconsPack", pieceIcons, "vfx_ItemSparkle", Go("Sparkle", tiles.transform).transform);
         UIPagesCounter pages = Counter<UIPagesCounter>("Pages", ui);
         Set(pages, "textLabel", New<Text>("Label", pages.transform));
         GameObject congrats = Go("Congrats", ui);
