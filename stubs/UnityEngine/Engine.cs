@@ -128,6 +128,9 @@ namespace UnityEngine
             ResumeCoroutines(null);
             RunInvokes();
             CallAll("LateUpdate");
+            KeyCode key = Input.KeyDown();
+            Event.current = new Event { isKey = key != KeyCode.None, keyCode = key };
+            CallAll("OnGUI");
             ResumeCoroutines(typeof(WaitForEndOfFrame));
             RunDestroys();
             if (pendingScene != null) LoadScene(pendingScene);

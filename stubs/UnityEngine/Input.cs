@@ -174,6 +174,9 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return keysNow.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return !axesReset && keysNow.Contains(key) && !keysBefore.Contains(key); }
 
+        // A key that went down in this frame, or None.
+        internal static KeyCode KeyDown() { foreach (KeyCode key in keysNow) if (!keysBefore.Contains(key)) return key; return KeyCode.None; }
+
         // Clears the axes and the down and up states for the rest of this frame.
         public static void ResetInputAxes() { axesReset = true; }
     }

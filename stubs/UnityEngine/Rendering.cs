@@ -294,7 +294,9 @@ namespace UnityEngine
         public float alpha = 1f;
     }
 
-    // The GUI event being handled; the host sets Event.current to a key event and sends OnGUI.
+    // The GUI event being handled: once a frame, after LateUpdate, the engine sets Event.current to a
+    // key event for a key that went down in that frame, or else to an event that is no key, and sends
+    // OnGUI.
     public class Event
     {
         static Event() { Engine.Resetting += () => current = new Event(); }

@@ -64,8 +64,7 @@ public class ToolTests : GameTest
         menu.StartAssignment("Action");
         Engine.Step();
         Assert.Equal("waiting key...", label.text);
-        Event.current = new Event { isKey = true, keyCode = KeyCode.F };
-        menu.SendMessage("OnGUI");
+        Press(KeyCode.F);
         Engine.Step();
         Assert.Equal("F", label.text);
 
