@@ -514,7 +514,9 @@ namespace UnityEngine
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
             Type t = value.GetType();
-            if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType || value is Delegate) return value;
+            if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType) return value;
+            // A listener on an object of the copied tree calls that object's copy.
+            if (value is Delegate d) return d.Target is Object target && map.TryGetValue(target, out Object to) ? Delegate.CreateDelegate(t, to, d.Method) : value;
             if (value is Array arr)
             {
                 Array copy = Array.CreateInstance(t.GetElementType(), arr.Length);

@@ -244,6 +244,26 @@ public class PlayerTests : WorldTest
     }
 
     [Fact]
+    public void J18_ACoinTheSpawnerSpillsIsGoneOnceTaken()
+    {
+        // The coin's own event hides it when it is taken.
+        GameObject coin = Engine.Prefab("Coin");
+        Add<SphereCollider>(coin, "radius", 0.2f);
+        coin.AddComponent<SphereCollider>().isTrigger = true;
+        Add<Rigidbody>(coin);
+        Add<PickupableObject>(coin, "pickupKind", "coin", "fxParticlePrefab", Fx("Fx"), "onPickupEvent", On(Add<AnimFunctions>(coin).DisableMe));
+        CoinSpawner spawner = null;
+        Engine.Build(() => spawner = Add<CoinSpawner>(Go("Spawner", null, 1.5f, 0.5f, 0f), "kind", "coins", "coinPrefab", coin, "coinQuantity", 1));
+        Engine.Step();
+        spawner.SpawnCoins();
+        Engine.Step(60);
+
+        Walk(1f, 0f, () => GameMaster.main.Coins == 1);
+        Assert.False(spawner.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void J19_VisionWidensTheInvisibleSurfacesThenEndsAndDoubleJumpLastsItsTime()
     {
         PlayerMaster p = Player;
