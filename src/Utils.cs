@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -116,12 +117,18 @@ public static class Utils
     }
 
     /// <summary>
-    /// Null when Steam has no image for the handle (0).
+    /// The image's RGBA pixels from the Steam client; null when it has no image for the handle.
     /// </summary>
     public static Texture2D GetSteamImageAsTexture2D(int image)
     {
-        if (image == 0)
+        if (!SteamUtils.GetImageSize(image, out uint width, out uint height))
             return null;
-        return new Texture2D();
+        byte[] pixels = new byte[width * height * 4];
+        if (!SteamUtils.GetImageRGBA(image, pixels, pixels.Length))
+            return null;
+        Texture2D texture = new Texture2D((int)width, (int)height, TextureFormat.RGBA32, false);
+        texture.LoadRawTextureData(pixels);
+        texture.Apply();
+        return texture;
     }
 }

@@ -152,6 +152,26 @@ namespace Steamworks
         }
 
         // Every icon is in the local cache, so a known name has an image handle at once.
-        public static int GetAchievementIcon(string name) => Ok(name) ? 1 : 0;
+        public static int GetAchievementIcon(string name) => Ok(name) ? SteamUtils.Icon : 0;
+    }
+
+    // The one image the client has: every achievement's icon, a blank placeholder whose pixels are all zero.
+    public static class SteamUtils
+    {
+        internal const int Icon = 1;
+        const uint IconSize = 64;
+
+        public static bool GetImageSize(int iImage, out uint pnWidth, out uint pnHeight)
+        {
+            pnWidth = pnHeight = iImage == Icon ? IconSize : 0;
+            return iImage == Icon;
+        }
+
+        public static bool GetImageRGBA(int iImage, byte[] pubDest, int nDestBufferSize)
+        {
+            if (iImage != Icon || nDestBufferSize < IconSize * IconSize * 4) return false;
+            Array.Clear(pubDest, 0, (int)(IconSize * IconSize * 4));
+            return true;
+        }
     }
 }

@@ -144,20 +144,32 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
-    // Missing art: a blank placeholder with no pixels.
+    // Missing art: a blank placeholder with no pixels. A Texture2D made in code keeps its size and pixels.
     public class Texture : Object
     {
-        public int width { get { return 0; } }
-        public int height { get { return 0; } }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
-    public class Texture2D : Texture { }
+    public enum TextureFormat { RGBA32 }
+
+    public class Texture2D : Texture
+    {
+        byte[] pixels;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { this.width = width; this.height = height; }
+        public void LoadRawTextureData(byte[] data) { pixels = data; }
+        // Nothing is drawn, so nothing is uploaded.
+        public void Apply() { }
+    }
 
     public class RenderTexture : Texture { }
 
     public class Sprite : Object
     {
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite(); }
+        public Texture2D texture { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { texture = texture }; }
     }
 
     // There are no clips, so no state has a tag.

@@ -112,6 +112,9 @@ public class SoundAndSteamTests : GameTest
         Assert.Equal("sku_30_1kCoins", list.transform.GetChild(0).GetComponentInChildren<Text>().text);
         Assert.Equal(0.5f, list.transform.GetChild(0).Find("Info").Find("Bar").GetComponent<Image>().fillAmount);
         Assert.Equal(1f, list.transform.GetChild(1).Find("Info").Find("Bar").GetComponent<Image>().fillAmount);
+        // The icons are the client's images, at their size.
+        Texture2D icon = list.transform.GetChild(1).Find("Info").Find("Icon").GetComponent<Image>().sprite.texture;
+        Assert.Equal((64, 64), (icon.width, icon.height));
 
         SteamAPI.OpenOverlay(true);
         Engine.Step();
