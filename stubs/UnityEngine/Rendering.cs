@@ -144,20 +144,32 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
-    // Missing art: a blank placeholder with no pixels.
+    // Missing art: a blank placeholder with no pixels. A Texture2D made in code keeps its size and pixels.
     public class Texture : Object
     {
-        public int width { get { return 0; } }
-        public int height { get { return 0; } }
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
-    public class Texture2D : Texture { }
+    public enum TextureFormat { RGBA32 }
+
+    public class Texture2D : Texture
+    {
+        byte[] pixels;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { this.width = width; this.height = height; }
+        public void LoadRawTextureData(byte[] data) { pixels = data; }
+        // Nothing is drawn, so nothing is uploaded.
+        public void Apply() { }
+    }
 
     public class RenderTexture : Texture { }
 
     public class Sprite : Object
     {
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite(); }
+        public Texture2D texture { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { texture = texture }; }
     }
 
     // There are no clips, so no state has a tag.
@@ -294,7 +306,9 @@ namespace UnityEngine
         public float alpha = 1f;
     }
 
-    // The GUI event being handled; the host sets Event.current to a key event and sends OnGUI.
+    // The GUI event being handled: once a frame, after LateUpdate, the engine sets Event.current to a
+    // key event for a key that went down in that frame, or else to an event that is no key, and sends
+    // OnGUI.
     public class Event
     {
         static Event() { Engine.Resetting += () => current = new Event(); }
