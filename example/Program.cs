@@ -35,11 +35,11 @@ public static class Program
         foreach (string token in line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
         {
             if (int.TryParse(token, out int n)) frames = n;
-            else if (token.StartsWith("set:")) SetValue(token.Substring(4).Split('=')[0], token.Split('=')[1]);
             else if (token.Contains("="))
             {
                 string[] kv = token.Split('=');
-                Input.SetAxis(kv[0], float.Parse(kv[1], CultureInfo.InvariantCulture));
+                if (kv[0].StartsWith("set:")) SetValue(kv[0].Substring(4), kv[1]);
+                else Input.SetAxis(kv[0], float.Parse(kv[1], CultureInfo.InvariantCulture));
             }
             else if (token.StartsWith("hold:")) Input.SetButton(token.Substring(5), true);
             else if (token.StartsWith("key:")) Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), token.Substring(4)), true);
