@@ -94,6 +94,12 @@ public class LevelIcon : MonoBehaviour, ISelectHandler, IDeselectHandler, ISubmi
 
     private void CallMyScene()
     {
+        // A locked icon (DisableAll) takes no click or submit.
+        if (!GetComponent<UnityEngine.UI.Button>().interactable)
+        {
+            return;
+        }
+
         LevelSelectManager.main.panel_loading.SetActive(true);
         SceneManager.LoadScene(sceneName);
     }
@@ -132,7 +138,8 @@ public class LevelIcon : MonoBehaviour, ISelectHandler, IDeselectHandler, ISubmi
 
     public void OnSubmit(BaseEventData eventData)
     {
-        // Submit and click both load the scene, so keyboard, pad and mouse behave the same.
+        // Submit and click both load the scene of an unlocked icon, so keyboard, pad and mouse behave
+        // the same.
         CallMyScene();
     }
 

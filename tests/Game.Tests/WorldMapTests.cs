@@ -1,9 +1,11 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Play;
+using static Scenes;
 
 public class WorldMapTests : GameTest
 {
@@ -56,5 +58,32 @@ public class WorldMapTests : GameTest
         Assert.Empty(Engine.Errors);
         Assert.Contains(Debug.Lines, l => l.Contains("Game finished!"));
         Assert.Equal(LevelSelectManager._State.play, LevelSelectManager.main.state);
+    }
+
+    [Fact]
+    public void J12_LockedLevelIconTakesNoClickOrSubmit()
+    {
+        LevelIcon icon = null;
+        LoadScene(WorldMapScene.Name, WorldMapScene.Build, objects: () =>
+        {
+            GameObject go = Go("Level Icon", null);
+            Add<Button>(go);
+            Transform t = go.transform;
+            icon = Add<LevelIcon>(go, "sceneName", WorldMapScene.PinScenes[2], "highlight", Go("Highlight", t),
+                "newLevelObj", Go("New", t), "openedLevelObj", Go("Opened", t), "majIcon", Go("Major", t), "minIcon", Go("Minor", t));
+        });
+        Engine.Step();
+
+        icon.DisableAll();
+        icon.OnPointerClick(null);
+        ExecuteEvents.Execute(icon.gameObject, null, ExecuteEvents.submitHandler);
+        Engine.Step();
+        Assert.Equal(WorldMapScene.Name, SceneManager.GetActiveScene().name);
+
+        icon.SetOpened(true);
+        ExecuteEvents.Execute(icon.gameObject, null, ExecuteEvents.submitHandler);
+        Engine.Step();
+        Assert.Equal("Level02", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Errors);
     }
 }
