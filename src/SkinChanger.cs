@@ -133,11 +133,13 @@ public class SkinChanger : MonoBehaviour
 		if (Input.GetButtonDown("Jump"))
 		{
 			ToggleScreen();
+			return;
 		}
 
 		if (Input.GetButtonDown("BButton"))
 		{
 			StartCoroutine(CallScene());
+			return;
 		}
 
 		// Holding the stick repeats steps, one per finished slide, until the first or last skin is
@@ -167,6 +169,7 @@ public class SkinChanger : MonoBehaviour
 		if (Input.GetButtonDown("BButton"))
 		{
 			ToggleScreen();
+			return;
 		}
 
 		if (Input.GetButtonDown("Jump"))
@@ -243,7 +246,6 @@ public class SkinChanger : MonoBehaviour
 	IEnumerator GotoConfirmScreen()
 	{
 		inTransition = true;
-    	Singleton<UISoundsManager>.main.PlayButtonConfirm();
 		confirmCamera.StartShot();
 
 		// State changes at once so Update routes input to the confirm handlers from the next frame
