@@ -118,6 +118,7 @@ public class SkinShowRoom : ButtonInteractable
 		{
 			GameData gd = SaveLoad.Load<GameData>("data");
 			skins = gd.skins;
+			useSkin = gd.activeSkin;
 		}
 		else
 			return;
