@@ -395,6 +395,7 @@ public class GameMaster : Singleton<GameMaster>
 			localGameData = (GameData)SaveLoad.Load<GameData> (gameDataFileName);
 
 			coins = localGameData.spks;
+			sunflakes = localGameData.flks;
 
 			// Check if current level has the local data
 			if (levelId >= 0)
