@@ -41,11 +41,15 @@ public class CameraChangerTrigger : MonoBehaviour
     private int secTriggersIn = 0;
 
     /// <summary>
-    /// Camera state from before entry, restored on exit when resetCameraWhenExit is set.
+    /// Each camera's state from before entry, the main one's and the SecPlayer's, restored on exit
+    /// when resetCameraWhenExit is set.
     /// </summary>
     private float lastCameraXAngle;
     private float lastCameraYAngle;
     private float lastCameraDistance;
+    private float secLastCameraXAngle;
+    private float secLastCameraYAngle;
+    private float secLastCameraDistance;
     private CameraView secCameraView;
     private struct SavedData
     {
@@ -89,12 +93,12 @@ public class CameraChangerTrigger : MonoBehaviour
                     return;
 
                 // Read before SetCameraAngle, which overwrites targetAngles at once.
-                lastCameraXAngle = secCameraView.targetAngles.x;
-                lastCameraYAngle = secCameraView.targetAngles.y;
-                lastCameraDistance = secCameraView.GetCamDistance;
+                secLastCameraXAngle = secCameraView.targetAngles.x;
+                secLastCameraYAngle = secCameraView.targetAngles.y;
+                secLastCameraDistance = secCameraView.GetCamDistance;
 
                 // Keeps the current vertical angle unless this zone overrides it.
-                float secYangle = changeVerticalAngle ? verticalAngleView : lastCameraYAngle;
+                float secYangle = changeVerticalAngle ? verticalAngleView : secLastCameraYAngle;
                 secActiveId = myId;
                 secCameraView.SetCameraAngle(horizontalAngleView, secYangle);
 
@@ -142,11 +146,11 @@ public class CameraChangerTrigger : MonoBehaviour
                 if (!resetCameraWhenExit || secActiveId != myId)
                     return;
 
-                secCameraView.SetCameraAngle(lastCameraXAngle, lastCameraYAngle);
+                secCameraView.SetCameraAngle(secLastCameraXAngle, secLastCameraYAngle);
 
                 if (changeDistance)
                 {
-                    secCameraView.SetCamDistance(lastCameraDistance);
+                    secCameraView.SetCamDistance(secLastCameraDistance);
                 }
             }
             return;
