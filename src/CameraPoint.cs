@@ -109,9 +109,12 @@ public class CameraPoint : MonoBehaviour
 			onEndShotEvent.Invoke();
 
 			// Handing the callback on means it fires only when the last shot of the chain ends,
-			// not at every link.
+			// not at every link. This point lets go of it, so a later start does not hand it on again.
 			if(m_callback != null)
+			{
 				nextCamera.StartShot(m_callback);
+				m_callback = null;
+			}
 			else
 				nextCamera.StartShot();
 		}
