@@ -31,16 +31,17 @@ public class CameraPointTimed : CameraPoint
 
     public override void StartShot()
     {
+        // A shot that is already active keeps its one count and timer.
+        if (CameraSystemManager.activeId == myId) return;
         base.StartShot();
 
         StartShotComplement();
-        // This runs even when the base call returned early because the shot was already active, so
-        // the count and the timer can double up.
         Invoke("TimedEndShot", timer);
     }
 
     public override void StartShot(System.Action callback)
     {
+        if (CameraSystemManager.activeId == myId) return;
         base.StartShot(callback);
 
         StartShotComplement();
@@ -67,6 +68,8 @@ public class CameraPointTimed : CameraPoint
 
     public override void EndShot(bool breakSequence = false)
     {
+        // A shot ended early drops its timer, so it cannot end a later shot.
+        CancelInvoke("TimedEndShot");
 
         if (freezePlayer)
         {   
