@@ -18,12 +18,14 @@ public class CameraEffectCutoff : CameraEffect
     {
         mat.SetFloat("_Cutoff", 0f);
         enabled = true;
+        StopAllCoroutines();
         StartCoroutine(Cutoff(1, delay));
     }
     public void CutIn(float delay)
     {
         mat.SetFloat("_Cutoff", 1f);
         enabled = true;
+        StopAllCoroutines();
         StartCoroutine(Cutoff(0, delay));
     }
 
