@@ -25,15 +25,16 @@ public class CameraPointTrigger : MonoBehaviour
 	{
 		if(other.CompareTag("Player"))
 		{
-			// Post-increment means only the first collider to enter starts the shot.
-			if(triggersIn++ <= 0)
+			// Post-increment means only the first collider of either player to enter starts the shot,
+			// and only the last to leave ends it.
+			if(triggersIn++ <= 0 && secTriggersIn <= 0)
 			{
 	    		cameraPoint.StartShot();
 			}
     	}
     	if(other.CompareTag("SecPlayer"))
         {
-            if (secTriggersIn++ <= 0)
+            if (secTriggersIn++ <= 0 && triggersIn <= 0)
             {
                 cameraPoint.StartShot();
             }
@@ -49,7 +50,7 @@ public class CameraPointTrigger : MonoBehaviour
 
     		// Checking with <= instead of == still ends the shot if the count goes negative after
     		// missed enter events.
-    		if(triggersIn <= 0)
+    		if(triggersIn <= 0 && secTriggersIn <= 0)
     		{
     			cameraPoint.EndShot(breakSequenceOnExit);
     		}
@@ -58,7 +59,7 @@ public class CameraPointTrigger : MonoBehaviour
         {
             secTriggersIn--;
 
-            if (secTriggersIn <= 0)
+            if (secTriggersIn <= 0 && triggersIn <= 0)
             {
                 cameraPoint.EndShot(breakSequenceOnExit);
             }
