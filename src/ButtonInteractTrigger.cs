@@ -17,12 +17,11 @@ public class ButtonInteractTrigger : ButtonInteractable
     #region Functions
 
     /// <summary>
-    /// GetButton holds true every frame the button is down. lastAction appears to throttle repeated
-    /// toggling.
+    /// Each press of Jump toggles the shot once; lastAction blocks a new toggle for a second.
     /// </summary>
     protected override void InputManager()
     {
-        if (Input.GetButton("Jump"))
+        if (Input.GetButtonDown("Jump"))
         {
             if (!isActive)
                 ButtonStartInteraction();
