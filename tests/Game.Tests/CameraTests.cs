@@ -71,4 +71,104 @@ public class CameraTests : GameTest
         Assert.Equal(12f, view.GetCamDistance);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void J39_ShotsHandTheirCallbackOnOnceAndEndWhenTheirLastPlayerLeaves()
+    {
+        LoadLevel();
+        CameraPoint first = null, second = null, zoneShot = null;
+        CameraPointTimed broken = null, next = null;
+        GameObject zone = null;
+        Collider pru = null;
+        Engine.Build(() =>
+        {
+            broken = Shot();
+            next = Shot();
+            second = New<CameraPoint>("Second", null);
+            first = New<CameraPoint>("First", null, "nextCamera", second);
+            zoneShot = New<CameraPoint>("ZoneShot", null);
+            zone = TriggerBox("ShotZone", new Vector3(50f, 0f, 50f), new Vector3(2f, 2f, 2f));
+            Add<CameraPointTrigger>(zone, "cameraPoint", zoneShot);
+            GameObject sec = Go("Pru", null, 50f, 0f, 50f);
+            sec.tag = "SecPlayer";
+            pru = Add<BoxCollider>(sec);
+        });
+        Engine.Step(2);
+
+        // A chain started with a callback calls it once at its end; started again plainly, it does not.
+        int called = 0;
+        first.StartShot(() => called++);
+        first.EndShot();
+        second.EndShot();
+        Assert.Equal(1, called);
+        first.StartShot();
+        first.EndShot();
+        second.EndShot();
+        Assert.Equal(1, called);
+
+        // A freezing timed shot broken off early does not end the freeze of the next one.
+        broken.StartShot();
+        Engine.Step(30);
+        broken.EndShot(true);
+        Assert.Equal(_GameState.play, GameMaster.main.state);
+        next.StartShot();
+        Engine.Step(140);
+        Assert.Equal(_GameState.cutscene, GameMaster.main.state);
+        Assert.Same(next, CameraSystemManager.main.GetActiveCamera());
+        Engine.Step(20);
+        Assert.Equal(_GameState.play, GameMaster.main.state);
+
+        // A zone's shot runs while either player is inside, and ends when the last one leaves.
+        Collider player = Player.GetComponent<CharacterController>();
+        zone.SendMessage("OnTriggerEnter", player);
+        zone.SendMessage("OnTriggerEnter", pru);
+        zone.SendMessage("OnTriggerExit", player);
+        Assert.Same(zoneShot, CameraSystemManager.main.GetActiveCamera());
+        zone.SendMessage("OnTriggerExit", pru);
+        Assert.Same(CameraSystemManager.main.defaultPoint, CameraSystemManager.main.GetActiveCamera());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J39_ZonesGiveBackEachPlayersOwnViewAndTheLastFadeHolds()
+    {
+        LoadLevel();
+        GameObject zone = null;
+        CameraView pruView = null;
+        Collider pru = null;
+        Engine.Build(() =>
+        {
+            GameObject rig = Go("PruCameraView", null, 50f, 0.5f, 50f);
+            rig.tag = "SecPlayerCameraView";
+            rig.transform.rotation = Quaternion.Euler(35f, 0f, 0f);
+            Go("Holder", rig.transform, 0f, 0f, -12f);
+            GameObject sec = Go("Pru", null, 50f, 0f, 50f);
+            sec.tag = "SecPlayer";
+            pruView = Add<CameraView>(rig, "isMain", false, "target", sec.transform);
+            zone = TriggerBox("CameraZone", new Vector3(50f, 0f, 50f), new Vector3(2f, 2f, 2f));
+            Add<CameraChangerTrigger>(zone, "horizontalAngleView", 45f);
+            pru = Add<BoxCollider>(sec);
+        });
+        Engine.Step(2);
+
+        // Both players in the zone: each camera turns, and each goes back to its own angle.
+        Collider player = Player.GetComponent<CharacterController>();
+        zone.SendMessage("OnTriggerEnter", player);
+        zone.SendMessage("OnTriggerEnter", pru);
+        Assert.Equal(45f, CameraView.main.targetAngles.x);
+        Assert.Equal(45f, pruView.targetAngles.x);
+        zone.SendMessage("OnTriggerExit", player);
+        Assert.Equal(20f, CameraView.main.targetAngles.x, 2);
+        zone.SendMessage("OnTriggerExit", pru);
+        Assert.Equal(35f, pruView.targetAngles.x, 2);
+
+        // A retry fades out after a delay and the checkpoint fades back in at once: the fade in holds.
+        CameraEffectCutoff cutoff = Camera.main.GetComponent<CameraEffectCutoff>();
+        cutoff.CutOut(1.5f);
+        cutoff.CutIn(0.4f);
+        Engine.Step(200);
+        Assert.Equal(0f, cutoff.mat.GetFloat("_Cutoff"));
+        Assert.False(cutoff.enabled);
+        Assert.Empty(Engine.Errors);
+    }
 }
