@@ -29,6 +29,9 @@ public class Boss01_Attack02 : State<Boss_01>
     {
         if (co != null)
         { owner.StopCoroutine(co); }
+        // Restores colliders even if the coroutine was stopped mid-jump.
+        owner.SetDamageCollider(true);
+        owner.defaultCollider.enabled = true;
         // Only the transitions to idle or run reset the animator to idle.
         if (nextState == owner.idleState || nextState == owner.runState)
         {

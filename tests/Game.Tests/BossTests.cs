@@ -111,4 +111,25 @@ public class BossTests : WorldTest
         Assert.InRange(bomb.transform.position.x - Player.transform.position.x, -0.3f, 0.3f);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void J32_HitOnThePlayerDuringTheBombJumpLeavesTheBossHittable()
+    {
+        Boss_01 boss = null;
+        Engine.Build(() => boss = Boss(5f, "chasingTimeVariation", new Vector2(0.2f, 0.2f)));
+        Animator anim = boss.GetComponent<Animator>();
+        Engine.Step(2);
+        boss.StartFight();
+        CloseDialogue();
+        // The chase runs out away from the player, so it jumps off to throw bombs; the player is
+        // hurt while it is in the air, which ends the attack.
+        Assert.True(StepUntil(() => anim.firedTriggers.Contains("jump"), 60));
+        Engine.Step(20);
+        Assert.False(boss.defaultCollider.enabled);
+        Player.ApplyDamage(1, Vector3.left, ObjectKind.enemy);
+        Assert.IsType<Boss01_RunState>(boss.currentState);
+        Assert.True(boss.defaultCollider.enabled);
+        Assert.True(Child(boss, "HitBox").GetComponent<Collider>().enabled);
+        Assert.Empty(Engine.Errors);
+    }
 }
