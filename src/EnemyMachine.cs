@@ -189,6 +189,8 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
     private int targetCheckIndex;
     public bool isDead;
 
+    private bool startCanAttack;
+
     private Vector3 checkpointPosition;
     private Quaternion checkpointRotation;
     /// <summary>
@@ -294,6 +296,7 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
         // vulnerable by their states.
         isVulnerable = !canBecomeInvincible;
         onToggleAttack.Invoke(false);
+        startCanAttack = canAttack;
 
         if (canBeAttracted) {
             SharedManager.attractables.Add(this);
@@ -325,6 +328,7 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
         GameMaster.OnFreezePlayer -= Freeze;
         GameMaster.OnUnfreezePlayer -= Unfreeze;
         GameMaster.VanishAllEnemies -= Vanish;
+        SharedManager.attractables.Remove(this);
     }
 
     //O Update do enemy age como uma máquina de estados
@@ -385,8 +389,8 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
         }
 
         headBone.rotation = transform.rotation * target01;
-        // Caches the result in local space; the next frame's lerp starts from here.
-        lastHeadBoneForward = transform.InverseTransformDirection(headBone.forward);
+        // Caches the aim before the axis correction; the next frame's lerp starts from here.
+        lastHeadBoneForward = localTarget.normalized;
     }
 
     private void FixedUpdate()
@@ -718,7 +722,7 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
             return;
 
         agent.isStopped = false;
-        canAttack = true;
+        canAttack = startCanAttack;
     }
 
     /// <summary>

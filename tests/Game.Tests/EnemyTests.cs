@@ -59,6 +59,37 @@ public class EnemyTests : WorldTest
     }
 
     [Fact]
+    public void J28_ChasingEnemyHoldsItsHeadOnTheTargetKeepsItsSettingsThroughAFreezeAndLeavesWhenDestroyed()
+    {
+        Enemy01 enemy = null;
+        Transform head = null;
+        Engine.Build(() =>
+        {
+            enemy = Enemy("Enemy", null, new Vector3(4f, 0f, 0f));
+            head = Go("Head", enemy.transform, 0f, 1f, 0f).transform;
+            // It stands within reach of the player but is set never to attack; its head bone
+            // points along its up axis.
+            Set(enemy, "chaseSpeed", 0f, "chaseSpeedVariation", 0f, "attackDistance", 5f, "canAttack", false, "headBone", head, "headBoneAxis", Vector3.up);
+        });
+        Engine.Step(60);
+        Assert.Same(enemy.chaseState, enemy.currentState);
+        Quaternion settled = head.rotation;
+        Engine.Step(10);
+        Assert.True(Quaternion.Angle(settled, head.rotation) < 0.5f);
+
+        // A cutscene freezes and then frees the player.
+        GameMaster.main.StaticPlayer = true;
+        Engine.Step(5);
+        GameMaster.main.StaticPlayer = false;
+        Assert.False(StepUntil(() => enemy.currentState == enemy.attackState, 90));
+
+        Object.Destroy(enemy.gameObject);
+        Engine.Step();
+        Assert.DoesNotContain(enemy, SharedManager.attractables);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void J29_NestReleasesItsEnemiesOneByOneWhenThePlayerEnters()
     {
         Barracs nest = null;
