@@ -119,6 +119,10 @@ public class ShooterPlant : MonoBehaviour, IKillable
         // rdmValue keeps plants out of sync.
         _predVariation = predictionFactor + (Mathf.PerlinNoise(Time.time, rdmValue) - .5f) * 2 * predictionVariation;
 
+        // A target destroyed or disabled inside the area sends no exit, so it is dropped here.
+        if (targets.RemoveAll(t => !t || !t.enabled || !t.gameObject.activeInHierarchy) > 0 && !isHidden && targets.Count == 0)
+            hideCo = StartCoroutine(DelayedHide());
+
         if ((GameMaster.main.state != _GameState.play && GameMaster.main.state != _GameState.secPlayer) || targets.Count <= 0)
             return;
 

@@ -49,19 +49,19 @@ public class StraightBullet : MonoBehaviour, IBullet, IPressable, IReceiveJumpCa
 
     private void Update()
     {
-        if (!isActive)
+        // An exploded bullet (collider off) stays active only while its effect plays.
+        if (!isActive || !myCollider.enabled)
             return;
 
         if (Time.time > willDestroyOn)
         {
-            isActive = false;
             ExplodeBullet();
         }
     }
 
     private void FixedUpdate()
     {
-        if (!isActive)
+        if (!isActive || !myCollider.enabled)
             return;
 
         // MovePosition needs a kinematic body; SetBullet sets isKinematic to false while active

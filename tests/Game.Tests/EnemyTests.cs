@@ -119,24 +119,28 @@ public class EnemyTests : WorldTest
         Assert.Empty(Engine.Errors);
     }
 
+    // A plant as the scene holds one, with its bullet prefab and an always-on shoot cycle.
+    static ShooterPlant Plant(Vector3 position)
+    {
+        GameObject go = Go("Plant", null, position.x, position.y, position.z);
+        Transform head = Go("Head", go.transform).transform;
+        GameObject bullet = Engine.Prefab("Bullet");
+        bullet.AddComponent<SphereCollider>().radius = 0.2f;
+        bullet.AddComponent<Rigidbody>().useGravity = false;
+        Add<StraightBullet>(bullet, "speed", 6f, "damageLayer", (LayerMask)(1 << LevelScene.PlayerLayer), "artObj", Go("Art", bullet.transform),
+            "fx_explosionPrefab", Fx("Explosion"), "fx_trail", New<ParticleSystem>("Trail", bullet.transform));
+        ShooterPlant plant = Add<ShooterPlant>(go, "turnableObj", head, "triggerAreaCollider", Add<SphereCollider>(go, "isTrigger", true),
+            "plantCollider", New<BoxCollider>("Body", go.transform), "shootPosition", Go("Muzzle", head, 0f, 0.6f, 0.5f).transform, "bulletPrefab", bullet,
+            "fx_earthDust", New<ParticleSystem>("Dust", go.transform), "shootCycle", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
+        Add<Animator>(go);
+        return plant;
+    }
+
     [Fact]
     public void J30_PlantRisesForThePlayerAndFiresABulletThatExplodesOnContact()
     {
         ShooterPlant plant = null;
-        Engine.Build(() =>
-        {
-            GameObject go = Go("Plant", null, 6f, 0f, 0f);
-            Transform head = Go("Head", go.transform).transform;
-            GameObject bullet = Engine.Prefab("Bullet");
-            bullet.AddComponent<SphereCollider>().radius = 0.2f;
-            bullet.AddComponent<Rigidbody>().useGravity = false;
-            Add<StraightBullet>(bullet, "speed", 6f, "damageLayer", (LayerMask)(1 << LevelScene.PlayerLayer), "artObj", Go("Art", bullet.transform),
-                "fx_explosionPrefab", Fx("Explosion"), "fx_trail", New<ParticleSystem>("Trail", bullet.transform));
-            plant = Add<ShooterPlant>(go, "turnableObj", head, "triggerAreaCollider", Add<SphereCollider>(go, "isTrigger", true),
-                "plantCollider", New<BoxCollider>("Body", go.transform), "shootPosition", Go("Muzzle", head, 0f, 0.6f, 0.5f).transform, "bulletPrefab", bullet,
-                "fx_earthDust", New<ParticleSystem>("Dust", go.transform), "shootCycle", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
-            Add<Animator>(go);
-        });
+        Engine.Build(() => plant = Plant(new Vector3(6f, 0f, 0f)));
         Animator anim = plant.GetComponent<Animator>();
         Engine.Step(5);
         Assert.Contains("spawn", anim.firedTriggers);
@@ -152,8 +156,33 @@ public class EnemyTests : WorldTest
         Assert.Contains(RuntimeManager.Played, p => p.path == "event:/StraightBullet/sfx_explosion");
         // The blast hurts the player.
         Assert.Equal(2, GameMaster.main.Health);
+        // It stays where it blew up while the explosion plays.
+        Vector3 blast = shot.transform.position;
         Engine.Step(31);
         Assert.False(shot.IsActive());
+        Assert.Equal(blast, shot.transform.position);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J30_PlantHidesWhenTheOnlyTargetInItsAreaIsGone()
+    {
+        ShooterPlant plant = null;
+        GameObject clone = null;
+        Engine.Build(() =>
+        {
+            plant = Plant(new Vector3(0f, 0f, 30f));
+            clone = Go("WhiteRaccoo", null, 0f, 0f, 25f);
+            clone.tag = "WhiteRaccoo";
+            Add<CharacterController>(clone, "center", new Vector3(0f, 0.6f, 0f), "height", 1.2f, "radius", 0.3f);
+        });
+        Collider body = Child(plant, "Body").GetComponent<Collider>();
+        Assert.True(StepUntil(() => plant.GetComponent<Animator>().firedTriggers.Contains("spawn"), 30));
+        Assert.True(body.enabled);
+
+        // The clone is gone from inside the area; no exit is sent for it.
+        Object.Destroy(clone);
+        Assert.True(StepUntil(() => !body.enabled, 180));
         Assert.Empty(Engine.Errors);
     }
 }
