@@ -50,7 +50,7 @@ public class BadMoodilloEnemy : Enemy01
         
         for (int i = 0; i < ikillables.Count; i++)
         {
-            ikillables[i].ApplyDamage(1, direction.normalized, ObjectKind.enemy);
+            ikillables[i].ApplyDamage((int)attackPower, direction.normalized, ObjectKind.enemy);
         }
     }
 }

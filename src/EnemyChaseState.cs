@@ -26,6 +26,7 @@ public class EnemyChaseState : State<EnemyMachine> {
         }
 
         animTriggered = false;
+        hasAlert = false;
         // Plays the alert animation only when the last transition was more than 0.7 s ago. This
         // avoids repeating it on quick state changes.
         if(owner.lastTransition + 0.7f < Time.time) {

@@ -49,7 +49,7 @@ public class IntroEnemy : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Only the snapshot instance is released here.
+        e_motif.release();
         e_snapShot.release();
     }
 

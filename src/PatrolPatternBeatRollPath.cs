@@ -23,7 +23,7 @@ public class PatrolPatternBeatRollPath : PatrolPattern
     // Start is called before the first frame update
     public void Start()
     {
-        anim = GetComponent<Animator>();
+        if (anim == null) anim = GetComponent<Animator>();
         // Waypoints are the direct children of pathGroup, in hierarchy order.
         foreach (Transform item in pathGroup) path.Add(item);
     }
@@ -65,9 +65,9 @@ public class PatrolPatternBeatRollPath : PatrolPattern
                         else
                         {
                             direction = Dir.back;
-                            // Reversing at an end skips the end point itself; with one point this
-                            // gives index -1, and with two it gives 0.
-                            index = path.Count - 2;
+                            // Reversing at an end skips the end point itself; with one point it
+                            // stays on that point.
+                            index = Mathf.Max(path.Count - 2, 0);
                             ChangeEvent();
                             // Returning here starts the pause at once, before more movement.
                             return;
@@ -82,7 +82,7 @@ public class PatrolPatternBeatRollPath : PatrolPattern
                         else
                         {
                             direction = Dir.forward;
-                            index = 1;
+                            index = Mathf.Min(1, path.Count - 1);
                             ChangeEvent();
                             return;
                         }
