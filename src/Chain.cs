@@ -81,10 +81,14 @@ public class Chain : MonoBehaviour {
 	/* METHODS
 	 ...............................................................*/
 
-	public void SetNodeActive(bool value, Chain owner)
+	public void SetNodeActive(bool value, Chain owner, HashSet<Chain> visited = null)
 	{		
 		// The start node's power can never be changed from outside.
 		if(thisNode == ChainNode.start) return;
+
+		// Each node is set once in a spread, so a closed loop does not send it round again.
+		if(visited == null) visited = new HashSet<Chain>();
+		if(!visited.Add(this)) return;
 
 		isActive = value;
 
@@ -109,11 +113,10 @@ public class Chain : MonoBehaviour {
 
 		for (int i = 0; i < connectedNodes.Count; i++)
 		{
-			// Skipping the caller stops the update from bouncing straight back. Loops of three or
-			// more nodes are not protected against.
+			// Skipping the caller stops the update from bouncing straight back.
 			if(connectedNodes[i] == owner) continue;
 
-			connectedNodes[i].SetNodeActive(value, this);
+			connectedNodes[i].SetNodeActive(value, this, visited);
 		}
 	}
 
@@ -122,18 +125,20 @@ public class Chain : MonoBehaviour {
 		return thisNode;
 	}
 
-	public bool IsConnectedToStart(Chain owner)
+	public bool IsConnectedToStart(Chain owner, HashSet<Chain> visited = null)
 	{
 		if(thisNode == ChainNode.start) return true;
 
-		// A depth-first search that skips only the node it came from. A closed loop of three or
-		// more nodes with no start can recurse forever.
+		// A depth-first search that skips the node it came from and visits each node once, so a
+		// closed loop with no start ends.
+		if(visited == null) visited = new HashSet<Chain>();
+		if(!visited.Add(this)) return false;
 		for (int i = 0; i < connectedNodes.Count; i++)
 		{
 			if(connectedNodes[i] == owner) continue;
 
 			if(connectedNodes[i].GetNodeType() == ChainNode.start) return true;
-			else if(connectedNodes[i].IsConnectedToStart(this)) return true;
+			else if(connectedNodes[i].IsConnectedToStart(this, visited)) return true;
 		}
 
 		return false;

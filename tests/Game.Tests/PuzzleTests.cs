@@ -52,6 +52,41 @@ public class PuzzleTests : WorldTest
     }
 
     [Fact]
+    public void J33_ChainLoopPassesPowerOnceRound()
+    {
+        int finished = 0;
+        int[] on = new int[3], off = new int[3];
+        Transform start = null;
+        Engine.Build(() =>
+        {
+            GameObject s = Zone("Start", null, new Vector3(3f, 0.5f, 3f), Vector3.one * 1.2f, true);
+            s.tag = "ChainNode";
+            Add<Chain>(s, "thisNode", Chain.ChainNode.start);
+            start = s.transform;
+            // Three links that all touch one another, the last of them the end.
+            Vector3[] at = { new Vector3(6f, 0.5f, 3f), new Vector3(7f, 0.5f, 3f), new Vector3(6.5f, 0.5f, 3.8f) };
+            for (int i = 0; i < 3; i++)
+            {
+                int n = i;
+                GameObject node = Zone("Link" + i, null, at[i], Vector3.one * 1.2f, true);
+                node.tag = "ChainNode";
+                Add<Chain>(node, "thisNode", i == 2 ? Chain.ChainNode.end : Chain.ChainNode.node, "onActivateEvent", On(() => on[n]++),
+                    "onDeactivateEvent", On(() => off[n]++), "onFinishEvent", On(() => finished++));
+            }
+        });
+        Engine.Step(10);
+        System.Array.Clear(off);
+        start.position = new Vector3(5f, 0.5f, 3f);
+        Engine.Step(60);
+        Assert.Equal(new[] { 1, 1, 1 }, on);
+        Assert.Equal(1, finished);
+        start.position = new Vector3(3f, 0.5f, 3f);
+        Engine.Step(2);
+        Assert.Equal(new[] { 1, 1, 1 }, off);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void J33_FruitsAreCountedToTheTarget()
     {
         int solved = 0;
