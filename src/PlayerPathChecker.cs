@@ -50,14 +50,14 @@ public class PlayerPathChecker : MonoBehaviour {
         lapsDone = 0;
         m_index = -1;
 
-        // Children without a PlayerPathPoint are skipped but still use up their index, so indices
-        // can have gaps that pathSize does not count.
+        // Children without a PlayerPathPoint are skipped; the points are numbered by pathSize, so
+        // indices run from 0 to pathSize - 1 without gaps.
         for(int i = 0; i < pathGroup.childCount; i++) {
             PlayerPathPoint pathPoint = pathGroup.GetChild(i).GetComponent<PlayerPathPoint>();
 
             if(pathPoint == null) continue;
 
-            pathPoint.SetMaster(this, i);
+            pathPoint.SetMaster(this, pathSize);
             GameObject tempObj = pathPoint.gameObject;
 
             // The object is copied to a local so each lambda keeps its own point, not the last

@@ -177,6 +177,8 @@ public class PuzzleTests : WorldTest
                 GameObject point = Zone("Point" + i, path, new Vector3(2f + i * 1.5f, 0.5f, 0f), new Vector3(0.2f, 1f, 4f));
                 Add<PlayerPathPoint>(point);
                 points.Add(point);
+                // A decoration among the points takes no place in the lap.
+                if (i == 0) Go("Bush", path, 2.7f, 0f, 3f);
             }
             Add<PlayerPathChecker>(Go("Checker", null), "pathGroup", path, "onFinishEvent", On(() => solved++));
         });
