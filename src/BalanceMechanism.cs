@@ -133,6 +133,7 @@ public class BalanceMechanism : MonoBehaviour, IInteractable, IRestorable {
         }
         onRestoreEvent.Invoke ();
         isOn = false;
+        objs = 0;
     }
 
 }

@@ -102,5 +102,6 @@ public class PlatformStep : MonoBehaviour
         if (co != null) { StopCoroutine(co); }
 
         platformObj.localPosition = offset * stepSize;
+        p_platformMove_loop.setValue(0);
     }
 }

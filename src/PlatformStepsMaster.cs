@@ -64,9 +64,7 @@ public class PlatformStepsMaster : MonoBehaviour, IRestorable
 
         // At either end the direction flips; the index stays and a cycle pause is set instead.
         if(isGoingUp && index >= steps.Count - 1) { isGoingUp = false; }
-        // With a single step both checks fire on the same frame, so it keeps moving the same step
-        // up.
-        if(!isGoingUp && index <= 0) { isGoingUp = true; }
+        else if(!isGoingUp && index <= 0) { isGoingUp = true; }
 
         if (lastMoveUp == isGoingUp)
         {
@@ -89,6 +87,9 @@ public class PlatformStepsMaster : MonoBehaviour, IRestorable
     public void Restore()
     {
         isActive = false;
+        index = 0;
+        isGoingUp = true;
+        nextStep = 0f;
         for (int i = 0; i < steps.Count; i++)
         {
             steps[i].ResetPlatform();

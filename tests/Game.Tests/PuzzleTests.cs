@@ -165,6 +165,69 @@ public class PuzzleTests : WorldTest
     }
 
     [Fact]
+    public void J33_PlateSolvedBeforeAReloadLetsGoAfterIt()
+    {
+        int released = 0;
+        GrabbableTimeBomb fruit = null;
+        LoadLevel(() =>
+        {
+            Add<BalanceMechanism>(Zone("Plate", null, new Vector3(3f, 0.5f, 3f), new Vector3(1.5f, 1f, 1.5f)), "interactWith", ObjectKind.orange,
+                "meshRenderer", New<Renderer>("Mesh", null), "sfxSource", New<AudioSource>("Sfx", null), "onReleaseEvent", On(() => released++));
+            fruit = Fruit(ObjectKind.orange, new Vector3(1f, 0.25f, 3f), false);
+        });
+        Engine.Step(30);
+        // Set on the plate after the start point saved; the reload puts the fruit back.
+        fruit.transform.position = new Vector3(3f, 0.5f, 3f);
+        Engine.Step(30);
+        CheckpointManager.main.Load();
+        Engine.Step(30);
+        Assert.True((fruit.transform.position - new Vector3(1f, 0.25f, 3f)).magnitude < 0.01f);
+        fruit.transform.position = new Vector3(3f, 0.5f, 3f);
+        Engine.Step(30);
+        fruit.transform.position = new Vector3(1f, 0.5f, 3f);
+        Engine.Step(30);
+        Assert.Equal(1, released);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J33_StepsRiseAndFallInTurnAndStartOverAfterAReload()
+    {
+        PlatformStepsMaster master = null;
+        List<Transform> steps = new List<Transform>();
+        LoadLevel(() =>
+        {
+            // One step alone that runs from the start, and three that a switch starts.
+            GameObject single = Go("Single", null, 3f, 0f, -3f);
+            Add<PlatformStepsMaster>(single, "playOnStart", true);
+            master = Add<PlatformStepsMaster>(Go("Steps", null, 3f, 0f, 3f));
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject step = Go("Step" + i, i == 0 ? single.transform : master.transform, i, 0f, 0f);
+                steps.Add(Go("Platform", step.transform).transform);
+                Add<PlatformStep>(step, "platformObj", steps[i], "platformMoveSfx", i == 0 ? "" : "event:/Platform/Step");
+            }
+        });
+        Engine.Step(2);
+        master.SetActive(true);
+        Engine.Step(140);
+        // The reload comes while the second step still rises.
+        Assert.InRange(steps[2].localPosition.z, 0.1f, 2.9f);
+        CheckpointManager.main.Load();
+        Engine.Step();
+        Assert.All(FMODUnity.RuntimeManager.Instances.FindAll(e => e.path == "event:/Platform/Step"), e => Assert.Equal(0f, e.Parameters["platformMove_loop"]));
+        Assert.Equal(3f, steps[2].localPosition.z);
+        master.SetActive(true);
+        Engine.Step(30);
+        Assert.True(steps[1].localPosition.z < 3f);
+        Assert.Equal(3f, steps[3].localPosition.z);
+        // The lone step has gone up and come back down.
+        Engine.Step(40);
+        Assert.Equal(3f, steps[0].localPosition.z);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void J33_LapIsRunThroughThePointsInOrder()
     {
         int solved = 0;
