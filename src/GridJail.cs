@@ -164,6 +164,8 @@ public class GridJail : MonoBehaviour, IRestorable {
 		if(co != null) {
 			StopCoroutine(co);
 		}
+		fxMove.Stop();
+		p_moveLoop.setValue(0);
 		// Jumps straight to the saved position with no animation or sound, after cancelling any
 		// move or timer that is running.
 		artObj.transform.localPosition = savedIsOpen ? initPos + moveSize * Vector3.down : initPos;

@@ -142,6 +142,7 @@ public class QBertMaster : MonoBehaviour
     {
         // Reset acive floors counter
         actives = 0;
+        solved = false;
         // Turns off state evaluation while floors re-add their counts, so the reset raises no
         // state events or Finish.
         initialized = false;

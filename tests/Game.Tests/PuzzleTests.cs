@@ -19,6 +19,34 @@ public class PuzzleTests : WorldTest
         return go;
     }
 
+    // A jail gate that a solved puzzle opens.
+    static GridJail Jail(Vector3 at)
+    {
+        GameObject cell = Go("Jail", null, at.x, at.y, at.z);
+        return Add<GridJail>(cell, "artObj", Go("Bars", cell.transform), "collliderObj", New<BoxCollider>("Block", cell.transform).gameObject,
+            "fxMove", New<ParticleSystem>("Fx", cell.transform), "moveCurve", Linear(), "moveTime", 0.5f, "sfx_Move", "event:/GridJail/Move");
+    }
+
+    // A floor pad of a grid, with the trigger a player steps into.
+    static QBertFloor PadFloor(string name, Transform grid, Vector3 at)
+    {
+        GameObject floor = Go(name, grid, at.x, at.y, at.z);
+        Transform pad = Go("Pad", floor.transform, 0f, 0.02f, 0f).transform;
+        QBertFloor qbert = Add<QBertFloor>(floor, "floorOn", Go("On", floor.transform), "floorOff", Go("Off", floor.transform), "pad", pad, "fxActivation", New<ParticleSystem>("Fx", floor.transform));
+        Add<ChildTrigger>(Zone("Trigger", floor.transform, Vector3.up * 0.25f, new Vector3(0.8f, 0.5f, 0.8f)));
+        return qbert;
+    }
+
+    // Another player's body, tagged as its collider.
+    static GameObject OtherBody(Vector3 at)
+    {
+        GameObject other = Go("OtherBody", null, at.x, at.y, at.z);
+        other.tag = "PlayerCollider";
+        Add<BoxCollider>(other, "center", Vector3.up * 0.5f).size = new Vector3(0.5f, 1f, 0.5f);
+        Add<Rigidbody>(other).isKinematic = true;
+        return other;
+    }
+
     [Fact]
     public void J33_ChainIsPoweredFromStartToEnd()
     {
@@ -260,25 +288,12 @@ public class PuzzleTests : WorldTest
         GameObject other = null;
         Engine.Build(() =>
         {
-            GameObject cell = Go("Jail", null, 8f, 0f, 0f);
-            jail = Add<GridJail>(cell, "artObj", Go("Bars", cell.transform), "collliderObj", New<BoxCollider>("Block", cell.transform).gameObject,
-                "fxMove", New<ParticleSystem>("Fx", cell.transform), "moveCurve", Linear(), "moveTime", 0.5f);
+            jail = Jail(new Vector3(8f, 0f, 0f));
             GameObject grid = Go("Grid", null);
-            Vector3[] at = { new Vector3(3f, 0f, 2f), new Vector3(4f, 0f, 0f) };
-            for (int i = 0; i < 2; i++)
-            {
-                GameObject floor = Go("Floor" + i, grid.transform, at[i].x, at[i].y, at[i].z);
-                Transform pad = Go("Pad", floor.transform, 0f, 0.02f, 0f).transform;
-                Add<QBertFloor>(floor, "floorOn", Go("On", floor.transform), "floorOff", Go("Off", floor.transform), "pad", pad, "fxActivation", New<ParticleSystem>("Fx", floor.transform));
-                Add<ChildTrigger>(Zone("Trigger", floor.transform, Vector3.up * 0.25f, new Vector3(0.8f, 0.5f, 0.8f)));
-                if (i == 0) padA = pad;
-            }
+            padA = Child(PadFloor("Floor0", grid.transform, new Vector3(3f, 0f, 2f)), "Pad").transform;
+            PadFloor("Floor1", grid.transform, new Vector3(4f, 0f, 0f));
             Add<QBertMaster>(grid, "onFinishEvent", On(jail.Open));
-            // Another player's body, tagged as its collider.
-            other = Go("OtherBody", null, 3f, 0f, 5f);
-            other.tag = "PlayerCollider";
-            Add<BoxCollider>(other, "center", Vector3.up * 0.5f).size = new Vector3(0.5f, 1f, 0.5f);
-            Add<Rigidbody>(other).isKinematic = true;
+            other = OtherBody(new Vector3(3f, 0f, 5f));
         });
         Engine.Step(2);
         other.transform.position = new Vector3(3f, 0f, 2f);
@@ -293,6 +308,47 @@ public class PuzzleTests : WorldTest
         Engine.Step(40);
         Assert.Equal(-jail.moveSize, jail.artObj.transform.localPosition.y, 3);
         Assert.False(Child(jail, "Block").activeSelf);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J33_ReloadPutsTheGridAndTheJailBackAsEachCheckpointHadThem()
+    {
+        int solved = 0;
+        GridJail jail = null;
+        QBertFloor floor = null;
+        GameObject other = null;
+        LoadLevel(() =>
+        {
+            jail = Jail(new Vector3(8f, 0f, 3f));
+            GameObject grid = Go("Grid", null);
+            floor = PadFloor("Floor", grid.transform, new Vector3(3f, 0f, 2f));
+            Add<QBertMaster>(grid, "onFinishEvent", On(() => { solved++; jail.Open(); }));
+            other = OtherBody(new Vector3(3f, 0f, 5f));
+        });
+        Engine.Step(2);
+        FMOD.Studio.EventInstance gateSound = FMODUnity.RuntimeManager.Instances.Find(e => e.path == "event:/GridJail/Move");
+        // The other player solves it after the checkpoint, and the reload undoes that.
+        void SolveThenReload(int times)
+        {
+            other.transform.position = new Vector3(3f, 0f, 2f);
+            Engine.Step(10);
+            other.transform.position = new Vector3(3f, 0f, 5f);
+            Engine.Step(5);
+            Assert.Equal(times, solved);
+            CheckpointManager.main.Load();
+            Engine.Step();
+            Assert.False(floor.GetState());
+        }
+        // The start point saved it unsolved; the reload comes while the gate still moves.
+        SolveThenReload(1);
+        Assert.False(jail.isOpen);
+        Assert.False(Child(jail, "Fx").GetComponent<ParticleSystem>().isPlaying);
+        Assert.Equal(0f, gateSound.Parameters["platformMove_loop"]);
+
+        // The next checkpoint finds it unsolved again.
+        Walk(1f, 0f, () => CheckpointManager.main.lastCheckpoint.name == "Checkpoint");
+        SolveThenReload(2);
         Assert.Empty(Engine.Errors);
     }
 }
