@@ -114,12 +114,13 @@ public class PlatformRise : MonoBehaviour
     }
 
     /// <summary>
-    /// Any running move, dust and camera shake are stopped first so a half-finished move does not
-    /// keep playing after the reload.
+    /// Any running move, its loop sound, dust and camera shake are stopped first so a half-finished
+    /// move does not keep playing after the reload.
     /// </summary>
     void LoadStatus()
     {
         if (co != null) { StopCoroutine(co); }
+        p_platformMove_loop.setValue(0);
         if (useDustEffect && fxDust != null) { fxDust.Stop(); }
         Singleton<CameraShake>.main.StopEndlessShake();
         startAt = savedStatus;

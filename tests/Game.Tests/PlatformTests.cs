@@ -28,17 +28,23 @@ public class PlatformTests : WorldTest
         Assert.True((path.platform.position - new Vector3(2f, 1f, 0f)).magnitude < 0.1f);
     }
 
+    // A platform that rises 2 units from its rest, with a middle stop.
+    static PlatformRise RisePlatform()
+    {
+        GameObject go = Go("RisePlatform", null, 6f, 0f, 3f);
+        return Add<PlatformRise>(go, "platform", Go("Platform", go.transform).transform, "pointUp", Go("Up", go.transform, 0f, 2f, 0f).transform,
+            "pointMiddle", Go("Middle", go.transform, 0f, 1f, 0f).transform, "pointDown", Go("Down", go.transform).transform,
+            "moveCurve", Linear(), "fxDust", New<ParticleSystem>("Dust", go.transform), "platformMoveSfx", "event:/Platform/Rise");
+    }
+
     [Fact]
     public void J34_RisePlatformGoesUpAndDownAsThePlayerComesAndGoes()
     {
         Transform platform = null;
         Engine.Build(() =>
         {
-            GameObject go = Go("RisePlatform", null, 6f, 0f, 3f);
-            platform = Go("Platform", go.transform).transform;
-            PlatformRise rise = Add<PlatformRise>(go, "platform", platform, "pointUp", Go("Up", go.transform, 0f, 2f, 0f).transform,
-                "pointMiddle", Go("Middle", go.transform, 0f, 1f, 0f).transform, "pointDown", Go("Down", go.transform).transform,
-                "moveCurve", Linear(), "fxDust", New<ParticleSystem>("Dust", go.transform));
+            PlatformRise rise = RisePlatform();
+            platform = Child(rise, "Platform").transform;
             GameObject zone = Go("Zone", null, 3f, 0.5f, 0f);
             Add<BoxCollider>(zone, "isTrigger", true).size = new Vector3(1f, 1f, 4f);
             Add<ColliderTrigger>(zone, "onTriggerEnterEvent", On(rise.MoveUp), "onTriggerExitEvent", On(rise.MoveDown));
@@ -49,6 +55,22 @@ public class PlatformTests : WorldTest
         Walk(1f, 0f, () => platform.position.y < 2f);
         Engine.Step(70);
         Assert.Equal(0f, platform.position.y, 3);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void J34_RisePlatformReloadedBackAtItsRestStopsItsMoveSound()
+    {
+        PlatformRise rise = null;
+        LoadLevel(() => rise = RisePlatform());
+        Engine.Step(2);
+        rise.MoveUp();
+        Engine.Step(20);
+        CheckpointManager.main.Load();
+        Engine.Step();
+        Assert.Equal(0f, Child(rise, "Platform").transform.position.y);
+        FMOD.Studio.EventInstance sound = FMODUnity.RuntimeManager.Instances.Find(e => e.path == "event:/Platform/Rise");
+        Assert.Equal(0f, sound.Parameters["platformMove_loop"]);
         Assert.Empty(Engine.Errors);
     }
 
