@@ -25,7 +25,7 @@ public class SineMoveWithCurve : MonoBehaviour
         if (localSpace)
         {
             // The rotation is read only once, here.
-            direction = transform.rotation * direction;
+            direction = transform.localRotation * direction;
         }
     }
 

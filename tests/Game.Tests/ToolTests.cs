@@ -124,6 +124,22 @@ public class ToolTests : GameTest
     }
 
     [Fact]
+    public void J43_CurvedSineMovesAlongItsOwnAxisUnderATurnedParent()
+    {
+        Transform parent = null, bobber = null;
+        Engine.Build(() =>
+        {
+            parent = Go("Turned", null, 0f, 2f, 0f).transform;
+            parent.rotation = Quaternion.Euler(0f, 90f, 0f);
+            bobber = Add<SineMoveWithCurve>(Go("Bobber", parent), "direction", Vector3.forward).transform;
+        });
+        Engine.Step(30);
+        Vector3 moved = bobber.position - parent.position;
+        Assert.True(moved.magnitude > 0.05f);
+        Assert.Equal(0f, Vector3.Cross(moved, bobber.forward).magnitude, 3);
+    }
+
+    [Fact]
     public void J43_FogClearsAroundThePlayerOutToItsRadius()
     {
         MeshFilter fog = null;
