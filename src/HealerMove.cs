@@ -37,6 +37,7 @@ public class HealerMove : MonoBehaviour {
 	void OnDisable ()
 	{
 		StopAllCoroutines ();
+		transform.position = origin;
 	}
 
 	void LateUpdate ()

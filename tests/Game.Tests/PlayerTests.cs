@@ -244,6 +244,24 @@ public class PlayerTests : WorldTest
     }
 
     [Fact]
+    public void J18_AFloatingHeartComesBackToItsOwnSpot()
+    {
+        PickupableObject heart = null;
+        Engine.Build(() =>
+        {
+            heart = Pickup<PickupableObject>(new Vector3(1.5f, 0.5f, 0f), "health", "respawn", true, "respawnDelay", 1f);
+            Add<HealerMove>(Child(heart, "Art"), "startOffset", Vector3.up, "moveCurve", Linear());
+        });
+        Transform art = Child(heart, "Art").transform;
+        // Taken while it still floats down into place, it comes back there.
+        Walk(1f, 0f, () => !art.gameObject.activeSelf);
+        Walk(1f, 0f, () => Player.transform.position.x > 2.5f);
+        Seconds(3f);
+        Assert.True(art.gameObject.activeSelf);
+        Assert.True((art.position - heart.transform.position).magnitude < 0.25f);
+    }
+
+    [Fact]
     public void J18_ACoinTheSpawnerSpillsIsGoneOnceTaken()
     {
         // The coin's own event hides it when it is taken.
