@@ -9,7 +9,7 @@ public class ControlInputMenu : MonoBehaviour {
 	[SerializeField] private Text buttonText;
 	
 	/// <summary>
-	/// OnGUI replaces this on every GUI event, and WaitForKey polls it between frames.
+	/// OnGUI replaces this on every GUI event.
 	/// </summary>
 	private Event keyEvent = new Event();
 	private KeyCode newKey;
@@ -74,7 +74,8 @@ public class ControlInputMenu : MonoBehaviour {
 	}
 
 	private IEnumerator WaitForKey() {
-		while(!keyEvent.isKey) {
+		// Ends once OnGUI has caught a key into newKey and cleared the flag.
+		while(waitingForKey) {
 			yield return null;
 		}
 	}

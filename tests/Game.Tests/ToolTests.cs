@@ -61,6 +61,8 @@ public class ToolTests : GameTest
         });
         Engine.Step();
 
+        // A key pressed just before the assignment starts is not taken as its answer.
+        Press(KeyCode.G);
         menu.StartAssignment("Action");
         Engine.Step();
         Assert.Equal("waiting key...", label.text);
