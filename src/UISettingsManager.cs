@@ -37,10 +37,10 @@ public class UISettingsManager : MonoBehaviour
         }
 
         // Saved prefs are applied before the dropdowns are filled, and a saved resolution index
-        // wins over matching the current screen.
+        // wins over matching the current screen unless it lies outside this display's list.
         LoadPrefs();
 
-        if (PlayerPrefs.HasKey("resolution"))
+        if (PlayerPrefs.HasKey("resolution") && PlayerPrefs.GetInt("resolution") < resolutions.Count)
             index = PlayerPrefs.GetInt("resolution");
         else
         {
@@ -91,9 +91,9 @@ public class UISettingsManager : MonoBehaviour
         if (openedDropdown == null)
             return;
 
-        // Row height assumes the content is split evenly over the resolution list; the offset of
-        // 100 keeps the chosen row lower in view.
-        float yDist = openedDropdown.sizeDelta.y / resolutions.Count;
+        // Row height assumes the content is split evenly over the opened list's rows (every child
+        // but the first); the offset of 100 keeps the chosen row lower in view.
+        float yDist = openedDropdown.sizeDelta.y / (openedDropdown.childCount - 1);
         if (move != null)
             StopCoroutine(move);
         move = StartCoroutine(ContentSmoothMove(0.2f, openedDropdown.anchoredPosition.y, yDist * value - 100));
@@ -118,8 +118,8 @@ public class UISettingsManager : MonoBehaviour
 
     public void SetResolution(int index)
     {
-        // The index must lie within the current Screen.resolutions list; a saved index from
-        // another display list can fall outside it.
+        // The index must lie within the current Screen.resolutions list; LoadPrefs skips a saved
+        // index from another display list that falls outside it.
         Resolution resolution = resolutions[index];
         Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
         Canvas.ForceUpdateCanvases();
@@ -168,7 +168,7 @@ public class UISettingsManager : MonoBehaviour
             Debug.Log("quality on PlayerPrefs: " + PlayerPrefs.GetInt("quality"));
         }
 
-        if (PlayerPrefs.HasKey("resolution"))
+        if (PlayerPrefs.HasKey("resolution") && PlayerPrefs.GetInt("resolution") < resolutions.Count)
         {
             SetResolution(PlayerPrefs.GetInt("resolution"));
             Debug.Log("resolution on PlayerPrefs: " + PlayerPrefs.GetInt("resolution"));
@@ -188,8 +188,8 @@ public class UISettingsManager : MonoBehaviour
             openedDropdown.GetChild(i).gameObject
                 .AddComponent<DropdownItemCallback>().Setup(this, i - 1);
         }
-        // Scrolling always follows the resolution value, even when another dropdown opened.
-        UpdateResolutionContentPosition(resolutionDropdown.value);
+        // Scrolling follows the value of the dropdown whose list opened.
+        UpdateResolutionContentPosition(openedContent.parent.parent.parent.GetComponent<Dropdown>().value);
     }
 
     private IEnumerator ContentSmoothMove(float duration, float start, float end)

@@ -51,6 +51,27 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
+    public void J04_AResolutionStoredForAnotherDisplayIsSkippedAndEachListScrollsToItsOwnChoice()
+    {
+        // Index 5 was stored on a display with more modes than this one's three.
+        PlayerPrefs.SetInt("resolution", 5);
+        PlayerPrefs.SetInt("lang", 3);
+        MainMenuManager m = StartGame();
+        Assert.Empty(Engine.Errors);
+        // The list shows the screen's own mode, 1920x1080.
+        Assert.Equal((2, 1920), (Option<UIDropdownCallback>(m, "Resolution").value, Screen.width));
+        Assert.Equal(3, Option<UIDropdownCallback>(m, "Language").value);
+
+        // Four 20-high rows, the fourth chosen: 20 * 3 - 100.
+        Click(m.panel_main, "Options");
+        UIDropdownCallback language = Option<UIDropdownCallback>(m, "Language");
+        language.OnSubmit(null);
+        Engine.Step(20);
+        Assert.Equal(-40f, language.GetComponentInChildren<ScrollRect>().content.anchoredPosition.y, 3);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void J04_BackClosesAnOpenListBeforeLeavingTheOptions()
     {
         MainMenuManager m = Load();
