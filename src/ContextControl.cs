@@ -41,6 +41,10 @@ public class ContextControl : Singleton<ContextControl> {
         InputDetector.UpdateButtonIcon += UpdateInputIcons;
     }
 
+    private void OnDestroy() {
+        InputDetector.UpdateButtonIcon -= UpdateInputIcons;
+    }
+
     /// <summary>
     /// A tag that is already present is ignored, so it keeps its first depth and the display is not
     /// refreshed. To change its depth, call Remove first.

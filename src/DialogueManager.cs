@@ -71,6 +71,10 @@ public class DialogueManager : MonoBehaviour {
 		InputDetector.UpdateButtonIcon += UpdateInputIcons;
 	}
 
+	private void OnDestroy() {
+		InputDetector.UpdateButtonIcon -= UpdateInputIcons;
+	}
+
 	private void UpdateInputIcons(ControllerIconsPack iconsPack) {
 		ui_nextIcon.sprite = iconsPack.JumpIcon();
 		ui_choiceIcon.sprite = iconsPack.JumpIcon();

@@ -37,6 +37,13 @@ public class PromptTests : GameTest
         Assert.Same(pack.gamepad_jumpButton, jumpIcon.sprite);
         Press(KeyCode.Space);
         Assert.Same(pack.keyboard_jumpButton, jumpIcon.sprite);
+
+        // Once the HUD with the prompts and the dialogue box is gone, the detector that stays holds
+        // none of their handlers.
+        Object.Destroy(Ui.gameObject);
+        Engine.Step();
+        Assert.Null(InputDetector.UpdateButtonIcon);
+        Press(KeyCode.Joystick1Button0);
         Assert.Empty(Engine.Errors);
     }
 
