@@ -66,8 +66,9 @@ public class DialogueTrigger : MonoBehaviour {
 			return;
 		}
 
-		// isActive blocks a second enter from adding the prompt again.
-		if(!other.CompareTag("Player") || isActive) {
+		// isActive blocks a second enter from adding the prompt again, and a trigger-once dialogue
+		// that has played offers no prompt.
+		if(!other.CompareTag("Player") || isActive || (triggerOnce && triggered)) {
 			return;
 		}
 
@@ -81,7 +82,7 @@ public class DialogueTrigger : MonoBehaviour {
 		if(playOnTriggerEnter) {
 			StartDialogue();
 			if(triggerOnce) {
-				// Later entries take the prompt path, where StartDialogue then returns early.
+				// Later entries return early above.
 				playOnTriggerEnter = false;
 			}
 		} else {
