@@ -86,7 +86,7 @@ public class SaveLoad : MonoBehaviour
 
         BinaryFormatter formatter = new BinaryFormatter();
         // File.Create overwrites any earlier save with the same name.
-        FileStream stream = File.Create(path + dir + fileName);
+        using FileStream stream = File.Create(path + dir + fileName);
 
         formatter.Serialize(stream, dataPackage);
         stream.Close();
@@ -101,7 +101,7 @@ public class SaveLoad : MonoBehaviour
         // The binder is set only for loading; saving needs no type check.
         formatter.Binder = new SaveDataBinder();
         // Throws if the file is missing; check HasData first.
-        FileStream stream = File.Open(path + dir + fileName, FileMode.Open);
+        using FileStream stream = File.Open(path + dir + fileName, FileMode.Open);
 
         T data = (T)formatter.Deserialize(stream);
         stream.Close();
