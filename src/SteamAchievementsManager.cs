@@ -107,8 +107,8 @@ public class SteamAchievementsManager : Singleton<SteamAchievementsManager>
     {
         if (!SteamManager.Initialized) return;
 
-        //Get the actual stat data
-        SteamUserStats.GetStat(stat.ToString(), out int value);
+        //Get the actual stat data; without it no progress is shown
+        if (!SteamUserStats.GetStat(stat.ToString(), out int value)) return;
 
         //Send the progress of the acheievemnt
         SteamUserStats.IndicateAchievementProgress(sku.ToString(), (uint)value, maxValue);
