@@ -102,5 +102,7 @@ public class BreakableGround : MonoBehaviour, IPressable, IRestorable
 
 		isBroken = false;
 		hits = startHits;
+
+		onRestoreEvent.Invoke();
 	}
 }

@@ -94,14 +94,14 @@ public class HazardTests : WorldTest
     [Fact]
     public void J14_BreakableGroundSinksOnceBrokenAndRestoresItsHits()
     {
-        int broken = 0;
+        int broken = 0, restored = 0;
         BreakableGround ground = null;
         Transform art = null;
         Engine.Build(() =>
         {
             GameObject go = Go("Breakable", null, 3f, 0f, 0f);
             art = Go("Art", go.transform).transform;
-            ground = Add<BreakableGround>(go, "hits", 2, "artObject", art, "onDestroyEvent", On(() => broken++),
+            ground = Add<BreakableGround>(go, "hits", 2, "artObject", art, "onDestroyEvent", On(() => broken++), "onRestoreEvent", On(() => restored++),
                 "fxHitParticles", New<ParticleSystem>("Hit", go.transform), "fxBreakParticles", New<ParticleSystem>("Break", go.transform));
         });
         Engine.Step();
@@ -120,6 +120,7 @@ public class HazardTests : WorldTest
             Assert.False(art.gameObject.activeSelf);
             Assert.Equal(round, broken);
             ground.Restore();
+            Assert.Equal(round, restored);
         }
         Assert.Empty(Engine.Errors);
     }
