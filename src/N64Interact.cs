@@ -48,7 +48,7 @@ public class N64Interact : ButtonInteractable {
 
     EventInstance e_tvBackground;
     /// <summary>
-    /// One background sound instance is made per TV and released on destroy; started and stopped as
+    /// One background sound instance is made per TV and stopped and released on destroy; started and stopped as
     /// the TV toggles.
     /// </summary>
     ParameterInstance p_tvGame;
@@ -71,6 +71,7 @@ public class N64Interact : ButtonInteractable {
     }
 
     private void OnDestroy() {
+        e_tvBackground.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         e_tvBackground.release();
     }
 
