@@ -89,6 +89,16 @@ public class NpcTests : GameTest
         Assert.Same(tv.transform, pad.parent);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 120f, 0f), pad.rotation) < 0.1f);
         Assert.True(Vector3.Distance(new Vector3(-1.5f, 0.5f, -0.5f), pad.position) < 1e-4f);
+
+        // On again, then the scene goes: the background sound stops with it.
+        WalkTo(1f);
+        WalkTo(-2f);
+        Press("Jump");
+        Seconds(2.2f);
+        Assert.True(background.playing);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(LevelScene.MainMenu);
+        Engine.Step();
+        Assert.False(background.playing);
         Assert.Empty(Engine.Errors);
     }
 
