@@ -134,6 +134,7 @@ public class GrabbableTruffle : MonoBehaviour, IGrabbable, IPressable, IKillable
 		if(saved_Grab) {	// grab force drop
 			transform.SetParent(parentFolder);
 			GetComponent<Rigidbody>().isKinematic = false;
+			GetComponent<Rigidbody>().detectCollisions = true;
 		}
 	}
 
@@ -378,6 +379,12 @@ public class GrabbableTruffle : MonoBehaviour, IGrabbable, IPressable, IKillable
 	}
 
 	public void Restore() {
+		// An activated truffle is ended as a reload ends it, so its casting and lifetime timer stop
+		// and the attractables are released; DestroyTruffle rebirths it when canReborn is set.
+		if(activated) {
+			DestroyTruffle();
+			if(canReborn)	return;
+		}
 		Reborn();
 	}
 

@@ -309,6 +309,35 @@ public class NpcTests : GameTest
         Assert.Empty(Engine.Errors);
     }
 
+    // Carried through a checkpoint and put down, a reload brings the truffle back to rest on the
+    // ground; once its smell is spreading, a restore ends the smell and its lifetime with it.
+    [Fact]
+    public void J15_TruffleCarriedThroughACheckpointReloadsOnTheGroundAndRestoreEndsItsSmell()
+    {
+        int destroyed = 0;
+        LoadLevel(() => Set(Carryable("Truffle", new Vector3(1.5f, 0f, 0f), ObjectKind.truffle), "onDestroyEvent", On(() => destroyed++)));
+        Engine.Step();
+        GrabbableTruffle truffle = Engine.All<GrabbableTruffle>()[0];
+        WalkTo(0.7f);
+        Grab();
+        Walk(1f, 0f, () => CheckpointManager.main.lastCheckpoint.name == "Checkpoint");
+        Drop();
+
+        CheckpointManager.main.Load();
+        Seconds(2f);
+        Assert.Equal(0.25f, truffle.transform.position.y, 2);
+
+        ParticleSystem smell = truffle.transform.Find("Smell").GetComponent<ParticleSystem>();
+        truffle.Press(Player);
+        Assert.True(smell.isPlaying);
+        truffle.Restore();
+        Assert.False(smell.isPlaying);
+        int ended = destroyed;
+        Seconds(11f);
+        Assert.Equal(ended, destroyed);
+        Assert.Empty(Engine.Errors);
+    }
+
     static List<Image> Slots(string name, GameObject parent)
     {
         return new List<Image> { New<Image>(name + 0, parent.transform), New<Image>(name + 1, parent.transform), New<Image>(name + 2, parent.transform) };
