@@ -285,6 +285,7 @@ public class Collectable : MonoBehaviour, IRestorable
         anim.Rebind();
         
         GetComponent<Collider>().enabled = true;
+        isCollected = false;
 
         // Cleared last so the item can only be triggered again after it is fully restored.
         _triggered = false;
