@@ -74,8 +74,8 @@ public class TreasureChest : ButtonInteractable, IRestorable
         lockObject.SetActive(isLocked);
         SetupPrize();
 
-        // Restore reruns Start and adds this handler again, so one chest can be subscribed more
-        // than once after reloads.
+        // Restore reruns Start, so the handler is removed first to keep one subscription per chest.
+        CheckpointManager.main.CheckForActives -= CheckState;
         CheckpointManager.main.CheckForActives += CheckState;
     }
 
@@ -104,7 +104,9 @@ public class TreasureChest : ButtonInteractable, IRestorable
             return;
         }
 
-        prizeParent = prizeObj.transform.parent;
+        // Rerun by Restore while the prize still sits in the holder, the original parent is kept.
+        if (prizeObj.transform.parent != holder)
+            prizeParent = prizeObj.transform.parent;
 
         // Saved before reparenting because SetParent keeps world scale, which would change
         // localScale under a scaled holder.
@@ -324,8 +326,7 @@ public class TreasureChest : ButtonInteractable, IRestorable
 
         trigger.enabled = true;
 
-        // Start is rerun to reset the visual parts; it also resubscribes CheckState and calls
-        // SetupPrize again.
+        // Start is rerun to reset the visual parts; it also calls SetupPrize again.
         Start();
 
         anim.Rebind();
