@@ -99,6 +99,11 @@ public class GrabbableTimeBomb : MonoBehaviour, IGrabbable, IPressable, IKillabl
 
 	void LoadCheckpointState() {
 		Utils.Load(savedState, transform);
+		// A bomb still held at the reload is let go of too, so it can be grabbed again.
+		if(grab) {
+			grab = false;
+			isAvailable = true;
+		}
 		// If the bomb was held at save time, it is detached and made physical again so it does not
 		// stay parented to the player's anchor.
 		if(saved_Grab) {	// grab force drop

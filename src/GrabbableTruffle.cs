@@ -131,6 +131,11 @@ public class GrabbableTruffle : MonoBehaviour, IGrabbable, IPressable, IKillable
 		clueObject.SetActive(!isOverGround);
 		contextButton.SetActionLabel(isOverGround ? ActionTag.toGrab : ActionTag.toHarvest);
 		Utils.Load(savedState, transform);
+		// A truffle still held at the reload is let go of too, so it can be grabbed again.
+		if(isGrabbing) {
+			isGrabbing = false;
+			isAvailable = true;
+		}
 		if(saved_Grab) {	// grab force drop
 			transform.SetParent(parentFolder);
 			GetComponent<Rigidbody>().isKinematic = false;

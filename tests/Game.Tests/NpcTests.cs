@@ -310,9 +310,10 @@ public class NpcTests : GameTest
     }
 
     // Carried through a checkpoint and put down, a reload brings the truffle back to rest on the
-    // ground; once its smell is spreading, a restore ends the smell and its lifetime with it.
+    // ground, and free to lift after a reload mid-throw; once its smell is spreading, a restore ends
+    // the smell and its lifetime with it.
     [Fact]
-    public void J15_TruffleCarriedThroughACheckpointReloadsOnTheGroundAndRestoreEndsItsSmell()
+    public void J15_TruffleReloadsOnTheGroundFreeToLiftAndRestoreEndsItsSmell()
     {
         int destroyed = 0;
         LoadLevel(() => Set(Carryable("Truffle", new Vector3(1.5f, 0f, 0f), ObjectKind.truffle), "onDestroyEvent", On(() => destroyed++)));
@@ -326,6 +327,25 @@ public class NpcTests : GameTest
         CheckpointManager.main.Load();
         Seconds(2f);
         Assert.Equal(0.25f, truffle.transform.position.y, 2);
+
+        // Reloaded in the middle of a throw, it can be lifted again.
+        WalkTo(7f);
+        WalkTo(6.3f);
+        Grab();
+        Seconds(1f);
+        Input.SetAxis("Horizontal", -1f);
+        Engine.Step(10);
+        Press("Action");
+        Input.ReleaseAll();
+        Assert.Same(Player.throwingState, Player.currentState);
+        CheckpointManager.main.Load();
+        Seconds(2f);
+        WalkTo(7f);
+        WalkTo(6.3f);
+        Grab();
+        Assert.Equal("Hand", truffle.transform.parent.name);
+        Engine.Step();
+        Drop();
 
         ParticleSystem smell = truffle.transform.Find("Smell").GetComponent<ParticleSystem>();
         truffle.Press(Player);

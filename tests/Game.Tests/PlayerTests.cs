@@ -118,6 +118,33 @@ public class PlayerTests : WorldTest
         Assert.Empty(Engine.Errors);
     }
 
+    // A reload in the middle of a throw puts the fruit back where the checkpoint found it, free to
+    // be lifted again.
+    [Fact]
+    public void J15_FruitReloadedMidThrowCanBeLiftedAgain()
+    {
+        PlayerMaster p = Player;
+        GameObject fruit = null;
+        Engine.Build(() => fruit = Fruit(ObjectKind.orange, new Vector3(6.7f, 0.25f, 0f), false).gameObject);
+        Transform hand = p.transform.Find("Art").Find("Hand");
+        Walk(1f, 0f, () => CheckpointManager.main.lastCheckpoint.name == "Checkpoint");
+        WalkTo(6f);
+        Lift(p, fruit, hand);
+        Input.SetAxis("Horizontal", 1f);
+        Engine.Step(10);
+        Press("Action");
+        Input.ReleaseAll();
+        Assert.Same(p.throwingState, p.currentState);
+
+        CheckpointManager.main.Load();
+        Engine.Step(60);
+        Assert.Null(fruit.transform.parent);
+        WalkTo(5.5f);
+        WalkTo(6f);
+        Lift(p, fruit, hand);
+        Assert.Empty(Engine.Errors);
+    }
+
     [Fact]
     public void J16_SwimsDivesRunsOutOfBreathAndABreathOrbRaisesIt()
     {
