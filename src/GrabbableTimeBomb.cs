@@ -98,6 +98,8 @@ public class GrabbableTimeBomb : MonoBehaviour, IGrabbable, IPressable, IKillabl
 	}
 
 	void LoadCheckpointState() {
+		// A fuse lit before the reload goes out, so the restored bomb does not explode afterwards.
+		StopAllCoroutines();
 		Utils.Load(savedState, transform);
 		// A bomb still held at the reload is let go of too, so it can be grabbed again.
 		if(grab) {

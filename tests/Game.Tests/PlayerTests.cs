@@ -118,14 +118,14 @@ public class PlayerTests : WorldTest
         Assert.Empty(Engine.Errors);
     }
 
-    // A reload in the middle of a throw puts the fruit back where the checkpoint found it, free to
-    // be lifted again.
+    // A reload in the middle of a throw puts the fruit back where the checkpoint found it, its fuse
+    // out, free to be lifted again.
     [Fact]
-    public void J15_FruitReloadedMidThrowCanBeLiftedAgain()
+    public void J15_LitFruitReloadedMidThrowStaysWholeAndCanBeLiftedAgain()
     {
         PlayerMaster p = Player;
         GameObject fruit = null;
-        Engine.Build(() => fruit = Fruit(ObjectKind.orange, new Vector3(6.7f, 0.25f, 0f), false).gameObject);
+        Engine.Build(() => fruit = Set(Fruit(ObjectKind.orange, new Vector3(6.7f, 0.25f, 0f), false), "isTimed", true).gameObject);
         Transform hand = p.transform.Find("Art").Find("Hand");
         Walk(1f, 0f, () => CheckpointManager.main.lastCheckpoint.name == "Checkpoint");
         WalkTo(6f);
@@ -137,8 +137,9 @@ public class PlayerTests : WorldTest
         Assert.Same(p.throwingState, p.currentState);
 
         CheckpointManager.main.Load();
-        Engine.Step(60);
+        Seconds(4f);
         Assert.Null(fruit.transform.parent);
+        Assert.DoesNotContain(FMODUnity.RuntimeManager.Played, s => s.path == "event:/GrabbableTimeBomb/sfx_Explosion");
         WalkTo(5.5f);
         WalkTo(6f);
         Lift(p, fruit, hand);
