@@ -98,7 +98,14 @@ public class GrabbableTimeBomb : MonoBehaviour, IGrabbable, IPressable, IKillabl
 	}
 
 	void LoadCheckpointState() {
+		// A fuse lit before the reload goes out, so the restored bomb does not explode afterwards.
+		StopAllCoroutines();
 		Utils.Load(savedState, transform);
+		// A bomb still held at the reload is let go of too, so it can be grabbed again.
+		if(grab) {
+			grab = false;
+			isAvailable = true;
+		}
 		// If the bomb was held at save time, it is detached and made physical again so it does not
 		// stay parented to the player's anchor.
 		if(saved_Grab) {	// grab force drop

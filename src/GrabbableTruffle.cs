@@ -131,9 +131,15 @@ public class GrabbableTruffle : MonoBehaviour, IGrabbable, IPressable, IKillable
 		clueObject.SetActive(!isOverGround);
 		contextButton.SetActionLabel(isOverGround ? ActionTag.toGrab : ActionTag.toHarvest);
 		Utils.Load(savedState, transform);
+		// A truffle still held at the reload is let go of too, so it can be grabbed again.
+		if(isGrabbing) {
+			isGrabbing = false;
+			isAvailable = true;
+		}
 		if(saved_Grab) {	// grab force drop
 			transform.SetParent(parentFolder);
 			GetComponent<Rigidbody>().isKinematic = false;
+			GetComponent<Rigidbody>().detectCollisions = true;
 		}
 	}
 
@@ -378,6 +384,12 @@ public class GrabbableTruffle : MonoBehaviour, IGrabbable, IPressable, IKillable
 	}
 
 	public void Restore() {
+		// An activated truffle is ended as a reload ends it, so its casting and lifetime timer stop
+		// and the attractables are released; DestroyTruffle rebirths it when canReborn is set.
+		if(activated) {
+			DestroyTruffle();
+			if(canReborn)	return;
+		}
 		Reborn();
 	}
 

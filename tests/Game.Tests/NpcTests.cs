@@ -89,6 +89,16 @@ public class NpcTests : GameTest
         Assert.Same(tv.transform, pad.parent);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 120f, 0f), pad.rotation) < 0.1f);
         Assert.True(Vector3.Distance(new Vector3(-1.5f, 0.5f, -0.5f), pad.position) < 1e-4f);
+
+        // On again, then the scene goes: the background sound stops with it.
+        WalkTo(1f);
+        WalkTo(-2f);
+        Press("Jump");
+        Seconds(2.2f);
+        Assert.True(background.playing);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(LevelScene.MainMenu);
+        Engine.Step();
+        Assert.False(background.playing);
         Assert.Empty(Engine.Errors);
     }
 
@@ -296,6 +306,55 @@ public class NpcTests : GameTest
         Assert.True(truffle.transform.Find("Smell").GetComponent<ParticleSystem>().isPlaying);
         Assert.Equal(Vector3.zero, rb.velocity);
         Assert.True(truffle.transform.position.y > 1.4f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    // Carried through a checkpoint and put down, a reload brings the truffle back to rest on the
+    // ground, and free to lift after a reload mid-throw; once its smell is spreading, a restore ends
+    // the smell and its lifetime with it.
+    [Fact]
+    public void J15_TruffleReloadsOnTheGroundFreeToLiftAndRestoreEndsItsSmell()
+    {
+        int destroyed = 0;
+        LoadLevel(() => Set(Carryable("Truffle", new Vector3(1.5f, 0f, 0f), ObjectKind.truffle), "onDestroyEvent", On(() => destroyed++)));
+        Engine.Step();
+        GrabbableTruffle truffle = Engine.All<GrabbableTruffle>()[0];
+        WalkTo(0.7f);
+        Grab();
+        Walk(1f, 0f, () => CheckpointManager.main.lastCheckpoint.name == "Checkpoint");
+        Drop();
+
+        CheckpointManager.main.Load();
+        Seconds(2f);
+        Assert.Equal(0.25f, truffle.transform.position.y, 2);
+
+        // Reloaded in the middle of a throw, it can be lifted again.
+        WalkTo(7f);
+        WalkTo(6.3f);
+        Grab();
+        Seconds(1f);
+        Input.SetAxis("Horizontal", -1f);
+        Engine.Step(10);
+        Press("Action");
+        Input.ReleaseAll();
+        Assert.Same(Player.throwingState, Player.currentState);
+        CheckpointManager.main.Load();
+        Seconds(2f);
+        WalkTo(7f);
+        WalkTo(6.3f);
+        Grab();
+        Assert.Equal("Hand", truffle.transform.parent.name);
+        Engine.Step();
+        Drop();
+
+        ParticleSystem smell = truffle.transform.Find("Smell").GetComponent<ParticleSystem>();
+        truffle.Press(Player);
+        Assert.True(smell.isPlaying);
+        truffle.Restore();
+        Assert.False(smell.isPlaying);
+        int ended = destroyed;
+        Seconds(11f);
+        Assert.Equal(ended, destroyed);
         Assert.Empty(Engine.Errors);
     }
 
