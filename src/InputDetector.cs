@@ -69,9 +69,12 @@ public class InputDetector : Singleton<InputDetector> {
 	}
 
 	/// <summary>
-	/// Clears the static event so handlers from a torn-down scene are not kept alive or called.
+	/// Clears the static event so handlers from a torn-down scene are not kept alive or called; a
+	/// detector already replaced by a newer one leaves the event and main to it.
 	/// </summary>
 	private void OnDestroy () {
+		if (main != this)
+			return;
 		UpdateButtonIcon = null;
 		main = null;
 	}

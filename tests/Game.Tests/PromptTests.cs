@@ -37,6 +37,14 @@ public class PromptTests : GameTest
         Assert.Same(pack.gamepad_jumpButton, jumpIcon.sprite);
         Press(KeyCode.Space);
         Assert.Same(pack.keyboard_jumpButton, jumpIcon.sprite);
+
+        // A second detector takes over from the first, and the prompts still follow the device.
+        InputDetector second = null;
+        Engine.Build(() => second = Add<InputDetector>(Go("InputDetector", null), "iconsPack", pack));
+        Engine.Step(2);
+        Assert.Same(second, InputDetector.main);
+        Press(KeyCode.Joystick1Button0);
+        Assert.Same(pack.gamepad_actionButton, actionIcon.sprite);
         Assert.Empty(Engine.Errors);
     }
 
