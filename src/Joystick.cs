@@ -39,7 +39,7 @@ public class Joystick : MonoBehaviour
 	private bool moving = false;
 	private Vector2 center;
 	private Vector2 axisDelta;
-	private int fingerId;
+	private int fingerId = -1;
 	private float xMidScreen;
 	private CanvasGroup cGroup;
 
@@ -96,6 +96,7 @@ public class Joystick : MonoBehaviour
 						axisDelta = Vector2.ClampMagnitude(t.position - center, range);
 						break;
 					case TouchPhase.Ended:
+					case TouchPhase.Canceled:
 						// -1 matches no touch, so later phases of the old finger are ignored.
 						fingerId = -1;
 						StartCoroutine(FadeOut());

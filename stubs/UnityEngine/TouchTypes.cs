@@ -1,7 +1,7 @@
 // Stand-in for the engine's touch records, as Input.touches hands them out; the host fills them in.
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Ended }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
     public struct Touch
     {

@@ -27,6 +27,13 @@ public class ToolTests : GameTest
                 "buttons", new[] { new UIJoystickButton { buttonUI = Add<Button>(buttonA), buttonCode = "A" } });
         });
 
+        // The session's first finger, dragged on the right half, leaves the stick alone.
+        Input.touches = new[] { new Touch { fingerId = 0, position = new Vector2(1500f, 100f), phase = TouchPhase.Began } };
+        Engine.Step();
+        Input.touches = new[] { new Touch { fingerId = 0, position = new Vector2(1600f, 100f), phase = TouchPhase.Moved } };
+        Engine.Step();
+        Assert.Equal(0f, Joystick.GetAxis("Horizontal"));
+
         Input.touches = new[] { Finger(100f, TouchPhase.Began) };
         Engine.Step();
         Assert.True(stick.joystickBase.activeSelf);
@@ -46,6 +53,23 @@ public class ToolTests : GameTest
         Engine.Step(61);
         Assert.Equal(0f, Joystick.GetAxis("Horizontal"));
         Assert.False(stick.joystickBase.activeSelf);
+
+        // A touch the system cancels lets go of the stick as an ended one does, and the next
+        // touch takes it.
+        Input.touches = new[] { Finger(100f, TouchPhase.Began) };
+        Engine.Step();
+        Input.touches = new[] { Finger(400f, TouchPhase.Moved) };
+        Engine.Step();
+        Input.touches = new[] { Finger(400f, TouchPhase.Canceled) };
+        Engine.Step();
+        Input.touches = new Touch[0];
+        Engine.Step(61);
+        Assert.Equal(0f, Joystick.GetAxis("Horizontal"));
+        Input.touches = new[] { Finger(200f, TouchPhase.Began) };
+        Engine.Step();
+        Input.touches = new[] { Finger(150f, TouchPhase.Moved) };
+        Engine.Step();
+        Assert.Equal(-0.5f, Joystick.GetAxis("Horizontal"), 3);
     }
 
     [Fact]
