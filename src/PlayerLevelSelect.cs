@@ -29,12 +29,11 @@ public class PlayerLevelSelect : StateMachine<PlayerLevelSelect>
     [HideInInspector] public bool fxWaterTrailIsPlaying;
 
     /// <summary>
-    /// staticState is another idle-state instance, so it still switches to running when input
-    /// exceeds the dead zone; it is used while the player is being rewarded.
+    /// staticState takes no input, so the avatar stays still while the player is being rewarded.
     /// </summary>
     internal PlayerSelectIdleState idleState = new PlayerSelectIdleState();
     internal PlayerSelectRunningState runningState = new PlayerSelectRunningState();
-    internal PlayerSelectIdleState staticState = new PlayerSelectIdleState();
+    internal PlayerSelectStaticState staticState = new PlayerSelectStaticState();
 
     void Start()
     {
