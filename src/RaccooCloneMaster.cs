@@ -430,11 +430,13 @@ public class RaccooCloneMaster : StateMachine<RaccooCloneMaster>, IKillable
 
     private void OnUnfreezePlayer()
     {
-        // These three states are only valid in the middle of an action, so unfreezing returns to
-        // idle instead of resuming them.
+        // A dead or inactive clone stays so. These three states are only valid in the middle of an
+        // action, so unfreezing returns to idle instead of resuming them.
+        if (currentState == inactiveState || currentState == deadState)
+            return;
         if (lastState == jumpingState || lastState == droppingState || lastState == throwingState)
             ChangeState(idleState);
-        else if (currentState != inactiveState && currentState != deadState)
+        else
             ChangeState(lastState);
     }
 

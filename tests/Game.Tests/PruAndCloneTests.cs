@@ -123,6 +123,33 @@ public class PruAndCloneTests : WorldTest
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void J21_ACloneThatDiedInItsJumpStaysDeadThroughAFreeze()
+    {
+        RaccooCloneMaster white = null;
+        Engine.Build(() =>
+        {
+            white = BuildClone("WhiteRaccoo", false);
+            TriggerBox("DeadZone", new Vector3(0f, 1.5f, -2f), new Vector3(1f, 0.4f, 1f), "DeadZone");
+        });
+        Engine.Step();
+        RaccooCloneMaster.OnActivateWhiteClone(new Vector3(0f, 0f, -2f), 10f);
+        Engine.Step(63);
+
+        // Its jump takes it into the dead zone; a freeze and unfreeze of the player leave it dead.
+        Press("Jump");
+        Assert.True(StepUntil(() => white.currentState is RaccooCloneDeadState, 60));
+        Assert.IsType<RaccooCloneJumpingState>(white.lastState);
+        GameMaster.main.StaticPlayer = true;
+        Engine.Step();
+        GameMaster.main.StaticPlayer = false;
+        Assert.IsType<RaccooCloneDeadState>(white.currentState);
+        Engine.Step();
+        Assert.False(Child(white, "Mesh").activeSelf);
+        Assert.DoesNotContain(white.transform, SharedManager.players);
+        Assert.Empty(Engine.Errors);
+    }
+
     // A clone as a level holds it, waiting out of sight, with its lifetime bar on the canvas.
     static RaccooCloneMaster BuildClone(string name, bool mirrored)
     {
