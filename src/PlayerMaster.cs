@@ -172,14 +172,7 @@ public class PlayerMaster : StateMachine<PlayerMaster>, IKillable
 		SharedManager.players.Add (transform);
 	}
 
-	/// <summary>
-	/// Skips unsubscribing when the component is disabled, so Revive and OnLandCallback stay hooked
-	/// if the object is destroyed while inactive.
-	/// </summary>
 	void OnDestroy (){
-
-		if (!isActiveAndEnabled)
-			return;
 		CheckpointManager.main.OnReload_Durable -= Revive;
 		sc.OnLandCallback -= OnLandCallback;
 	}

@@ -45,7 +45,7 @@ namespace UnityEngine
             get
             {
                 if (destroyed) return false;
-                for (Transform t = m_Transform; t != null; t = t.parentInternal)
+                for (Transform t = m_Transform; !ReferenceEquals(t, null); t = t.parentInternal)
                     if (!t.gameObject.activeSelfFlag || t.gameObject.isAsset) return false;
                 return true;
             }

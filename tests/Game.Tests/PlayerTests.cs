@@ -199,6 +199,32 @@ public class PlayerTests : WorldTest
     }
 
     [Fact]
+    public void J17_ARestartRevivesThePlayerAndNotOneDestroyedWhileInactive()
+    {
+        PlayerMaster p = Player;
+        GameObject other = null;
+        Engine.Build(() =>
+        {
+            other = Go("OtherPlayer", null, 0f, 0f, -2f);
+            Add<CharacterController>(other);
+            Add<SeventhController>(other, "walkable", (LayerMask)(1 << LevelScene.GroundLayer));
+            Add<Animator>(other);
+            Add<PlayerMaster>(other, "miniaturesHolder", Go("Miniatures", other.transform), "fxWaterPuddle", New<ParticleSystem>("Fx", other.transform));
+        });
+        Engine.Step();
+        other.SetActive(false);
+        Object.Destroy(other);
+        Engine.Step();
+
+        Press(KeyCode.Escape);
+        Ui.Find("PausePanel").Find("RestartButton").GetComponent<Button>().Click();
+        Engine.Step();
+        Assert.Same(p.idleState, p.currentState);
+        Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Error:"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void J18_EachPickupDoesItsPartAndARespawningOneComesBack()
     {
         PlayerMaster p = Player;
