@@ -23,7 +23,7 @@ public class RaccooCloneGrabFallingState : State<RaccooCloneMaster>
 
         // Any exit other than throwing, dropping or staying in a carrying state releases the
         // object and clears all grab state.
-        if (nextState != owner.throwingState && nextState != owner.droppingState && nextState != owner.grabIdleState && nextState != owner.grabFallingState)
+        if (nextState != owner.throwingState && nextState != owner.droppingState && nextState != owner.grabIdleState && nextState != owner.grabRunningState)
         {
             if (owner.grabbedObj != null)
             {
