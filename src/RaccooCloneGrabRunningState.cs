@@ -71,6 +71,7 @@ public class RaccooCloneGrabRunningState : State<RaccooCloneMaster>
 
     void SmokeTrail()
     {
+        inWater = owner.inWater;
         if (!trailIsPlaying && !inWater && owner.animSpeed > 0.6f)
         {
             owner.fxRunningTrail.Play();
