@@ -266,7 +266,7 @@ public class SeventhController : MonoBehaviour {
         Vector3 dotChecker = Vector3.zero;
 
         // Hits beyond the 32-slot buffer are dropped.
-        int n_hits = Physics.SphereCastNonAlloc(origin, groundCastRadius, Vector3.down, hits, (offset), walkable);
+        int n_hits = Physics.SphereCastNonAlloc(origin, groundCastRadius, Vector3.down, hits, (offset), walkable, QueryTriggerInteraction.Ignore);
         if(n_hits > 0) {
             for(int i=0; i<n_hits; i++) {
                 dotChecker = hits[i].point - GetCastCenter();

@@ -206,9 +206,10 @@ namespace UnityEngine
         }
 
         // Shapes already overlapping the sphere at the start come back with distance 0 and point zero.
-        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask)
+        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask,
+            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.Collide)
         {
-            List<RaycastHit> hits = Cast(origin, direction, radius, maxDistance, layerMask, QueryTriggerInteraction.Collide, true);
+            List<RaycastHit> hits = Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, true);
             int n = Math.Min(hits.Count, results.Length);
             hits.CopyTo(0, results, 0, n);
             return n;
