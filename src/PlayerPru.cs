@@ -245,6 +245,10 @@ public partial class PlayerPru : StateMachine<PlayerPru>, IKillable, IRestorable
         GameMaster.OnUnfreezePlayer -= this.UnfreezePru;
         GameMaster.GameOverDelegate -= OnGameOver;
         sc.OnLandCallback -= this.OnLandCallback;
+        this.e_sfxWind.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        this.e_sfxWind.release();
+        this.e_sfxTiredBreathing.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        this.e_sfxTiredBreathing.release();
     }
 
     #endregion
@@ -642,9 +646,11 @@ public partial class PlayerPru : StateMachine<PlayerPru>, IKillable, IRestorable
         this.transform.rotation = this.savedData.s_rotation;
         this.wasTriggered = this.savedData.s_wasTriggered;
 
-        // The swap icon is only reshown; hiding it is not done here.
+        // The swap icon shows only while swapping is possible.
         if (this.canSwap && this.isAvailable) {
             this.pruCanvas.swapIcon.UpdateValue();
+        } else {
+            this.pruCanvas.swapIcon.Hide();
         }
     }
     #endregion
