@@ -40,7 +40,7 @@ public class PlayerFallingState : State<PlayerMaster>
                 {
                     float waterHeight = hit.point.y;
                     // No ground within 10 below the water surface counts as deep water.
-                    if (Physics.Raycast(origin, Vector3.down, out hit, 10, owner.groundLayer))
+                    if (Physics.Raycast(hit.point, Vector3.down, out hit, 10, owner.groundLayer))
                     {
                         // Example: water at y 2.0 and ground at y 1.2 gives 0.8, which dives.
                         float distFromGround = waterHeight - hit.point.y;
