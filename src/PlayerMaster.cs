@@ -174,7 +174,9 @@ public class PlayerMaster : StateMachine<PlayerMaster>, IKillable
 
 	void OnDestroy (){
 		CheckpointManager.main.OnReload_Durable -= Revive;
-		sc.OnLandCallback -= OnLandCallback;
+		// sc is set in Start, which a player disabled from the beginning never runs.
+		if (sc != null)
+			sc.OnLandCallback -= OnLandCallback;
 	}
 
 	void Update ()
