@@ -172,16 +172,11 @@ public class PlayerMaster : StateMachine<PlayerMaster>, IKillable
 		SharedManager.players.Add (transform);
 	}
 
-	/// <summary>
-	/// Skips unsubscribing when the component is disabled, so Revive and OnLandCallback stay hooked
-	/// if the object is destroyed while inactive.
-	/// </summary>
 	void OnDestroy (){
-
-		if (!isActiveAndEnabled)
-			return;
 		CheckpointManager.main.OnReload_Durable -= Revive;
-		sc.OnLandCallback -= OnLandCallback;
+		// sc is set in Start, which a player disabled from the beginning never runs.
+		if (sc != null)
+			sc.OnLandCallback -= OnLandCallback;
 	}
 
 	void Update ()
