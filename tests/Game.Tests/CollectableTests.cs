@@ -79,6 +79,8 @@ public class CollectableTests : GameTest
             Assert.Equal(i == 3, queen.activeSelf);
         }
         Assert.Equal(15u, Saved().levels[LevelScene.LevelId].tiles);
+        // The piece's reveal shot ends and gives the player back before the level is loaded again.
+        Assert.True(StepUntil(() => GameMaster.main.state == _GameState.play));
 
         Engine.LoadScene(LevelScene.Name);
         Engine.Step(2);
