@@ -81,7 +81,7 @@ public class ChessTable: ButtonInteractable {
             data = new GameData();
         
         // The table appears only once bit 1 of gamebools_01 is set.
-        if((data.gamebools_01 & 2u) == 0)
+        if((data.gamebools_01 & (uint)GameBools01.foundChessTable) == 0)
         {
             HideTable();
             return;

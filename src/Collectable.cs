@@ -90,7 +90,7 @@ public class Collectable : MonoBehaviour, IRestorable
                     break;
                 case m_kind.table:
                     // The table and the bracelet use fixed flags in gamebools_01 instead of myID.
-                    collectedBefore = (localData.gamebools_01 & 0x2) != 0;
+                    collectedBefore = (localData.gamebools_01 & (uint)GameBools01.foundChessTable) != 0;
                     break;
                 case m_kind.coinspile:
                     collectedBefore = (localData.piles & myID) != 0;
@@ -99,7 +99,7 @@ public class Collectable : MonoBehaviour, IRestorable
                     collectedBefore = (localData.gnomes & myID) != 0;
                     break;
                 case m_kind.bracelet:
-                    collectedBefore = (localData.gamebools_01 & 0x10) != 0;
+                    collectedBefore = (localData.gamebools_01 & (uint)GameBools01.hasGuardianBracelet) != 0;
                     break;
                 default:
                     break;
@@ -201,7 +201,7 @@ public class Collectable : MonoBehaviour, IRestorable
                 break;
                 
             case m_kind.table:
-                localData.gamebools_01 |= 0x2;
+                localData.gamebools_01 |= (uint)GameBools01.foundChessTable;
                 break;
             case m_kind.coinspile:
                 localData.piles |= myID;
@@ -211,7 +211,7 @@ public class Collectable : MonoBehaviour, IRestorable
                 break;
 
             case m_kind.bracelet:
-                localData.gamebools_01 |= 0x10;
+                localData.gamebools_01 |= (uint)GameBools01.hasGuardianBracelet;
                 break;
 
 
