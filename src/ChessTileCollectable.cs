@@ -18,8 +18,8 @@ public class ChessTileCollectable : Collectable
 
     private void Awake()
     {
-        // Warns if kind is neither black nor the enum's first value, white.
-        if (kind != m_kind.chessTile_black && kind != 0)
+        // Warns if kind is neither black nor white.
+        if (kind != m_kind.chessTile_black && kind != m_kind.chessTile_white)
             Debug.LogError("ChessTileCollectable: Assign a valid KIND for Tile: black or white");
     }
 
