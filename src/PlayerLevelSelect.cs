@@ -142,11 +142,9 @@ public class PlayerLevelSelect : StateMachine<PlayerLevelSelect>
         // The cast starts 0.25 above the feet so it does not begin already inside the ground.
         Vector3 pOrigin = transform.position + Vector3.up * 0.25f;
 
-        bool checker =
+        isGrounded =
             Physics.SphereCast(pOrigin, distToGround, Vector3.down,
                                 out hit, distToGround, groundLayer, QueryTriggerInteraction.Ignore);
-
-        isGrounded = checker;
     }
 
     private void CheckTrailFX()
