@@ -33,7 +33,7 @@ public class ColliderReflect : MonoBehaviour {
         Vector3 capsuleBottom = _collider.transform.position + _collider.transform.up * _collider.radius;
         Vector3 capsuleTop = _collider.transform.position + _collider.transform.up * (_collider.height - _collider.radius);
 
-        Vector3 _override = Vector3.zero;
+        Vector3 pushOut = Vector3.zero;
         int result = Physics.OverlapCapsuleNonAlloc(capsuleBottom, capsuleTop, _collider.radius, hitColliders, walkable);
 
         for (int i = 0; i < result; i++) {
@@ -42,16 +42,16 @@ public class ColliderReflect : MonoBehaviour {
                 hitColliders[i], hitColliders[i].transform.position, hitColliders[i].transform.rotation, out direction, out distance))
             {
                 // Summed over all hits, so two walls pushing the same way add up.
-                _override += direction * distance;
+                pushOut += direction * distance;
                 Debug.DrawRay(transform.position + _collider.center, direction * distance, Color.blue);
             }
         }
 
         // The push takes only the summed direction, scaled to this frame's move length; with no
         // overlap the normalized zero adds nothing.
-        transform.position += _override.normalized * (deltaPos.magnitude);
+        transform.position += pushOut.normalized * (deltaPos.magnitude);
         Debug.DrawLine(capsuleBottom, capsuleTop, Color.red);
-        Debug.DrawRay(transform.position + _collider.center, _override, Color.yellow);
+        Debug.DrawRay(transform.position + _collider.center, pushOut, Color.yellow);
         lastPos = transform.position;
     }
 
