@@ -327,9 +327,9 @@ public class PlayerMaster : StateMachine<PlayerMaster>, IKillable
 		// Keeps the puddle effect 0.02 above the water surface while the player is less than 5
 		// units below it.
 		if (waterLevel - transform.position.y < 5) {
-			Vector3 th				= fxWaterPuddle.transform.position;
-			th.y					= waterLevel + 0.02f;
-			fxWaterPuddle.transform.position = th;
+			Vector3 puddlePos		= fxWaterPuddle.transform.position;
+			puddlePos.y				= waterLevel + 0.02f;
+			fxWaterPuddle.transform.position = puddlePos;
 		}
 		
 		if (!inWater || currentState == damageState || currentState == staticState || currentState == deadState)
