@@ -87,7 +87,7 @@ public class SeventhController : MonoBehaviour {
     public float pushDamp;
 
 
-    private SurfaceFriction f;
+    private SurfaceFriction surfaceFriction;
     private Vector3 hitMedianNormal = Vector3.zero;
     private List<RaycastHit> validHits = new List<RaycastHit>();
 
@@ -304,11 +304,11 @@ public class SeventhController : MonoBehaviour {
                 clampedGround = validHits[shortestIndex].transform;
                 clampLastRotation = validHits[shortestIndex].transform.rotation;
                 clampLastPosition = validHits[shortestIndex].transform.position;
-                f = clampedGround.GetComponent<SurfaceFriction>();
-                if(f == null) {
+                surfaceFriction = clampedGround.GetComponent<SurfaceFriction>();
+                if(surfaceFriction == null) {
                     ResetFriction();
                 } else {
-                    friction = f.friction;
+                    friction = surfaceFriction.friction;
                 }
 
                 
