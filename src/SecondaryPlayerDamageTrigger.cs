@@ -15,7 +15,7 @@ public class SecondaryPlayerDamageTrigger : MonoBehaviour {
     private int damage = 1;
 
     // Local Variables
-    private IKillable k;
+    private IKillable killable;
     private bool onTrigger;
 
     private void OnTriggerEnter(Collider other) {
@@ -32,9 +32,9 @@ public class SecondaryPlayerDamageTrigger : MonoBehaviour {
         // Flattened so knockback direction is horizontal only.
         dir.y = 0;
         dir = dir.normalized;
-        k = other.GetComponent<IKillable>();
-        if (k != null) {
-            k.ApplyDamage(damage, dir, damageKind);
+        killable = other.GetComponent<IKillable>();
+        if (killable != null) {
+            killable.ApplyDamage(damage, dir, damageKind);
         }
         callbackEvent.Invoke();
     }
