@@ -65,14 +65,14 @@ public class RaccooCloneThrowingState : State<RaccooCloneMaster>
     {
         Collider[] colliders = new Collider[10];
         // At most 10 colliders within 7 units are looked at; any further ones are skipped.
-        int cols = Physics.OverlapSphereNonAlloc(owner.transform.position, 7f, colliders, owner.enemyLayer, QueryTriggerInteraction.Collide);
+        int count = Physics.OverlapSphereNonAlloc(owner.transform.position, 7f, colliders, owner.enemyLayer, QueryTriggerInteraction.Collide);
 
         // Starts at a squared length of 1200, far above the 49 of the sphere radius, so the first
         // valid hit always wins.
         Vector3 distance = Vector3.one * 20;
         Vector3 direction = Vector3.zero;
         Collider closest = null;
-        for (int i = 0; i < cols; i ++)
+        for (int i = 0; i < count; i ++)
         {
             if (colliders[i].GetComponent<IKillable>() == null)
             {
