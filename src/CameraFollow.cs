@@ -16,7 +16,7 @@ public class CameraFollow : MonoBehaviour
     [SerializeField] private float spyDistance = 2f;
 
     private Transform target;
-    private Vector3 v3ref = Vector3.zero;
+    private Vector3 vRef = Vector3.zero;
     private float yRef;
     #endregion
 
@@ -52,7 +52,7 @@ public class CameraFollow : MonoBehaviour
         Vector3 spyVector = new Vector3(hor, 0f, ver) * spyDistance;
         Vector3 cameraPos = transform.position;
 
-        cameraPos = Vector3.SmoothDamp(cameraPos, target.position + mainOffset + spyVector, ref v3ref, horizontalSmoothTime);
+        cameraPos = Vector3.SmoothDamp(cameraPos, target.position + mainOffset + spyVector, ref vRef, horizontalSmoothTime);
 
         // Height is damped on its own with a shorter time and takes no stick input, which
         // overrides the y from the combined damp.
