@@ -98,7 +98,7 @@ public class CameraShake : Singleton<CameraShake>
         float influence = distanceInfluence.Evaluate(distance/maxDistance) * shake.amplitude;  
         float t = 0f;
 
-        Vector3 tempV3 = Vector3.zero;
+        Vector3 pos = Vector3.zero;
 
         while (t < 1f)
         {
@@ -106,9 +106,9 @@ public class CameraShake : Singleton<CameraShake>
             float posX = (Mathf.PerlinNoise(Time.time * shake.speed, 0) - 0.5f);
             float posY = (Mathf.PerlinNoise(Time.time * shake.speed, 1) - 0.5f);
 
-            tempV3.x = posX * influence;
-            tempV3.y = posY * influence;
-            transform.localPosition = tempV3;
+            pos.x = posX * influence;
+            pos.y = posY * influence;
+            transform.localPosition = pos;
 
             t += Time.deltaTime / shake.duration;
             yield return null;
@@ -127,10 +127,10 @@ public class CameraShake : Singleton<CameraShake>
             float posX = (Mathf.PerlinNoise(Time.time * shake.speed, 0) - 0.5f);
             float posY = (Mathf.PerlinNoise(Time.time * shake.speed, 1) - 0.5f);
 
-            Vector3 tempV3 = transform.localPosition;
-            tempV3.x = initPos.x + posX * shake.amplitude;
-            tempV3.y = initPos.y + posY * shake.amplitude;
-            transform.localPosition = tempV3;
+            Vector3 pos = transform.localPosition;
+            pos.x = initPos.x + posX * shake.amplitude;
+            pos.y = initPos.y + posY * shake.amplitude;
+            transform.localPosition = pos;
             yield return null;
         }
         transform.localPosition = initPos;
