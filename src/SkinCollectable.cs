@@ -44,8 +44,8 @@ public class SkinCollectable : Collectable
 
         GameMaster.main.congratsPanel.HidePanel();
 
-        // Flag 0x100 marks the skin tutorial as seen; it is shown only once.
-        if ((GameMaster.main.LocalGameData.gamebools_01 & 0x100) != 0)
+        // The foundAnySkin flag marks the skin tutorial as seen; it is shown only once.
+        if ((GameMaster.main.LocalGameData.gamebools_01 & (uint)GameBools01.foundAnySkin) != 0)
             return;
 
         DialogueManager.main.StartDialogue(skinTutorialDialogue, SkinTutorialCallback, true);
@@ -54,7 +54,7 @@ public class SkinCollectable : Collectable
     void SkinTutorialCallback()
     {
         // Saved only when the dialogue completes, so an interrupted tutorial comes back.
-        GameMaster.main.LocalGameData.gamebools_01 |= 0x100;
+        GameMaster.main.LocalGameData.gamebools_01 |= (uint)GameBools01.foundAnySkin;
         GameMaster.main.SaveGameData();
     }
 }
