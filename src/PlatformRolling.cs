@@ -22,10 +22,6 @@ public class PlatformRolling : MonoBehaviour, IReceiveJumpCallback, ILeaveGround
     [SerializeField]
     private Transform limitRight;
     private Transform parent;
-    /// <summary>
-    /// Degrees-to-radians constant, pi over 180.
-    /// </summary>
-    private const float factor = 0.017453292f;
 
     [Header("•Axis")]
     [SerializeField]
@@ -150,7 +146,7 @@ public class PlatformRolling : MonoBehaviour, IReceiveJumpCallback, ILeaveGround
         float factor = moveValue * Time.fixedDeltaTime;
         // Radius mode scales by the degrees-to-radians constant, turning degrees of roll into arc
         // length for a unit radius.
-        if (move == MoveType.radius) { factor = moveValue * PlatformRolling.factor; }
+        if (move == MoveType.radius) { factor = moveValue * Mathf.Deg2Rad; }
 
         parent.Translate(new Vector3(velocity.z, 0, -velocity.x) * (factor * Time.fixedDeltaTime), Space.Self);
     }
