@@ -136,19 +136,19 @@ public class PlatformPathBackForth : MonoBehaviour
 
     void MovePlatform() {
 
-        Vector3 c = positions[positions.Count - 1];
-        Vector3 b = positions[0];
+        Vector3 nextPoint = positions[positions.Count - 1];
+        Vector3 prevPoint = positions[0];
 
         // Out-of-range indices keep the ends of the list as targets, so index == Count aims at the
         // last point.
         if (index < positions.Count)
-            c = positions[index];
+            nextPoint = positions[index];
 
         if (index > 0)
-            b = positions[index - 1];
+            prevPoint = positions[index - 1];
 
 
-        Vector3 dir = forward ? c - platform.position : b - platform.position;
+        Vector3 dir = forward ? nextPoint - platform.position : prevPoint - platform.position;
 
         if (isPlaying)
         {
