@@ -392,7 +392,7 @@ public class GameMaster : Singleton<GameMaster>
 			////////////////////////////////////////////////////////
 			Debug.Log ("GameMaster: Loading saved data...");
 
-			localGameData = (GameData)SaveLoad.Load<GameData> (gameDataFileName);
+			localGameData = SaveLoad.Load<GameData> (gameDataFileName);
 
 			coins = localGameData.spks;
 			sunflakes = localGameData.flks;
@@ -403,7 +403,7 @@ public class GameMaster : Singleton<GameMaster>
 				if (localGameData.levels.ContainsKey (levelId))
 				{
 					// Set local data according to current level
-					localLevelData = (LevelData)localGameData.levels [levelId];
+					localLevelData = localGameData.levels [levelId];
 				}
 				else
 				{
@@ -553,17 +553,17 @@ public class GameMaster : Singleton<GameMaster>
 			if (mark1kCoin == false && coins >= 1000)
 			{
 				mark1kCoin = true;
-				SteamAchievementsManager.main.SetStatValue (global::SteamStats_APIname.stat_maxCoins, coins);
+				SteamAchievementsManager.main.SetStatValue (SteamStats_APIname.stat_maxCoins, coins);
 			}
 			if (mark5kCoin == false && coins >= 5000)
 			{
 				mark5kCoin = true;
-				SteamAchievementsManager.main.SetStatValue (global::SteamStats_APIname.stat_maxCoins, coins);
+				SteamAchievementsManager.main.SetStatValue (SteamStats_APIname.stat_maxCoins, coins);
 			}
 			if (mark10kCoin == false && coins >= 10000)
 			{
 				mark10kCoin = true;
-				SteamAchievementsManager.main.SetStatValue (global::SteamStats_APIname.stat_maxCoins, coins);
+				SteamAchievementsManager.main.SetStatValue (SteamStats_APIname.stat_maxCoins, coins);
 			}
 
 		}
