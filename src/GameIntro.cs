@@ -58,7 +58,7 @@ public class GameIntro : MonoBehaviour
 		
 		// Bit 1 of gamebools_01 marks the intro as seen; FinishIntro sets it. debug replays it
 		// anyway.
-		if (!debug && (Singleton<GameMaster>.main.LocalGameData.gamebools_01 & 1u) > 0u) {
+		if (!debug && (Singleton<GameMaster>.main.LocalGameData.gamebools_01 & (uint)GameBools01.gameIntroDone) > 0u) {
 			sleepingPlayerPrefab.SetActive (false);
 			cutsceneIntro.gameObject.SetActive (false);
 			yield break;
@@ -121,7 +121,7 @@ public class GameIntro : MonoBehaviour
 		EndCameraSequence ();
 
 		// Saved at once so a later load skips the intro.
-		Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= 1u;
+		Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= (uint)GameBools01.gameIntroDone;
 		Singleton<GameMaster>.main.SaveGameData ();
 
 		UIAnimated.showOnInitialize = true;

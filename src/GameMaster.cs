@@ -591,11 +591,11 @@ public class GameMaster : Singleton<GameMaster>
 	public void ShowTileTutorial ()
 	{
 		// Bit 16 of tutors marks the tile tutorial as seen, so it shows only once per save.
-		if ((localGameData.tutors & 16u) > 0)
+		if ((localGameData.tutors & (uint)Tutorials.tiles) > 0)
 			return;
 
 		DialogueManager.main.StartDialogue (tileTutorialtext);
-		localGameData.tutors |= 16u;
+		localGameData.tutors |= (uint)Tutorials.tiles;
 		SaveGameData ();
 	}
 		
