@@ -870,10 +870,10 @@ public class GameMaster : Singleton<GameMaster>
 		int amount = 0;
 
 		// Chess tiles
-		tileTop.SetActive ((flags & 1) != 0);
-		tileLeft.SetActive ((flags & 2) != 0);
-		tileBottom.SetActive ((flags & 4) != 0);
-		tileRight.SetActive ((flags & 8) != 0);
+		tileTop.SetActive ((flags & (byte)TileLocalID.top) != 0);
+		tileLeft.SetActive ((flags & (byte)TileLocalID.left) != 0);
+		tileBottom.SetActive ((flags & (byte)TileLocalID.bottom) != 0);
+		tileRight.SetActive ((flags & (byte)TileLocalID.right) != 0);
 
 		amount = Utils.BitCount (flags);
 		tilesCounter.text = amount + "/4";
