@@ -684,10 +684,10 @@ public class GameMaster : Singleton<GameMaster>
 		revivePanel.SetActive (true); // current collected coins
 		yield return new WaitForSeconds (0.8f);
 
-		// c1 is the coin total to stop at; it goes negative when coins are under reviveCost, so
-		// the loop below runs until the zero check catches it. With 30 coins and a cost of 50, c1
-		// is -20 and the counter stops at 0.
-		int c1 = coins - reviveCost;
+		// targetCoins is the coin total to stop at; it goes negative when coins are under
+		// reviveCost, so the loop below runs until the zero check catches it. With 30 coins and a
+		// cost of 50, targetCoins is -20 and the counter stops at 0.
+		int targetCoins = coins - reviveCost;
 		WaitForFixedUpdate wait = new WaitForFixedUpdate ();
 		int turn = 0;
 
@@ -697,8 +697,8 @@ public class GameMaster : Singleton<GameMaster>
 		if (coins > 0)
 			sfx.PlayCoin (); // initial
 		// Coins drop by 2 per step and each step waits two fixed updates, so a 50 coin cost takes
-		// 25 steps. An odd gap can pass c1 by one, which the assignment after the loop corrects.
-		while (coins > c1)
+		// 25 steps. An odd gap can pass targetCoins by one, which the assignment after the loop corrects.
+		while (coins > targetCoins)
 		{
 			// decrease counter
 			coins -= 2;
@@ -734,7 +734,7 @@ public class GameMaster : Singleton<GameMaster>
 			yield return wait;
 		}
 		// clean exit
-		coins = c1;
+		coins = targetCoins;
 
 		localGameData.spks = coins;
 		SaveLoad.Save<GameData> (localGameData, "data");
