@@ -51,9 +51,9 @@ public class PagesReaderMaster : ButtonInteractable
             page.SetActive(false);
 
             // Page n is bit n-1 of drPag; for child 2 (page 6) that is bit 5, mask 32.
-            bool b = ((int)gd.drPag & (1 << pagesOrder[i] - 1)) != 0;
-            page.SetFound(b);
-            if (b)
+            bool found = ((int)gd.drPag & (1 << pagesOrder[i] - 1)) != 0;
+            page.SetFound(found);
+            if (found)
                 pagesFound_index.Add(i);
         }
         // With no pages found, activeIndex stays -1 and no page is shown.
