@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class ButtonOnSelectBehaviour : MonoBehaviour, ISelectHandler
 {
-    private enum e
+    private enum SelectAction
     {
         setSelected,
         hide
@@ -15,19 +15,19 @@ public class ButtonOnSelectBehaviour : MonoBehaviour, ISelectHandler
     [SerializeField]
     private RectTransform selectArrow;
     [SerializeField]
-    private e action;
+    private SelectAction action;
 
     public void OnSelect(BaseEventData eventData) {
 
         switch (action) {
-            case e.setSelected:
+            case SelectAction.setSelected:
                 selectArrow.gameObject.SetActive(true);
                 Vector3 arrowPos = selectArrow.localPosition;
                 // Only y changes, so this item must share a parent space with the arrow.
                 arrowPos.y = transform.localPosition.y;
                 selectArrow.localPosition = arrowPos;
                 break;
-            case e.hide:
+            case SelectAction.hide:
                 selectArrow.gameObject.SetActive(false);
                 break;
         }
