@@ -392,7 +392,7 @@ public class GameMaster : Singleton<GameMaster>
 			////////////////////////////////////////////////////////
 			Debug.Log ("GameMaster: Loading saved data...");
 
-			localGameData = (GameData)SaveLoad.Load<GameData> (gameDataFileName);
+			localGameData = SaveLoad.Load<GameData> (gameDataFileName);
 
 			coins = localGameData.spks;
 			sunflakes = localGameData.flks;
@@ -403,7 +403,7 @@ public class GameMaster : Singleton<GameMaster>
 				if (localGameData.levels.ContainsKey (levelId))
 				{
 					// Set local data according to current level
-					localLevelData = (LevelData)localGameData.levels [levelId];
+					localLevelData = localGameData.levels [levelId];
 				}
 				else
 				{
@@ -553,17 +553,17 @@ public class GameMaster : Singleton<GameMaster>
 			if (mark1kCoin == false && coins >= 1000)
 			{
 				mark1kCoin = true;
-				SteamAchievementsManager.main.SetStatValue (global::SteamStats_APIname.stat_maxCoins, coins);
+				SteamAchievementsManager.main.SetStatValue (SteamStats_APIname.stat_maxCoins, coins);
 			}
 			if (mark5kCoin == false && coins >= 5000)
 			{
 				mark5kCoin = true;
-				SteamAchievementsManager.main.SetStatValue (global::SteamStats_APIname.stat_maxCoins, coins);
+				SteamAchievementsManager.main.SetStatValue (SteamStats_APIname.stat_maxCoins, coins);
 			}
 			if (mark10kCoin == false && coins >= 10000)
 			{
 				mark10kCoin = true;
-				SteamAchievementsManager.main.SetStatValue (global::SteamStats_APIname.stat_maxCoins, coins);
+				SteamAchievementsManager.main.SetStatValue (SteamStats_APIname.stat_maxCoins, coins);
 			}
 
 		}
@@ -591,11 +591,11 @@ public class GameMaster : Singleton<GameMaster>
 	public void ShowTileTutorial ()
 	{
 		// Bit 16 of tutors marks the tile tutorial as seen, so it shows only once per save.
-		if ((localGameData.tutors & 16u) > 0)
+		if ((localGameData.tutors & (uint)Tutorials.tiles) > 0)
 			return;
 
 		DialogueManager.main.StartDialogue (tileTutorialtext);
-		localGameData.tutors |= 16u;
+		localGameData.tutors |= (uint)Tutorials.tiles;
 		SaveGameData ();
 	}
 		
@@ -684,10 +684,10 @@ public class GameMaster : Singleton<GameMaster>
 		revivePanel.SetActive (true); // current collected coins
 		yield return new WaitForSeconds (0.8f);
 
-		// c1 is the coin total to stop at; it goes negative when coins are under reviveCost, so
-		// the loop below runs until the zero check catches it. With 30 coins and a cost of 50, c1
-		// is -20 and the counter stops at 0.
-		int c1 = coins - reviveCost;
+		// targetCoins is the coin total to stop at; it goes negative when coins are under
+		// reviveCost, so the loop below runs until the zero check catches it. With 30 coins and a
+		// cost of 50, targetCoins is -20 and the counter stops at 0.
+		int targetCoins = coins - reviveCost;
 		WaitForFixedUpdate wait = new WaitForFixedUpdate ();
 		int turn = 0;
 
@@ -697,8 +697,8 @@ public class GameMaster : Singleton<GameMaster>
 		if (coins > 0)
 			sfx.PlayCoin (); // initial
 		// Coins drop by 2 per step and each step waits two fixed updates, so a 50 coin cost takes
-		// 25 steps. An odd gap can pass c1 by one, which the assignment after the loop corrects.
-		while (coins > c1)
+		// 25 steps. An odd gap can pass targetCoins by one, which the assignment after the loop corrects.
+		while (coins > targetCoins)
 		{
 			// decrease counter
 			coins -= 2;
@@ -734,7 +734,7 @@ public class GameMaster : Singleton<GameMaster>
 			yield return wait;
 		}
 		// clean exit
-		coins = c1;
+		coins = targetCoins;
 
 		localGameData.spks = coins;
 		SaveLoad.Save<GameData> (localGameData, "data");
@@ -870,10 +870,10 @@ public class GameMaster : Singleton<GameMaster>
 		int amount = 0;
 
 		// Chess tiles
-		tileTop.SetActive ((flags & 1) != 0);
-		tileLeft.SetActive ((flags & 2) != 0);
-		tileBottom.SetActive ((flags & 4) != 0);
-		tileRight.SetActive ((flags & 8) != 0);
+		tileTop.SetActive ((flags & (byte)TileLocalID.top) != 0);
+		tileLeft.SetActive ((flags & (byte)TileLocalID.left) != 0);
+		tileBottom.SetActive ((flags & (byte)TileLocalID.bottom) != 0);
+		tileRight.SetActive ((flags & (byte)TileLocalID.right) != 0);
 
 		amount = Utils.BitCount (flags);
 		tilesCounter.text = amount + "/4";
