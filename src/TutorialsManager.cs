@@ -43,7 +43,7 @@ public class TutorialsManager : MonoBehaviour
 
         // Bits used: basics 1, grab 4, truffle 8, caldron 32, pru 64; a set bit means already
         // seen.
-        if ((Singleton<GameMaster>.main.LocalGameData.tutors & 1) > 0)
+        if ((Singleton<GameMaster>.main.LocalGameData.tutors & (uint)Tutorials.basics) > 0)
             return;
         TutorialMode();
 
@@ -57,7 +57,7 @@ public class TutorialsManager : MonoBehaviour
         if (isActive)
             return;
 
-        if ((Singleton<GameMaster>.main.LocalGameData.tutors & 4) > 0)
+        if ((Singleton<GameMaster>.main.LocalGameData.tutors & (uint)Tutorials.grabAndThrow) > 0)
             return;
         TutorialMode();
 
@@ -71,7 +71,7 @@ public class TutorialsManager : MonoBehaviour
         if (isActive)
             return;
 
-        if ((Singleton<GameMaster>.main.LocalGameData.tutors & 32) != 0)
+        if ((Singleton<GameMaster>.main.LocalGameData.tutors & (uint)Tutorials.magicCaldron) != 0)
             return;
         TutorialMode();
 
@@ -85,7 +85,7 @@ public class TutorialsManager : MonoBehaviour
         if (isActive)
             return;
 
-        if ((Singleton<GameMaster>.main.LocalGameData.tutors & 8) != 0)
+        if ((Singleton<GameMaster>.main.LocalGameData.tutors & (uint)Tutorials.truffles) != 0)
             return;
         TutorialMode();
 
@@ -99,7 +99,7 @@ public class TutorialsManager : MonoBehaviour
         if (isActive)
             return;
 
-        if ((Singleton<GameMaster>.main.LocalGameData.tutors & 64) != 0)
+        if ((Singleton<GameMaster>.main.LocalGameData.tutors & (uint)Tutorials.pruControl) != 0)
             return;
         TutorialMode();
 
@@ -118,25 +118,25 @@ public class TutorialsManager : MonoBehaviour
         switch (openedTutorial)
         {
             case Tutorials.basics:
-                Singleton<GameMaster>.main.LocalGameData.tutors |= 1;
+                Singleton<GameMaster>.main.LocalGameData.tutors |= (uint)Tutorials.basics;
                 tutor_basics.CloseTutorial();
                 break;
             case Tutorials.swim:
                 break;
             case Tutorials.grabAndThrow:
-                Singleton<GameMaster>.main.LocalGameData.tutors |= 4;
+                Singleton<GameMaster>.main.LocalGameData.tutors |= (uint)Tutorials.grabAndThrow;
                 tutor_grabThrow.CloseTutorial();
                 break;
             case Tutorials.magicCaldron:
-                Singleton<GameMaster>.main.LocalGameData.tutors |= 32;
+                Singleton<GameMaster>.main.LocalGameData.tutors |= (uint)Tutorials.magicCaldron;
                 tutor_magicCaldron.CloseTutorial();
                 break;
             case Tutorials.truffles:
-                Singleton<GameMaster>.main.LocalGameData.tutors |= 8;
+                Singleton<GameMaster>.main.LocalGameData.tutors |= (uint)Tutorials.truffles;
                 tutor_truffle.CloseTutorial();
                 break;
             case Tutorials.pruControl:
-                Singleton<GameMaster>.main.LocalGameData.tutors |= 64;
+                Singleton<GameMaster>.main.LocalGameData.tutors |= (uint)Tutorials.pruControl;
                 tutor_pru.CloseTutorial();
                 break;
         }
