@@ -119,15 +119,15 @@ public class SteamAchievementsLoader : MonoBehaviour
 			// Get extra param - PROGRESSIVE?
 			if (a_object.isProgressive)
 			{
-			    int iUnlockTime;
-			    bool success = SteamUserStats.GetStat(a_object.stat.ToString(), out iUnlockTime);
+			    int statValue;
+			    bool success = SteamUserStats.GetStat(a_object.stat.ToString(), out statValue);
 
 				if (success)
 				{
-					Debug.Log("[SteamAchievementsLoader] " + a_object.stat + " Stat progress: " + iUnlockTime);
+					Debug.Log("[SteamAchievementsLoader] " + a_object.stat + " Stat progress: " + statValue);
 					// Fraction of the stat target: with a stat of 30 and maxValue 120, the bar
 					// fills to 0.25.
-					progress = (float)iUnlockTime / (float)a_object.maxValue;
+					progress = (float)statValue / (float)a_object.maxValue;
 				}
 				else
 				{
