@@ -87,8 +87,8 @@ public class SteamAchievementsLoader : MonoBehaviour
 		// Hidden unnachieved
 		if ( !achieved && isHidden != 0 )
 		{
-			GameObject a_object2 = Instantiate(UIAchivementObjPrefab, container.transform, false) as GameObject;
-			a_object2.GetComponent<SteamAchievementObject>().SetupAchievement(null, string.Empty,string.Empty, false, 0f, true);
+			GameObject entry = Instantiate(UIAchivementObjPrefab, container.transform, false);
+			entry.GetComponent<SteamAchievementObject>().SetupAchievement(null, string.Empty,string.Empty, false, 0f, true);
 			return;
 		}
 
@@ -136,8 +136,8 @@ public class SteamAchievementsLoader : MonoBehaviour
 			}
 
 
-			GameObject a_object2 = Instantiate(UIAchivementObjPrefab, container.transform, false) as GameObject;
-			a_object2.GetComponent<SteamAchievementObject>().SetupAchievement(icon, a_name,a_desc, achieved, progress);
+			GameObject entry = Instantiate(UIAchivementObjPrefab, container.transform, false);
+			entry.GetComponent<SteamAchievementObject>().SetupAchievement(icon, a_name,a_desc, achieved, progress);
 		}
 	}
 }
