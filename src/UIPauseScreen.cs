@@ -43,25 +43,25 @@ public class UIPauseScreen : MonoBehaviour
         tilesCounter_black.text = b_tiles.ToString("00");
 
         uint pieces = GameMaster.main.LocalGameData.pieces;
-        uint ba = 1;
+        uint bit = 1;
 
         // Bits 0 to 15 fill the left icons and 16 to 31 the right; Setup must have run first.
         for (int i = 0; i < 32; i++)
         {
-            if ((pieces & ba) > 0)
+            if ((pieces & bit) > 0)
             {
                 if (i < 16)
                 {
                     // The isolated bit itself is passed as the ChessPiece value, so the enum
                     // values are single bits.
-                    iconsLeft[i].sprite = GameMaster.main.chessTilesManager.GetPieceIconSprite((ChessPiece)(pieces & ba));
+                    iconsLeft[i].sprite = GameMaster.main.chessTilesManager.GetPieceIconSprite((ChessPiece)(pieces & bit));
                 }
                 else
                 {
-                    iconsRight[i - 16].sprite = GameMaster.main.chessTilesManager.GetPieceIconSprite((ChessPiece)(pieces & ba));
+                    iconsRight[i - 16].sprite = GameMaster.main.chessTilesManager.GetPieceIconSprite((ChessPiece)(pieces & bit));
                 }
             }
-            ba <<= 1;
+            bit <<= 1;
         }
     }
 }
