@@ -122,8 +122,7 @@ public class UILottery : Singleton<UILottery>
         else if (actualSymbol < 0)
             actualSymbol = symbolsContainer.Count - 1;
 
-        Vector3 pos = symbolsContainer[actualSymbol].transform.position;
-        highlight.position = pos;
+        highlight.position = symbolsContainer[actualSymbol].transform.position;
     }
 
     /// <summary>
