@@ -260,11 +260,11 @@ public class UILottery : Singleton<UILottery>
         {
             int bet = GameMaster.main.LocalGameData.betnum;
 
-            int cd_place = Random.Range(0, 3);
+            int matchPlace = Random.Range(0, 3);
 
-            int cd = Utils.GetIntDigitAt(bet, cd_place);
+            int betDigit = Utils.GetIntDigitAt(bet, matchPlace);
 
-            result = Utils.ChangeDigitAtIndex(result, cd, cd_place);
+            result = Utils.ChangeDigitAtIndex(result, betDigit, matchPlace);
 
         }
         return result;
