@@ -82,18 +82,18 @@ public class SkinShowRoom : ButtonInteractable
 	IEnumerator CallSkinChangerScene()
 	{
 		//GameData
-		uint gd = Singleton<GameMaster>.main.LocalGameData.gamebools_01;
+		uint gamebools = Singleton<GameMaster>.main.LocalGameData.gamebools_01;
 
 		// Sets or clears the flag that tells SkinChanger to return to level00 rather than the home
 		// scene.
 		if (returnToLevel00)
-	    	gd |= (uint)GameBools01.skinEnablerPopup;
+	    	gamebools |= (uint)GameBools01.skinEnablerPopup;
 	    else
-	    	gd &= ~(uint)GameBools01.skinEnablerPopup;
+	    	gamebools &= ~(uint)GameBools01.skinEnablerPopup;
 
 	    // Coins are saved with the flag because the scene change discards the current scene.
 	    Singleton<GameMaster>.main.LocalGameData.spks = Singleton<GameMaster>.main.Coins;
-	    Singleton<GameMaster>.main.LocalGameData.gamebools_01 = gd;
+	    Singleton<GameMaster>.main.LocalGameData.gamebools_01 = gamebools;
 		Singleton<GameMaster>.main.SaveGameData();
 		Singleton<GameMaster>.main.cutoff.CutOut();
 
