@@ -75,7 +75,6 @@ public class SkinChanger : MonoBehaviour
 		podiumAnim = podiumTransform.GetComponent<Animator>();
 
 		Singleton<GameMaster>.main.state = _GameState.skinChanger;
-		Vector3 tempPos = Vector3.zero;
 
 		foreach (SkinHanger data in hangers)
 		{
