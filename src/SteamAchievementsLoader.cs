@@ -87,8 +87,8 @@ public class SteamAchievementsLoader : MonoBehaviour
 		// Hidden unnachieved
 		if ( !achieved && isHidden != 0 )
 		{
-			GameObject a_object2 = Instantiate(UIAchivementObjPrefab, container.transform, false) as GameObject;
-			a_object2.GetComponent<SteamAchievementObject>().SetupAchievement(null, string.Empty,string.Empty, false, 0f, true);
+			GameObject entry = Instantiate(UIAchivementObjPrefab, container.transform, false);
+			entry.GetComponent<SteamAchievementObject>().SetupAchievement(null, string.Empty,string.Empty, false, 0f, true);
 			return;
 		}
 
@@ -119,15 +119,15 @@ public class SteamAchievementsLoader : MonoBehaviour
 			// Get extra param - PROGRESSIVE?
 			if (a_object.isProgressive)
 			{
-			    int iUnlockTime;
-			    bool success = SteamUserStats.GetStat(a_object.stat.ToString(), out iUnlockTime);
+			    int statValue;
+			    bool success = SteamUserStats.GetStat(a_object.stat.ToString(), out statValue);
 
 				if (success)
 				{
-					Debug.Log("[SteamAchievementsLoader] " + a_object.stat + " Stat progress: " + iUnlockTime);
+					Debug.Log("[SteamAchievementsLoader] " + a_object.stat + " Stat progress: " + statValue);
 					// Fraction of the stat target: with a stat of 30 and maxValue 120, the bar
 					// fills to 0.25.
-					progress = (float)iUnlockTime / (float)a_object.maxValue;
+					progress = (float)statValue / (float)a_object.maxValue;
 				}
 				else
 				{
@@ -136,8 +136,8 @@ public class SteamAchievementsLoader : MonoBehaviour
 			}
 
 
-			GameObject a_object2 = Instantiate(UIAchivementObjPrefab, container.transform, false) as GameObject;
-			a_object2.GetComponent<SteamAchievementObject>().SetupAchievement(icon, a_name,a_desc, achieved, progress);
+			GameObject entry = Instantiate(UIAchivementObjPrefab, container.transform, false);
+			entry.GetComponent<SteamAchievementObject>().SetupAchievement(icon, a_name,a_desc, achieved, progress);
 		}
 	}
 }

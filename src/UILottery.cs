@@ -122,8 +122,7 @@ public class UILottery : Singleton<UILottery>
         else if (actualSymbol < 0)
             actualSymbol = symbolsContainer.Count - 1;
 
-        Vector3 pos = symbolsContainer[actualSymbol].transform.position;
-        highlight.position = pos;
+        highlight.position = symbolsContainer[actualSymbol].transform.position;
     }
 
     /// <summary>
@@ -261,11 +260,11 @@ public class UILottery : Singleton<UILottery>
         {
             int bet = GameMaster.main.LocalGameData.betnum;
 
-            int cd_place = Random.Range(0, 3);
+            int matchPlace = Random.Range(0, 3);
 
-            int cd = Utils.GetIntDigitAt(bet, cd_place);
+            int betDigit = Utils.GetIntDigitAt(bet, matchPlace);
 
-            result = Utils.ChangeDigitAtIndex(result, cd, cd_place);
+            result = Utils.ChangeDigitAtIndex(result, betDigit, matchPlace);
 
         }
         return result;
