@@ -70,7 +70,7 @@ public class IntroEnemy : MonoBehaviour
         Debug.Log("Save Game bool");
         // Sets one bit in the save flags and saves at once, so the intro is recorded even if the
         // scene is left early.
-        GameMaster.main.LocalGameData.gamebools_01 |= 64;
+        GameMaster.main.LocalGameData.gamebools_01 |= (uint)GameBools01.droppedChess;
         GameMaster.main.SaveGameData();
     }
 
