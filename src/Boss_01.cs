@@ -560,7 +560,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         DialogueManager.main.StartDialogue(dialogueDefeat, FinalMove);
         
         // Sets a progress bit in the saved flags and saves at once.
-        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= 1 << 9;
+        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= (uint)GameBools01.defeatBoss01;
         Singleton<GameMaster>.main.SaveGameData();
     }
     
@@ -571,7 +571,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         cameraDefeatPivot.rotation = Quaternion.identity;
         cameraDefeat.StartShot();
         // Sets a different progress bit from OnDefeat.
-        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= 1 << 13;
+        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= (uint)GameBools01.defeatBoss02;
         Singleton<GameMaster>.main.SaveGameData();
         StartCoroutine(IEDeathMove());
 
