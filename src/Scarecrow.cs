@@ -53,7 +53,7 @@ public class Scarecrow : ButtonInteractable {
         // is read.
         yield return null;
         // Bit 18 of gamebools_01 marks the pumpkin quest as done; OnFinishQuest sets the same bit.
-        alreadyDone = (Singleton<GameMaster>.main.LocalGameData.gamebools_01 & ((uint)1<< 18)) != 0;
+        alreadyDone = (Singleton<GameMaster>.main.LocalGameData.gamebools_01 & (uint)GameBools01.foundAllPumpkins) != 0;
         head_pumpkin.SetActive(alreadyDone);
         head_scarecrow.SetActive(!alreadyDone);
         pumpkinsToHide.SetActive(!alreadyDone);
@@ -62,8 +62,8 @@ public class Scarecrow : ButtonInteractable {
         if(alreadyDone) {
             // Value 2 in skins marks the prize skin as owned, and the same value in activeSkin
             // marks it as worn. Both are read only here.
-            finished = (Singleton<GameMaster>.main.LocalGameData.skins & 2) != 0;
-            isPlayerUsingSkin = (Singleton<GameMaster>.main.LocalGameData.activeSkin & 2) != 0;
+            finished = (Singleton<GameMaster>.main.LocalGameData.skins & (uint)SkinID.pumpkinHead) != 0;
+            isPlayerUsingSkin = (Singleton<GameMaster>.main.LocalGameData.activeSkin & (uint)SkinID.pumpkinHead) != 0;
         }
     }
 
@@ -83,7 +83,7 @@ public class Scarecrow : ButtonInteractable {
         // false, so the next talk uses dialogue_finished; after a reload the skin dialogue runs
         // instead.
         finished = true;
-        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= ((uint)1 << 18);
+        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= (uint)GameBools01.foundAllPumpkins;
         Singleton<GameMaster>.main.SaveGameData();
     }
 
@@ -149,7 +149,7 @@ public class Scarecrow : ButtonInteractable {
         anim.SetTrigger("prize");
         // The skin is saved before the prize shot plays, so it stays owned even if the scene is
         // cut short.
-        Singleton<GameMaster>.main.LocalGameData.skins |= 2;
+        Singleton<GameMaster>.main.LocalGameData.skins |= (uint)SkinID.pumpkinHead;
         Singleton<GameMaster>.main.SaveGameData();
         Singleton<GameMaster>.main.player.PreparePrizeMove(24, prizingPosition.position);
         Singleton<GameMaster>.main.PrizingPlayer = true;
