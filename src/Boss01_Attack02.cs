@@ -45,19 +45,19 @@ public class Boss01_Attack02 : State<Boss_01>
         velocity.y = 0;
         // Prediction grows with distance: at stepBackSize the full attack02PositionPrediction
         // applies, beyond it the lerp clamps.
-        var fract = owner.GetPlayerSqrtDistance() / (owner.stepBackSize * owner.stepBackSize);
+        var fract = owner.GetPlayerSqrDistance() / (owner.stepBackSize * owner.stepBackSize);
         var p = Mathf.Lerp(0, owner.attack02PositionPrediction, fract);
         owner.targetPoint = owner.player.transform.position + velocity * (p * Time.fixedDeltaTime); // Prediction of player position acording with velocity
         Debug.DrawRay(owner.targetPoint, Vector3.up, Color.magenta);
         lastPos = owner.player.transform.position;
         // Distance checks wait until the jump has landed.
         if (!canChange) { return; }
-        if (owner.GetPlayerSqrtDistance() < (owner.attack02MinDistance * owner.attack02MinDistance))
+        if (owner.GetPlayerSqrDistance() < (owner.attack02MinDistance * owner.attack02MinDistance))
         {
             owner.ChangeState(owner.runState);
             return;
         }
-        if(owner.GetPlayerSqrtDistance() > (owner.attack02MaxDistance * owner.attack02MaxDistance))
+        if(owner.GetPlayerSqrDistance() > (owner.attack02MaxDistance * owner.attack02MaxDistance))
         {
             owner.ChangeState(owner.runState);
             return;

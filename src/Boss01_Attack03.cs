@@ -75,7 +75,7 @@ public class Boss01_Attack03 : State<Boss_01>
             DeflectMushrooms();
             // Damage uses the boss's landing position and stompRadius, after fruits are pushed
             // away.
-            if (owner.GetPlayerSqrtDistance() < (owner.stompRadius * owner.stompRadius))
+            if (owner.GetPlayerSqrDistance() < (owner.stompRadius * owner.stompRadius))
             {
                 owner.player.ApplyDamage(1, owner.transform.forward, ObjectKind.enemy);
             }

@@ -69,7 +69,7 @@ public class Boss01_Attack04 : State<Boss_01>
         if (!rollingAttack) { return; }
 
         // Turn rate grows with distance; at rollTurnDistance and beyond, it is rollTurnMax.
-        m_distanceFactor = owner.GetPlayerSqrtDistance() / (owner.rollTurnDistance * owner.rollTurnDistance);
+        m_distanceFactor = owner.GetPlayerSqrDistance() / (owner.rollTurnDistance * owner.rollTurnDistance);
         m_degrees = Mathf.Lerp(owner.rollTurnMin, owner.rollTurnMax, m_distanceFactor);
         m_sight = Vector3.Dot(owner.transform.forward, owner.GetPlayerFlatDirection());
         // Speed is highest when facing the player (dot 1); facing away the lerp clamps at

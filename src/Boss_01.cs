@@ -402,7 +402,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
     public void ChooseAttack()
     {
         // if too far, then attack again
-        if (GetPlayerSqrtDistance() > attack01Range*attack01Range)
+        if (GetPlayerSqrDistance() > attack01Range*attack01Range)
         {
             NextAttack();
         }
@@ -444,7 +444,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
     /// <summary>
     /// Returns the squared distance, not the square root.
     /// </summary>
-    public float GetPlayerSqrtDistance()
+    public float GetPlayerSqrDistance()
     {
         return (player.transform.position - transform.position).sqrMagnitude;
     }
