@@ -462,7 +462,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         // PITAGORAS
         var direction = player.transform.position - transform.position;
         // True inside minDistance, compared squared.
-        var furthest = direction.sqrMagnitude < minDistance*minDistance;
+        var inRange = direction.sqrMagnitude < minDistance*minDistance;
         // Within 1 unit the player counts as reached whatever the facing.
         var reach = direction.sqrMagnitude < 1;
 
@@ -471,7 +471,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         var sees = Vector3.Dot(transform.forward, direction) > attack01Sight;
 
         // In range and facing the player, or close enough that facing is not checked.
-        return (sees && furthest) || reach;
+        return (sees && inRange) || reach;
     }
 
     public void Attack()
