@@ -246,7 +246,7 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
 
             // Spawns a copy as a child, so the field then refers to the copy and not the prefab.
             if (instantiateResidualObj) {
-                residualObject = Instantiate(residualObject, transform) as GameObject;
+                residualObject = Instantiate(residualObject, transform);
             }
             else 
             {
