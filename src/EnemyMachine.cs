@@ -554,14 +554,14 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
     protected void Attack () {
         // Collects the IKillable components in range into ikillables for OnAttackCallback to use.
         // A collider without one is skipped.
-        int attackMask = Physics.OverlapSphereNonAlloc(transform.position, attackRange, attackResult, attackLayer);
+        int hitCount = Physics.OverlapSphereNonAlloc(transform.position, attackRange, attackResult, attackLayer);
 
         ikillables.Clear ();
-        for (int i = 0; i < attackMask; i++) {
-            IKillable funcs = attackResult[i].GetComponent<IKillable> ();
+        for (int i = 0; i < hitCount; i++) {
+            IKillable killable = attackResult[i].GetComponent<IKillable> ();
 
-            if (funcs != null) {
-                ikillables.Add (funcs);
+            if (killable != null) {
+                ikillables.Add (killable);
             }
         }
 
