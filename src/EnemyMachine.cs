@@ -377,18 +377,18 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
         // head covers about a fifth of the remaining angle each frame.
         localTarget = Vector3.Lerp(lastHeadBoneForward, localTarget, Time.deltaTime*headMoveSpeed);
 
-        Quaternion target01 = Quaternion.LookRotation(localTarget, transform.up);
+        Quaternion headRotation = Quaternion.LookRotation(localTarget, transform.up);
 
-        target01 = target01 * Quaternion.FromToRotation(Vector3.forward, headBoneAxis);
+        headRotation = headRotation * Quaternion.FromToRotation(Vector3.forward, headBoneAxis);
 
         if (chestBone != null) 
         {
             // The chest takes half of the head rotation on top of its animated pose, which spreads
             // the turn across both bones.
-            chestBone.rotation = chestBone.rotation * Quaternion.Lerp(Quaternion.identity, target01, 0.5f);
+            chestBone.rotation = chestBone.rotation * Quaternion.Lerp(Quaternion.identity, headRotation, 0.5f);
         }
 
-        headBone.rotation = transform.rotation * target01;
+        headBone.rotation = transform.rotation * headRotation;
         // Caches the aim before the axis correction; the next frame's lerp starts from here.
         lastHeadBoneForward = localTarget.normalized;
     }
