@@ -451,11 +451,11 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
         agent.SetDestination(mainWalkableArea.transform.position);
     }
 
-    public void SetInvincibility(bool arg)
+    public void SetInvincibility(bool invincible)
     {
         // An enemy that can become invincible is never made vulnerable by this call. Only enemies
         // without that ability follow the argument.
-        isVulnerable = !arg && !canBecomeInvincible;
+        isVulnerable = !invincible && !canBecomeInvincible;
     }
 
     /// <summary>
