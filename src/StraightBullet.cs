@@ -132,15 +132,15 @@ public class StraightBullet : MonoBehaviour, IBullet, IPressable, IReceiveJumpCa
         if (cols.Length < 1)
             return;
 
-        IKillable forIn = null;
+        IKillable killable = null;
         for (int i = 0; i < cols.Length; i++)
         {
-            forIn = cols[i].GetComponent<IKillable>();
-            if (forIn == null)
+            killable = cols[i].GetComponent<IKillable>();
+            if (killable == null)
                 continue;
 
             // Explosions deal mushroom damage, the one kind that stuns plants and turrets.
-            forIn.ApplyDamage(1, Vector3.zero, ObjectKind.mushroom);
+            killable.ApplyDamage(1, Vector3.zero, ObjectKind.mushroom);
         }
     }
 
