@@ -169,11 +169,11 @@ public class Boss_03_Intro : MonoBehaviour
     /// The sine goes to x and the cosine to y, so with equal amplitudes the point would trace a
     /// circle in the XY plane.
     /// </summary>
-    private Vector3 GetWavingMove(float speed, float xAmp, float yAmp, float zPhase = 0)
+    private Vector3 GetWavingMove(float speed, float xAmp, float yAmp, float yPhase = 0)
     {
-        float mov_y = Mathf.Sin(Time.time * speed) * xAmp;
-        float mov_z = Mathf.Cos((Time.time * speed) + zPhase) * yAmp;
-        return new Vector3(mov_y, mov_z, 0);
+        float mov_x = Mathf.Sin(Time.time * speed) * xAmp;
+        float mov_y = Mathf.Cos((Time.time * speed) + yPhase) * yAmp;
+        return new Vector3(mov_x, mov_y, 0);
     }
 
     private Quaternion GetWavingRotation()
