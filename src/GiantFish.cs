@@ -76,8 +76,8 @@ public class GiantFish : MonoBehaviour, IParentTrigger
         while (model.position.y > hide)
         {
             pos.y = pos.y - speed;
-            // While speed is small this grows about as accel*dt*speed, so from zero it never
-            // starts; the sink only ends if speed is above zero.
+            // The factor (1.01f - (1 - speed)) is speed + 0.01, so from zero the sink starts slowly
+            // and speeds up as it goes.
             speed = speed + (accel * Time.deltaTime * (1.01f - (1 - speed)));
             model.position = pos;
             yield return null;
