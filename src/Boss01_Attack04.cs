@@ -118,14 +118,13 @@ public class Boss01_Attack04 : State<Boss_01>
             var t = 0f;
 
             var moveTime = Mathf.Lerp(owner.rollMoveTime.x, owner.rollMoveTime.y, perc);
-            var raycastOffset = Vector3.up * 0.5f;
             owner.SetRollingMesh(true);
             owner.anim.SetTrigger("roll_in");            
             var s = 0f;
             owner.fxRoll.Play();
 
             // A straight roll stops early when ground-layer geometry is within 1 unit ahead.
-            while (t < 1f && !Physics.Raycast(owner.transform.position + raycastOffset, owner.transform.forward, 1, owner.groundLayer))
+            while (t < 1f && !Physics.Raycast(owner.transform.position + m_raycastOffset, owner.transform.forward, 1, owner.groundLayer))
             {                
                 s = owner.rollCurve.Evaluate(t);
                 owner.rb.MovePosition(Vector3.Lerp(p0, p1, s));
