@@ -46,7 +46,7 @@ public class ShooterPlant : MonoBehaviour, IKillable
 
     private Vector3 refVel;
     private float smoothTime;
-    private float _predVariation;
+    private float currentPredictionFactor;
     private float rdmValue;
 
     private float cooldown;
@@ -117,7 +117,7 @@ public class ShooterPlant : MonoBehaviour, IKillable
 
         // Perlin noise varies the lead by up to predictionVariation either way, e.g. 120 ± 60, and
         // rdmValue keeps plants out of sync.
-        _predVariation = predictionFactor + (Mathf.PerlinNoise(Time.time, rdmValue) - .5f) * 2 * predictionVariation;
+        currentPredictionFactor = predictionFactor + (Mathf.PerlinNoise(Time.time, rdmValue) - .5f) * 2 * predictionVariation;
 
         // A target destroyed or disabled inside the area sends no exit, so it is dropped here.
         if (targets.RemoveAll(t => !t || !t.enabled || !t.gameObject.activeInHierarchy) > 0 && !isHidden && targets.Count == 0)
@@ -148,7 +148,7 @@ public class ShooterPlant : MonoBehaviour, IKillable
         // full lead and one nearby almost none.
         distanceFactor /= areaRange * areaRange;
 
-        targetFuturePos = activeTarget.position + vel * (distanceFactor * _predVariation * Time.deltaTime);
+        targetFuturePos = activeTarget.position + vel * (distanceFactor * currentPredictionFactor * Time.deltaTime);
 
         targetLastPos = activeTarget.position;
     }
