@@ -69,7 +69,7 @@ public class Boss01_Attack04 : State<Boss_01>
         if (!rollingAttack) { return; }
 
         // Turn rate grows with distance; at rollTurnDistance and beyond, it is rollTurnMax.
-        m_distanceFactor = owner.GetPlayerSqrtDistance() / (owner.rollTurnDistance * owner.rollTurnDistance);
+        m_distanceFactor = owner.GetPlayerSqrDistance() / (owner.rollTurnDistance * owner.rollTurnDistance);
         m_degrees = Mathf.Lerp(owner.rollTurnMin, owner.rollTurnMax, m_distanceFactor);
         m_sight = Vector3.Dot(owner.transform.forward, owner.GetPlayerFlatDirection());
         // Speed is highest when facing the player (dot 1); facing away the lerp clamps at
@@ -118,14 +118,13 @@ public class Boss01_Attack04 : State<Boss_01>
             var t = 0f;
 
             var moveTime = Mathf.Lerp(owner.rollMoveTime.x, owner.rollMoveTime.y, perc);
-            var raycastOffset = Vector3.up * 0.5f;
             owner.SetRollingMesh(true);
             owner.anim.SetTrigger("roll_in");            
             var s = 0f;
             owner.fxRoll.Play();
 
             // A straight roll stops early when ground-layer geometry is within 1 unit ahead.
-            while (t < 1f && !Physics.Raycast(owner.transform.position + raycastOffset, owner.transform.forward, 1, owner.groundLayer))
+            while (t < 1f && !Physics.Raycast(owner.transform.position + m_raycastOffset, owner.transform.forward, 1, owner.groundLayer))
             {                
                 s = owner.rollCurve.Evaluate(t);
                 owner.rb.MovePosition(Vector3.Lerp(p0, p1, s));

@@ -402,7 +402,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
     public void ChooseAttack()
     {
         // if too far, then attack again
-        if (GetPlayerSqrtDistance() > attack01Range*attack01Range)
+        if (GetPlayerSqrDistance() > attack01Range*attack01Range)
         {
             NextAttack();
         }
@@ -444,7 +444,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
     /// <summary>
     /// Returns the squared distance, not the square root.
     /// </summary>
-    public float GetPlayerSqrtDistance()
+    public float GetPlayerSqrDistance()
     {
         return (player.transform.position - transform.position).sqrMagnitude;
     }
@@ -462,7 +462,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         // PITAGORAS
         var direction = player.transform.position - transform.position;
         // True inside minDistance, compared squared.
-        var furthest = direction.sqrMagnitude < minDistance*minDistance;
+        var inRange = direction.sqrMagnitude < minDistance*minDistance;
         // Within 1 unit the player counts as reached whatever the facing.
         var reach = direction.sqrMagnitude < 1;
 
@@ -471,7 +471,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         var sees = Vector3.Dot(transform.forward, direction) > attack01Sight;
 
         // In range and facing the player, or close enough that facing is not checked.
-        return (sees && furthest) || reach;
+        return (sees && inRange) || reach;
     }
 
     public void Attack()
@@ -560,7 +560,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         DialogueManager.main.StartDialogue(dialogueDefeat, FinalMove);
         
         // Sets a progress bit in the saved flags and saves at once.
-        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= 1 << 9;
+        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= (uint)GameBools01.defeatBoss01;
         Singleton<GameMaster>.main.SaveGameData();
     }
     
@@ -571,7 +571,7 @@ public class Boss_01 : StateMachine<Boss_01>, IKillable, IPressable, IRestorable
         cameraDefeatPivot.rotation = Quaternion.identity;
         cameraDefeat.StartShot();
         // Sets a different progress bit from OnDefeat.
-        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= 1 << 13;
+        Singleton<GameMaster>.main.LocalGameData.gamebools_01 |= (uint)GameBools01.defeatBoss02;
         Singleton<GameMaster>.main.SaveGameData();
         StartCoroutine(IEDeathMove());
 

@@ -246,7 +246,7 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
 
             // Spawns a copy as a child, so the field then refers to the copy and not the prefab.
             if (instantiateResidualObj) {
-                residualObject = Instantiate(residualObject, transform) as GameObject;
+                residualObject = Instantiate(residualObject, transform);
             }
             else 
             {
@@ -377,18 +377,18 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
         // head covers about a fifth of the remaining angle each frame.
         localTarget = Vector3.Lerp(lastHeadBoneForward, localTarget, Time.deltaTime*headMoveSpeed);
 
-        Quaternion target01 = Quaternion.LookRotation(localTarget, transform.up);
+        Quaternion headRotation = Quaternion.LookRotation(localTarget, transform.up);
 
-        target01 = target01 * Quaternion.FromToRotation(Vector3.forward, headBoneAxis);
+        headRotation = headRotation * Quaternion.FromToRotation(Vector3.forward, headBoneAxis);
 
         if (chestBone != null) 
         {
             // The chest takes half of the head rotation on top of its animated pose, which spreads
             // the turn across both bones.
-            chestBone.rotation = chestBone.rotation * Quaternion.Lerp(Quaternion.identity, target01, 0.5f);
+            chestBone.rotation = chestBone.rotation * Quaternion.Lerp(Quaternion.identity, headRotation, 0.5f);
         }
 
-        headBone.rotation = transform.rotation * target01;
+        headBone.rotation = transform.rotation * headRotation;
         // Caches the aim before the axis correction; the next frame's lerp starts from here.
         lastHeadBoneForward = localTarget.normalized;
     }
@@ -451,11 +451,11 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
         agent.SetDestination(mainWalkableArea.transform.position);
     }
 
-    public void SetInvincibility(bool arg)
+    public void SetInvincibility(bool invincible)
     {
         // An enemy that can become invincible is never made vulnerable by this call. Only enemies
         // without that ability follow the argument.
-        isVulnerable = !arg && !canBecomeInvincible;
+        isVulnerable = !invincible && !canBecomeInvincible;
     }
 
     /// <summary>
@@ -554,14 +554,14 @@ public class EnemyMachine : StateMachine<EnemyMachine>, IKillable, IPressable, I
     protected void Attack () {
         // Collects the IKillable components in range into ikillables for OnAttackCallback to use.
         // A collider without one is skipped.
-        int attackMask = Physics.OverlapSphereNonAlloc(transform.position, attackRange, attackResult, attackLayer);
+        int hitCount = Physics.OverlapSphereNonAlloc(transform.position, attackRange, attackResult, attackLayer);
 
         ikillables.Clear ();
-        for (int i = 0; i < attackMask; i++) {
-            IKillable funcs = attackResult[i].GetComponent<IKillable> ();
+        for (int i = 0; i < hitCount; i++) {
+            IKillable killable = attackResult[i].GetComponent<IKillable> ();
 
-            if (funcs != null) {
-                ikillables.Add (funcs);
+            if (killable != null) {
+                ikillables.Add (killable);
             }
         }
 
