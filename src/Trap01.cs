@@ -30,8 +30,8 @@ public class Trap01 : MonoBehaviour
     {
         // Colliders start off and are only turned off here; their enabling is expected to come
         // from the animation.
-        mainCollider.SetActive(value == 0 ? false : true);
-        damageCollider.SetActive(value == 0 ? false : true);
+        mainCollider.SetActive(value != 0);
+        damageCollider.SetActive(value != 0);
     }
 
     void Update()
