@@ -276,7 +276,7 @@ public class UIAnimated : MonoBehaviour
         float p0 = canvasGroup.alpha;
         float p1 = to;
         float t = 0f;
-        isVisible = to == 0f ? false : true;
+        isVisible = to != 0f;
 
         while (t < 1f)
         {
