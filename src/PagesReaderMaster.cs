@@ -145,7 +145,7 @@ public class PagesReaderMaster : ButtonInteractable
         {
             // After a page change, the stick must come back inside ±0.25 before another change.
             // This stops holding the stick from racing through pages.
-            changedPage = (move < .25f && move > -.25f) ? false : true;
+            changedPage = !(move < .25f && move > -.25f);
             return;
         }
 
